@@ -1,0 +1,15 @@
+using GARRETRA.PAC;
+using UnityEngine;
+
+namespace AssemblyCSharp
+{
+	/// <summary>
+	/// Has only an empty constructor.
+	/// </summary>
+	public class Flip
+	{
+		public Flip ()
+		{
+		}
+	}
+}

@@ -1,0 +1,117 @@
+using DG.Tweening;
+using com.kleberswf.lib.core;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+namespace GARRETRA.PAC
+{
+    public class DialogTextDisplayer : MonoBehaviour
+    {
+        [SerializeField]
+        private PopupAnimator _panel;
+        [SerializeField]
+        private Text _textHolder;
+        [SerializeField]
+        private Text _nameHolder;
+        [SerializeField]
+        private Image _iconHolder;
+        [SerializeField]
+        private Button _skipButton;
+        [SerializeField]
+        private Sprite _anonymousIcon;
+        [SerializeField]
+        private float _defaultTypingSpeed = 10f;
+        private float _typingSpeed = 10f;
+
+        private float _currentIndex;
+
+        private const string _openAnimKey = "Open";
+
+        private bool _isAudioComplete;
+
+        private bool _isPlayAudio;
+
+        private bool _isDone;
+
+        private AudioSource _source;
+
+        private UnityAction CurrentSkipAction;
+
+        public bool IsDone
+        {
+            get { return _isDone; }
+        }
+
+        public bool IsOpen
+        {
+            get { return _panel.IsOpen; }
+        }
+
+        bool _startCountUp;
+        private Timer _timer;
+
+        private void Awake()
+        {
+            // The Timer is added at runtime, so it is always present for the auto-advance check.
+            _timer = gameObject.AddComponent<Timer>();
+            _panel.Close();
+        }
+
+        void Update()
+        {
+            // With auto dialog on and counting started, the skip action fires once 3 seconds are
+            // reached; the action stops counting so it does not repeat.
+            if (_startCountUp && Singleton<GameData>.Instance.AutoDialog)
+            {
+                if (_timer.GetCurrentTimer() >= 3)
+                {
+                    if(CurrentSkipAction != null)
+                        CurrentSkipAction.Invoke();
+                }
+            }
+        }
+
+        private void OnDestroy()
+        {
+            _panel = null;
+            _textHolder = null;
+            _nameHolder = null;
+            _iconHolder = null;
+            _skipButton = null;
+            _anonymousIcon = null;
+            _source = null;
+        }
+
+        public void Skip()
+        {
+        }
+
+        /// <summary>
+        /// Closing also re-enables player interaction when that handler exists.
+        /// </summary>
+        public void Close()
+        {
+            _panel.Close();
+            if (Singleton<PlayerInteractionHandler>.Instance != null)
+            {
+                Singleton<PlayerInteractionHandler>.Instance.enabled = true;
+            }
+        }
+
+        public void SetSkipButtonAction(UnityAction skipAction)
+        {
+            // The wrapper also stops the auto-advance timer, so button and auto-advance share one
+            // path.
+            CurrentSkipAction = () =>
+            {
+                skipAction.Invoke();
+                _startCountUp = false;
+                _timer.StopTimer();
+            };
+            // Listeners are cleared first so only the latest action runs on a press.
+            _skipButton.onClick.RemoveAllListeners();
+            _skipButton.onClick.AddListener(CurrentSkipAction);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System.Collections;
+
+namespace GARRETRA.Story
+{
+    public abstract class BaseStoryEvent : MonoBehaviour
+    {
+        public abstract IEnumerator ExecuteEvent();
+    }
+}
