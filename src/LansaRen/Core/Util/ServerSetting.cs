@@ -20,12 +20,28 @@ namespace LansaRen.Core.Util
         public string authEncryptIv = "garretra-auth-encrypt-iv-32bytes";
 
         public string versionPath = "util/version";
+
+        public string registerDevicePath = "auth/register_device";
+        public string loginPath = "auth/login";
+        public string loginAsGuestPath = "auth/login_guest";
+        public string registerUserPath = "auth/register";
+        public string forgotPasswordPath = "auth/forgot_password";
+        public string emailActivationPath = "auth/email_activation";
+        public string sessionCheckPath = "auth/session_check";
+        public string bindGuestEmailPath = "auth/bind_guest_email";
+        public string bindGuestFBPath = "auth/bind_guest_fb";
+
+        public string pushNotifRegPath = "notification/register";
+        public string pushNotifUnregPath = "notification/unregister";
+        public string pushNotifStatusPath = "notification/status";
+
         public string profilePath = "user/profile";
         public string dailyLoginPath = "user/daily_login";
 
         public string userdataGetUserData = "userdata/get_user_data";
         public string userdataGetChildData = "userdata/get_child_data";
         public string userGetParentNews = "user/get_parent_news";
+        public string userDeleteParentNews = "user/delete_parent_news";
         public string userSetCharacterUnlocked = "user/set_character_unlocked";
         public string userSetIslamicEncyclopediaUnlocked = "user/set_islamic_encyclopedia_unlocked";
         public string userSetKartuKebaikanUnlocked = "user/set_kartu_kebaikan_unlocked";
@@ -37,6 +53,9 @@ namespace LansaRen.Core.Util
         public string episodeSetEpisodeCompleted = "episode/set_episode_completed";
         public string evaluationSetEvaluationAnswer = "evaluation/set_evaluation_answer";
         public string evaluationSetQuizAnswer = "evaluation/set_quiz_answer";
+
+        public string minigameSetMinigameStar = "minigame/set_minigame_star";
+        public string minigameSetMinigameEpisodeStar = "minigame/set_minigame_episode_star";
 
         public string dailyRewardRecapPath = "event/daily_reward_recap";
         public string leaderboardFBPath = "event/leaderboard_fb";
