@@ -1,0 +1,256 @@
+// Stand-in for UnityEngine (the Unity engine): renderers, camera, canvas, 2D physics, animation, particles,
+// audio source and the editor-only drawing calls. Nothing is drawn; the state the game sets and reads is kept.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        public bool enabled { get; set; } = true;
+        public int sortingOrder { get; set; }
+        public string sortingLayerName { get; set; } = "Default";
+        public Material sharedMaterial { get; set; } = new Material((Shader)null);
+        public Material material { get { return sharedMaterial; } set { sharedMaterial = value; } }
+        public Material[] materials { get { return new[] { sharedMaterial }; } set { if (value.Length > 0) sharedMaterial = value[0]; } }
+        public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, Vector3.one)); } }
+    }
+
+    public class SpriteRenderer : Renderer
+    {
+        public Sprite sprite { get; set; }
+        public Color color { get; set; } = Color.white;
+        public bool flipX { get; set; }
+
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector2 size = sprite == null ? Vector2.one : sprite.rect.size / 100f;
+                return new Bounds(transform.position, Vector3.Scale(transform.lossyScale, new Vector3(size.x, size.y, 0)));
+            }
+        }
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class LineRenderer : Renderer
+    {
+        private Vector3[] _positions = new Vector3[0];
+        public int positionCount { get { return _positions.Length; } set { Array.Resize(ref _positions, value); } }
+        public void SetVertexCount(int count) { positionCount = count; }
+        public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
+        public Vector3 GetPosition(int index) { return _positions[index]; }
+    }
+
+    public class Camera : Behaviour
+    {
+        public static Camera main { get { return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")) ?? Object.FindObjectOfType<Camera>(); } }
+
+        public float orthographicSize { get; set; } = 5f;
+        public bool orthographic { get; set; } = true;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float aspect { get { return (float)Screen.width / Screen.height; } set { } }
+        public Color backgroundColor { get; set; }
+        public RenderTexture targetTexture { get; set; }
+        public int pixelWidth { get { return Screen.width; } }
+        public int pixelHeight { get { return Screen.height; } }
+
+        /// <summary>Orthographic mapping: the screen's height covers twice orthographicSize world units.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            float unit = 2f * orthographicSize / Screen.height;
+            Vector3 p = transform.position;
+            return new Vector3(p.x + (position.x - Screen.width / 2f) * unit, p.y + (position.y - Screen.height / 2f) * unit, p.z + position.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            float unit = 2f * orthographicSize / Screen.height;
+            Vector3 p = transform.position;
+            return new Vector3((position.x - p.x) / unit + Screen.width / 2f, (position.y - p.y) / unit + Screen.height / 2f, position.z - p.z);
+        }
+
+        public Vector3 ViewportToWorldPoint(Vector3 position)
+        {
+            return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
+        }
+
+        public void Render() { }
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode { get; set; }
+        public Camera worldCamera { get; set; }
+        public int sortingOrder { get; set; }
+        public bool overrideSorting { get; set; }
+        public float scaleFactor { get; set; } = 1f;
+        public static void ForceUpdateCanvases() { }
+    }
+
+    public class CanvasGroup : Component
+    {
+        public float alpha { get; set; } = 1f;
+        public bool interactable { get; set; } = true;
+        public bool blocksRaycasts { get; set; } = true;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = clip != null; }
+        public void PlayOneShot(AudioClip clip) { }
+        public void Stop() { isPlaying = false; }
+        public void Pause() { isPlaying = false; }
+        public void UnPause() { isPlaying = clip != null; }
+    }
+
+    public class AnimationCurve
+    {
+        private readonly List<Vector2> _keys = new List<Vector2>();
+        public int AddKey(float time, float value) { _keys.Add(new Vector2(time, value)); return _keys.Count - 1; }
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    public struct AnimatorStateInfo
+    {
+        internal string Name;
+        public float normalizedTime { get; internal set; }
+        public bool IsName(string name) { return Name == name; }
+    }
+
+    /// <summary>Keeps the parameters and the state the game plays; a state lasts one second of game time.</summary>
+    public class Animator : Behaviour
+    {
+        private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
+        private float _stateStart;
+
+        public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+        public float speed { get; set; } = 1f;
+        public string CurrentState { get; private set; } = "";
+        public readonly List<string> Triggers = new List<string>();
+
+        public void Play(string stateName) { Play(stateName, 0, 0f); }
+
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            CurrentState = stateName;
+            _stateStart = Time.time - normalizedTime;
+        }
+
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            return new AnimatorStateInfo { Name = CurrentState, normalizedTime = (Time.time - _stateStart) * speed };
+        }
+
+        public void SetBool(string name, bool value) { _parameters[name] = value; }
+        public bool GetBool(string name) { return _parameters.TryGetValue(name, out object v) && (bool)v; }
+        public void SetFloat(string name, float value) { _parameters[name] = value; }
+        public float GetFloat(string name) { return _parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
+        public void SetInteger(string name, int value) { _parameters[name] = value; }
+        public void SetTrigger(string name) { Triggers.Add(name); }
+        public void ResetTrigger(string name) { Triggers.Remove(name); }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public struct MinMaxCurve
+        {
+            public float constantMax { get; set; }
+            public float constant { get { return constantMax; } set { constantMax = value; } }
+            public MinMaxCurve(float constant) { constantMax = constant; }
+            public MinMaxCurve(float multiplier, AnimationCurve curve) { constantMax = multiplier; }
+            public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
+        }
+
+        public struct EmissionModule
+        {
+            internal ParticleSystem System;
+            public MinMaxCurve rate { get { return System._rate; } set { System._rate = value; } }
+            public bool enabled { get { return System._emission; } set { System._emission = value; } }
+        }
+
+        public struct SizeOverLifetimeModule
+        {
+            internal ParticleSystem System;
+            public MinMaxCurve size { get { return System._size; } set { System._size = value; } }
+            public bool enabled { get; set; }
+        }
+
+        private MinMaxCurve _rate, _size;
+        private bool _emission = true;
+        private float _playedAt = -1f;
+
+        public EmissionModule emission { get { return new EmissionModule { System = this }; } }
+        public SizeOverLifetimeModule sizeOverLifetime { get { return new SizeOverLifetimeModule { System = this }; } }
+        public float duration { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool playOnAwake { get; set; }
+        public float startLifetime { get; set; } = 1f;
+        public float startSpeed { get; set; } = 1f;
+        public bool isPlaying { get { return _playedAt >= 0f && (loop || Time.time - _playedAt < duration); } }
+
+        public void Play() { _playedAt = Time.time; }
+        public void Play(bool withChildren) { Play(); if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Play(); }
+        public void Stop() { _playedAt = -1f; }
+        public void Stop(bool withChildren) { Stop(); if (withChildren) foreach (var p in GetComponentsInChildren<ParticleSystem>()) if (p != this) p.Stop(); }
+        public void Clear() { }
+    }
+
+    public static class Gizmos
+    {
+        public static Color color { get; set; }
+        public static void DrawLine(Vector3 from, Vector3 to) { }
+        public static void DrawSphere(Vector3 center, float radius) { }
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+    }
+
+    public class GUIContent
+    {
+        public static GUIContent none { get { return new GUIContent(); } }
+    }
+
+    public static class GUI
+    {
+        public static void Box(Rect position, GUIContent content) { }
+    }
+
+    /// <summary>There is no Android here: calls are logged and answer nothing.</summary>
+    public class AndroidJavaObject : IDisposable
+    {
+        protected readonly string ClassName;
+
+        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
+
+        public T Call<T>(string methodName, params object[] args)
+        {
+            Debug.Log("AndroidJavaObject " + ClassName + "." + methodName);
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(ClassName + "." + methodName) : default(T);
+        }
+
+        public void Call(string methodName, params object[] args) { Debug.Log("AndroidJavaObject " + ClassName + "." + methodName); }
+
+        public T GetStatic<T>(string fieldName)
+        {
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(ClassName + "." + fieldName) : default(T);
+        }
+
+        public void Dispose() { }
+    }
+
+    public class AndroidJavaClass : AndroidJavaObject
+    {
+        public AndroidJavaClass(string className) : base(className) { }
+    }
+}
