@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using LansaRen.PHPServerConn.Base;
 using LansaRen.Core.Util;
-using LansaRen.PHPServerConn.Utility;
 
 namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA
 {

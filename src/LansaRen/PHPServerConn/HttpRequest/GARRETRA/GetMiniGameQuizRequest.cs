@@ -1,7 +1,6 @@
 using System;
 using LansaRen.PHPServerConn.Base;
 using LansaRen.Core.Util;
-using LansaRen.PHPServerConn.Utility;
 using UnityEngine;
 
 namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA
