@@ -19,9 +19,9 @@ namespace GameServer
             Add(Auth, "minigame/set_minigame_episode_star", MiniGameEpisodeStar);
             Add(Auth, "user/set_character_unlocked", c => ItemUnlock(c, "characters", "character", J.Need(c.Input, "character_id"), "character_id"));
             Add(Auth, "user/set_islamic_encyclopedia_unlocked", c => ItemUnlock(c, "islamic_encyclopedias", "ency", J.Need(c.Input, "islamic_encyclopedia_id"), "islamic_encyclopedia_id"));
-            Add(Auth, "user/set_trivium_unlocked", c => ItemUnlock(c, "trivia", "trivium", EpisodeItem(c, "trivium"), "trivium_id"));
-            Add(Auth, "user/set_kartu_kebaikan_unlocked", c => ItemUnlock(c, "kartu_kebaikans", "kartu", EpisodeItem(c, "kartu_kebaikan"), "kartu_kebaikan_id"));
-            Add(Auth, "garretra/set_comic_unlocked", c => ItemUnlock(c, "comics", "comic", EpisodeItem(c, "comic"), "comic_id"));
+            Add(Auth, "user/set_trivium_unlocked", c => ItemUnlock(c, "trivia", "trivium", _catalogue.ServerId("trivia", EpisodeItem(c, "trivium")), "trivium_id"));
+            Add(Auth, "user/set_kartu_kebaikan_unlocked", c => ItemUnlock(c, "kartu_kebaikans", "kartu", _catalogue.ServerId("kartu_kebaikans", EpisodeItem(c, "kartu_kebaikan")), "kartu_kebaikan_id"));
+            Add(Auth, "garretra/set_comic_unlocked", c => ItemUnlock(c, "comics", "comic", _catalogue.ServerId("comics", EpisodeItem(c, "comic")), "comic_id"));
             Add(Auth, "user/send_request_unlock_arc", UnlockArc);
             Add(Auth, "garretra/mark_arc_as_played", MarkArcAsPlayed);
             Add(Auth, "garretra/get_real_life_quest_progress_list", c => QuestList(ChildOf(c)));
@@ -295,7 +295,8 @@ namespace GameServer
             return J.Obj();
         }
 
-        /// <summary>Unlocks an item for a child; the answer names it by the id field the request class reads.</summary>
+        /// <summary>Unlocks an item for a child; the answer names it by the id field the request class reads (the id
+        /// sent, or the server id of the episode's item when the request names none).</summary>
         private JSONObject ItemUnlock(Call c, string list, string kind, string id, string idField)
         {
             Child child = ChildOf(c);

@@ -299,6 +299,8 @@ namespace LansaRen.PHPServerConn.Manager
                     _data.Add(_periodList[i].Id, data);
                 }
 
+                _isInitialized = true;
+
                 if (OnInitComplete != null)
                     OnInitComplete(new BaseActionResult());
             }
