@@ -1,4 +1,3 @@
-using com.renvetra.garretra;
 using GARRETRA.Utility;
 using System;
 using UnityEngine;

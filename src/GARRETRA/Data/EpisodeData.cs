@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-using com.renvetra.garretra;
 
 namespace GARRETRA.Data {
 

@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using com.renvetra.garretra.config2;
 using GARRETRA.Utility;
 
 namespace GARRETRA.Experimental {
