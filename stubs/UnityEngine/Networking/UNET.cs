@@ -141,34 +141,42 @@ namespace UnityEngine.Networking
     {
         public int connectionId;
 
+        /// <summary>Client side: runs when the server's MsgType.Connect frame (its accept) comes.</summary>
+        internal Action Accepted;
+
         private readonly TcpClient _tcp;
-        private readonly NetworkStream _stream;
         private readonly Dictionary<short, NetworkMessageDelegate> _handlers;
         private readonly Action _closed;
+        private volatile NetworkStream _stream;
         private volatile bool _closing;
 
         internal NetworkConnection(TcpClient tcp, Dictionary<short, NetworkMessageDelegate> handlers, Action closed)
         {
             _tcp = tcp;
-            if (tcp.Connected) { tcp.NoDelay = true; _stream = tcp.GetStream(); }
+            _tcp.NoDelay = true;
+            if (tcp.Connected) _stream = tcp.GetStream();
             _handlers = handlers;
             _closed = closed;
         }
 
         public bool Send(short msgType, MessageBase msg)
         {
-            if (_closing || _stream == null) return false;
             var writer = new NetworkWriter();
             msg.Serialize(writer);
-            byte[] payload = writer.ToArray();
-            if (payload.Length > ushort.MaxValue) return false;
+            return SendFrame(msgType, writer.ToArray());
+        }
+
+        internal bool SendFrame(short msgType, byte[] payload)
+        {
+            NetworkStream stream = _stream;
+            if (_closing || stream == null || payload.Length > ushort.MaxValue) return false;
             var frame = new byte[4 + payload.Length];
             frame[0] = (byte)payload.Length; frame[1] = (byte)(payload.Length >> 8);
             frame[2] = (byte)msgType; frame[3] = (byte)(msgType >> 8);
             Buffer.BlockCopy(payload, 0, frame, 4, payload.Length);
             try
             {
-                lock (_stream) _stream.Write(frame, 0, frame.Length);
+                lock (stream) stream.Write(frame, 0, frame.Length);
                 return true;
             }
             catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException || e is InvalidOperationException)
@@ -186,6 +194,7 @@ namespace UnityEngine.Networking
                 var header = new byte[4];
                 try
                 {
+                    if (_stream == null) _stream = _tcp.GetStream();
                     while (ReadFully(header))
                     {
                         var payload = new byte[header[0] | (header[1] << 8)];
@@ -195,9 +204,9 @@ namespace UnityEngine.Networking
                     }
                     Unet.Post(generation, Lost);
                 }
-                catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException || e is SocketException)
+                catch (Exception e) when (e is System.IO.IOException || e is ObjectDisposedException || e is SocketException || e is InvalidOperationException)
                 {
-                    Unet.Post(generation, () => { Invoke(MsgType.Error, Unet.ErrorPayload(NetworkError.Timeout)); Lost(); });
+                    Unet.Post(generation, () => Fail(NetworkError.Timeout));
                 }
             }) { IsBackground = true }.Start();
         }
@@ -213,6 +222,13 @@ namespace UnityEngine.Networking
             return true;
         }
 
+        /// <summary>A broken or failed link: Error, then Disconnect (nothing if this end closed it).</summary>
+        internal void Fail(NetworkError error)
+        {
+            Invoke(MsgType.Error, Unet.ErrorPayload(error));
+            Lost();
+        }
+
         /// <summary>The other end went away: Disconnect to this end's handlers (none if this end closed it).</summary>
         private void Lost()
         {
@@ -224,6 +240,7 @@ namespace UnityEngine.Networking
         internal void Invoke(short msgType, byte[] payload)
         {
             if (_closing && msgType != MsgType.Disconnect) return;
+            if (msgType == MsgType.Connect) Accepted?.Invoke();
             if (_handlers.TryGetValue(msgType, out NetworkMessageDelegate handler))
                 handler(new NetworkMessage { conn = this, msgType = msgType, reader = new NetworkReader(payload) });
             else if (msgType != MsgType.Connect && msgType != MsgType.Disconnect && msgType != MsgType.Error && LogFilter.logError)
@@ -244,49 +261,39 @@ namespace UnityEngine.Networking
     {
         private readonly Dictionary<short, NetworkMessageDelegate> _handlers = new Dictionary<short, NetworkMessageDelegate>();
         private NetworkConnection _connection;
-        private TcpClient _connecting;
+        private bool _connected;
 
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler) { _handlers[msgType] = handler; }
 
-        /// <summary>Connects in the background: MsgType.Connect, or Error then Disconnect, comes on a later frame.</summary>
+        /// <summary>
+        /// Connects in the background. MsgType.Connect comes on a later frame once the server has taken the
+        /// connection (its Connect frame); a failed connect brings Error, then Disconnect.
+        /// </summary>
         public void Connect(string serverIp, int serverPort)
         {
             var tcp = new TcpClient();
-            _connecting = tcp;
             Unet.Track(tcp);
+            var conn = new NetworkConnection(tcp, _handlers, null) { connectionId = 1 };
+            conn.Accepted = () => _connected = true;
+            _connection = conn;
+            _connected = false;
             int generation = Unet.Generation;
             Task.Run(() => tcp.ConnectAsync(serverIp, serverPort)).ContinueWith(t =>
             {
                 if (t.Exception == null)
                 {
-                    var conn = new NetworkConnection(tcp, _handlers, null) { connectionId = 1 };
-                    Unet.Post(generation, () =>
-                    {
-                        if (_connecting != tcp) { conn.Close(); return; }
-                        _connecting = null;
-                        _connection = conn;
-                        conn.Invoke(MsgType.Connect, new byte[0]);
-                    });
                     conn.Start();
                     return;
                 }
                 bool dns = t.Exception.InnerException is SocketException se && se.SocketErrorCode == SocketError.HostNotFound
                            || t.Exception.InnerException is ArgumentException;
-                Unet.Post(generation, () =>
-                {
-                    if (_connecting != tcp) return;
-                    _connecting = null;
-                    var conn = new NetworkConnection(tcp, _handlers, null) { connectionId = 1 };
-                    conn.Invoke(MsgType.Error, Unet.ErrorPayload(dns ? NetworkError.DNSFailure : NetworkError.Timeout));
-                    conn.Invoke(MsgType.Disconnect, new byte[0]);
-                    conn.Close();
-                });
+                Unet.Post(generation, () => conn.Fail(dns ? NetworkError.DNSFailure : NetworkError.Timeout));
             });
         }
 
         public bool Send(short msgType, MessageBase msg)
         {
-            if (_connection == null)
+            if (!_connected)
             {
                 if (LogFilter.logError) Debug.LogError("NetworkClient Send when not connected to a server");
                 return false;
@@ -297,8 +304,9 @@ namespace UnityEngine.Networking
         /// <summary>Closes the link; the server hears Disconnect, this client's own handlers do not.</summary>
         public void Disconnect()
         {
-            if (_connecting != null) { _connecting.Close(); Unet.Untrack(_connecting); _connecting = null; }
-            if (_connection != null) { _connection.Close(); _connection = null; }
+            if (_connection != null) _connection.Close();
+            _connection = null;
+            _connected = false;
         }
     }
 
@@ -351,6 +359,7 @@ namespace UnityEngine.Networking
                         {
                             conn.connectionId = _connections.Count;
                             _connections.Add(conn);
+                            conn.SendFrame(MsgType.Connect, new byte[0]);
                             conn.Invoke(MsgType.Connect, new byte[0]);
                         });
                         conn.Start();
