@@ -1,5 +1,3 @@
-using GARRETRA.Framework;
-using GARRETRA.Framework.Audio;
 using GARRETRA.Utility;
 using System.Collections;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using GARRETRA.Framework;
 using UnityEngine;
 
 namespace GARRETRA.MiniGame.TebakHuruf {
