@@ -14,13 +14,15 @@ namespace GARRETRA.MiniGame
         /// <summary>How-to-play panel; while it is open the count-down waits and the game takes no input.</summary>
         [SerializeField]
         protected UITutorial _tutorial;
-        /// <summary>Where the count-down and the result panel are shown.</summary>
+        /// <summary>The game's UI canvas; the count-down and the result panel are shown on it.</summary>
         [SerializeField]
-        private Transform _UIHolder;
+        private Canvas _UICanvas;
 
         protected bool _isGamePaused;
         /// <summary>Set once the result panel is shown; a round shows one result.</summary>
         protected bool _result;
+
+        protected Canvas UICanvas { get { return _UICanvas; } }
 
         protected virtual void Awake()
         {
@@ -59,7 +61,7 @@ namespace GARRETRA.MiniGame
         protected virtual void OnDestroy()
         {
             _tutorial = null;
-            _UIHolder = null;
+            _UICanvas = null;
         }
 
         /// <summary>Runs after every Awake, before the how-to-play panel and the count-down.</summary>
@@ -93,7 +95,7 @@ namespace GARRETRA.MiniGame
         protected void ShowResultPanel(int score, int star)
         {
             _result = true;
-            UIStarScoreResult resultPanel = Instantiate(Resources.Load<UIStarScoreResult>(ResourcePaths.UIResultPath), _UIHolder);
+            UIStarScoreResult resultPanel = Instantiate(Resources.Load<UIStarScoreResult>(ResourcePaths.UIResultPath), _UICanvas.transform);
             resultPanel.Open(score, star);
         }
 
@@ -104,7 +106,7 @@ namespace GARRETRA.MiniGame
 
         private IEnumerator CountDown()
         {
-            UICountDown countDown = Instantiate(Resources.Load<UICountDown>(ResourcePaths.UICountDownPath), _UIHolder);
+            UICountDown countDown = Instantiate(Resources.Load<UICountDown>(ResourcePaths.UICountDownPath), _UICanvas.transform);
             yield return StartCoroutine(countDown.Play());
             OnCountDownCompleted();
         }
