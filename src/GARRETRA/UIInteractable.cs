@@ -1,4 +1,3 @@
-using com.kleberswf.lib.core.Utility;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,8 +1,6 @@
 using GARRETRA.Utility;
 using UnityEngine;
 using UnityEngine.UI;
-using com.quavarix.unity;
-using com.quavarix.unity.ui;
 using com.kleberswf.lib.core;
 
 namespace GARRETRA.PAC

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using com.quavarix.unity;
 using com.kleberswf.lib.core;
 
 namespace GARRETRA.PAC

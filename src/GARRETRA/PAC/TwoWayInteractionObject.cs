@@ -3,7 +3,6 @@ using UnityEngine.Events;
 using Spine.Unity;
 using UnityEngine.SceneManagement;
 using com.kleberswf.lib.core;
-using com.quavarix.unity;
 
 namespace GARRETRA.PAC
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using GARRETRA.Utility;
-using com.quavarix.unity.ui;
 using com.kleberswf.lib.core;
 
 namespace GARRETRA.PAC
