@@ -64,6 +64,7 @@ namespace GARRETRA.PAC
         private void DeattachWeapon(string slot)
         {
             _characterSkeletonAnimation.Skeleton.FindSlot(slot).Attachment = null;
+            _equipedItems.Remove(slot);
         }
 
         private void AttachWeapon(string slot, Sprite sprite, float rotation)
@@ -73,6 +74,7 @@ namespace GARRETRA.PAC
             // Rotation goes on the slot's bone, so anything else attached to that bone rotates
             // too.
             weaponSlot.Bone.Rotation = rotation;
+            _equipedItems[slot] = new EquipInfo { Sprite = sprite, Rotation = rotation };
         }
 
         /// <summary>
