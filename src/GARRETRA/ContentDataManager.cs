@@ -1,4 +1,3 @@
-using PHPServerConn;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,11 +13,11 @@ using LansaRen.PHPServerConn.HttpRequest.User;
 using GARRETRA.MarketingTool;
 
 using GARRETRA.AssetBundleSystem;
-using GARRETRA.Data;
 using com.kleberswf.lib.core;
 
 namespace GARRETRA
 {
+    using GARRETRA.Data; // in the namespace, so its data classes win over the LansaRen ones of the same names
     /// <summary>
     /// The content catalogue singleton. Every content type is kept both as an ordered list for
     /// display and as a dictionary for lookup by id. Loaders run as coroutines, report through the

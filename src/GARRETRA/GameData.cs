@@ -3,6 +3,7 @@ using UnityEngine;
 using com.kleberswf.lib.core;
 using GARRETRA.PAC;
 using GARRETRA.Data;
+using PlayerProgress = GARRETRA.Data.PlayerProgress;
 
 namespace GARRETRA
 {

@@ -43,7 +43,7 @@ namespace GARRETRA
         /// <summary>
         /// The isPremium argument is not stored; _isPremium keeps its default.
         /// </summary>
-        public ParentData(string id, string name, string email, bool isPremium, PlayerData[] childs, bool[] vipStatus, string[] unlockedSeasons)
+        public ParentData(string id, string name, string email, bool isPremium, PlayerData[] childs, bool[] vipStatus, string[] unlockedSeasons = null)
         {
             _id = id;
             _name = name;

@@ -148,14 +148,14 @@ namespace GARRETRA {
 
     /// <summary>
     /// The dictionary maps each news entry to its item so that deletion can find and destroy the
-    /// right item. Entries must be distinct keys, or Add throws. PESAN_SEMANGAT uses prefab 0 and
+    /// right item. Entries must be distinct keys, or Add throws. Semangat uses prefab 0 and
     /// every other type uses prefab 1.
     /// </summary>
     private UIParentMessageItem[] SpawnParentMessageItems() {
       _UIItemsDict.Clear();
       UIParentMessageItem[] result = new UIParentMessageItem[PlayerDataManager.Instance.Parent.PlayingChild.ParentNews.Count];
       for(int a = 0; a < result.Length; a++) {
-        if(PlayerDataManager.Instance.Parent.PlayingChild.ParentNews[a].Type == ParentNewsType.PESAN_SEMANGAT) {
+        if(PlayerDataManager.Instance.Parent.PlayingChild.ParentNews[a].Type == ParentNewsData.ParentNewsType.Semangat) {
           UIParentMessageItem parentMessageItem = Instantiate<UIParentMessageItem>(_itemPrefabs[0]);
           parentMessageItem.Init(PlayerDataManager.Instance.Parent.PlayingChild.ParentNews[a], OpenSemangatMessage);
           result[a] = parentMessageItem;

@@ -15,11 +15,11 @@ using LansaRen.PHPServerConn.HttpRequest.User;
 using LansaRen.PHPServerConn.HttpRequest.Evaluation;
 using LansaRen.PHPServerConn.HttpRequest.Minigame;
 using GARRETRA.AssetBundleSystem;
-using GARRETRA.Data;
 using GARRETRA.Data.PlayerProgress;
 
 namespace GARRETRA
 {
+    using GARRETRA.Data; // in the namespace, so its data classes win over the LansaRen ones of the same names
     [Prefab("Player Data Manager")]
     public class PlayerDataManager : Singleton<PlayerDataManager>
     {

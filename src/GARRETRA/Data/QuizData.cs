@@ -16,7 +16,7 @@ namespace GARRETRA.Data
         [SerializeField] private string _iconUrl;
         [SerializeField] private Sprite _icon;
 
-        public QuizData(string id, string question, string[] answers, int answer, string iconUrl)
+        public QuizData(string id, string question, string[] answers, int answer, string iconUrl = null)
         {
             _id = id;
             _question = question;
@@ -28,7 +28,7 @@ namespace GARRETRA.Data
         /// <summary>
         /// Leaves _answers null, which makes IsTruFalse true.
         /// </summary>
-        public QuizData(string id, string question, int answer, string iconUrl)
+        public QuizData(string id, string question, int answer, string iconUrl = null)
         {
             _id = id;
             _question = question;

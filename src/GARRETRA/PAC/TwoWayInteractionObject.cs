@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Spine.Unity;
 using UnityEngine.SceneManagement;
 using com.kleberswf.lib.core;
-using com.quavarix.unity;
 
 namespace GARRETRA.PAC
 {

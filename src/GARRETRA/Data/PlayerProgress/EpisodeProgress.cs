@@ -29,7 +29,7 @@ namespace GARRETRA.Data.PlayerProgress
         [SerializeField] private List<CharacterProgress> _foundCharacters = new List<CharacterProgress>();
         [SerializeField] private List<IslamicEncyclopediapProgress> _islamicEncyclopedias = new List<IslamicEncyclopediapProgress>();
 
-        public EpisodeProgress(string id, bool isLock, bool bookTrophyCompleted, MiniGameProgress[] miniGames, bool additionalTrophyCompleted, CharacterProgress[] foundCharacters, ComicProgress comic, KartuKebaikanProgress kartuKebaikan, TriviumProgress trivium, IslamicEncyclopediapProgress[] islamicEncyclopedias)
+        public EpisodeProgress(string id, bool isLock, bool bookTrophyCompleted, MiniGameProgress[] miniGames, bool additionalTrophyCompleted, CharacterProgress[] foundCharacters, ComicProgress comic, KartuKebaikanProgress kartuKebaikan, TriviumProgress trivium, IslamicEncyclopediapProgress[] islamicEncyclopedia)
         {
             _id = id;
             _isLock = isLock;
@@ -41,9 +41,9 @@ namespace GARRETRA.Data.PlayerProgress
             _trivium = trivium;
 
             // A null array is treated as empty. The list keeps its own copy of the references.
-            if (islamicEncyclopedias != null)
+            if (islamicEncyclopedia != null)
             {
-                _islamicEncyclopedias.AddRange(islamicEncyclopedias);
+                _islamicEncyclopedias.AddRange(islamicEncyclopedia);
             }
 
             if (foundCharacters != null)

@@ -1,0 +1,21 @@
+using GARRETRA.Utility;
+using UnityEngine;
+
+namespace GARRETRA.PAC
+{
+    /// <summary>
+    /// How objects of an episode scene shrink with height: at ZoomThreshold they have the max
+    /// multiplier, each unit higher takes ScaleSpeed off, within the multiplier range.
+    /// </summary>
+    [System.Serializable]
+    public class ZoomSetting
+    {
+        [SerializeField] private RangeValueFloat _scaleRangeMultiplier = new RangeValueFloat(1f, 1f);
+        [SerializeField] private float _scaleSpeed;
+        [SerializeField] private float _zoomThreshold;
+
+        public RangeValueFloat ScaleRangeMultiplier { get { return _scaleRangeMultiplier; } }
+        public float ScaleSpeed { get { return _scaleSpeed; } }
+        public float ZoomThreshold { get { return _zoomThreshold; } }
+    }
+}
