@@ -172,25 +172,38 @@ namespace GARRETRA.Tests
             Assert.Equal(1f, cam.transform.position.x, 3);      // follows the saved character
         }
 
-        [Fact]
-        public void TrophyDisplayerShowsEachTrophyOnceUntilClosed()
+        /// <summary>A popup object: animator, popup animator, animation events.</summary>
+        private static GameObject Popup(string name)
         {
-            GameObject root = Make("Trophy Displayer", null);
+            GameObject root = Make(name, null);
             root.SetActive(false);
             root.AddComponent<Animator>();
             root.AddComponent<PopupAnimator>();
-            UITextGetTrophy[] views = new[] { "Book", "Mini Game", "Quiz", "Trivia" }
-                .Select(n => Add<UITextGetTrophy>(n, root.transform, "_title", Label("Title", root.transform))).ToArray();
-            GameObject toyBox = Make("Toy Box", root.transform);
-            Button close = Btn("Close", root.transform);
+            root.AddComponent<AnimationEventBroadcaster>();
+            return root;
+        }
+
+        /// <summary>The trophy popup with its book, mini-game, quiz and trivia captions and the toy box.</summary>
+        private static TrophyDisplayer BuildTrophyDisplayer(out UITextGetTrophy[] views, out GameObject toyBox, out Button close)
+        {
+            GameObject root = Popup("Trophy Displayer");
+            Transform t = root.transform;
+            views = new[] { "Book", "Mini Game", "Quiz", "Trivia" }.Select(n => Add<UITextGetTrophy>(n, t, "_title", Label("Title", t))).ToArray();
+            toyBox = Make("Toy Box", t);
+            close = Btn("Close", t);
             var displayer = root.AddComponent<TrophyDisplayer>();
-            Engine.SetField(displayer, "_closePanelButton", close);
-            Engine.SetField(displayer, "_getBookTrophy", views[0]);
-            Engine.SetField(displayer, "_getMiniGameTrophy", views[1]);
-            Engine.SetField(displayer, "_getQuizTrophy", views[2]);
-            Engine.SetField(displayer, "_getTriviaTrophy", views[3]);
-            Engine.SetField(displayer, "_toyBoxTrophy", toyBox);
+            foreach (var f in new (string, object)[] { ("_closePanelButton", close), ("_getBookTrophy", views[0]), ("_getMiniGameTrophy", views[1]),
+                ("_getQuizTrophy", views[2]), ("_getTriviaTrophy", views[3]), ("_toyBoxTrophy", toyBox) })
+                Engine.SetField(displayer, f.Item1, f.Item2);
             root.SetActive(true);
+            return displayer;
+        }
+
+        [Fact]
+        public void TrophyDisplayerShowsEachTrophyOnceUntilClosed()
+        {
+            TrophyDisplayer displayer = BuildTrophyDisplayer(out UITextGetTrophy[] views, out GameObject toyBox, out Button close);
+            Transform root = displayer.transform;
             Assert.False(displayer.IsOpen);
 
             bool closed = false;
@@ -223,30 +236,40 @@ namespace GARRETRA.Tests
             Assert.False(toyBox.activeSelf);
 
             var stars = new[] { Make("S1"), Make("S2"), Make("S3") };
-            Add<UIMiniGameTrophy>("Stars", root.transform, "_stars", stars.Select(s => (RectTransform)s.transform).ToArray()).InitView(2, true);
+            Add<UIMiniGameTrophy>("Stars", root, "_stars", stars.Select(s => (RectTransform)s.transform).ToArray()).InitView(2, true);
             Assert.Equal(new[] { true, true, false }, stars.Select(s => s.activeSelf));
             Image icon = Make("Icon").AddComponent<Image>();
-            var toy = Add<UIToyBoxTrophy>("Toy", root.transform, "_text", Label("Count", root.transform), "_iconHolder", icon,
+            var toy = Add<UIToyBoxTrophy>("Toy", root, "_text", Label("Count", root), "_iconHolder", icon,
                 "_activeIcon", Sprite.Blank("gold"), "_deactiveIcon", Sprite.Blank("grey"));
             toy.InitView(3, 10, false);
             Assert.Equal("3 / 10", Engine.GetField<Text>(toy, "_text").text);
             Assert.Equal("grey", icon.sprite.name);
-            var title = Add<UIGetMiniGameTrophy>("Get", root.transform, "_miniGameTitle", Label("Title", root.transform));
+            var title = Add<UIGetMiniGameTrophy>("Get", root, "_miniGameTitle", Label("Title", root));
             title.InitView("Maze");
             Assert.Equal("Minigame <size=55>Maze</size>", Engine.GetField<Text>(title, "_miniGameTitle").text);
+        }
+
+        /// <summary>The grid dialog: a panel holding the speech bubble, its text, the speaker's name and the bubble's tail (curug).</summary>
+        private static UIGridDialog BuildGridDialog()
+        {
+            GameObject root = Make("Grid Dialog", null);
+            root.SetActive(false);
+            Transform t = root.transform;
+            RectTransform panel = (RectTransform)Make("Panel", t).transform;
+            var grid = root.AddComponent<UIGridDialog>();
+            foreach (var f in new (string, object)[] { ("_panel", panel), ("_dialogPanel", Make("Bubble", panel).transform), ("_dialogText", Make("Text", panel).transform),
+                ("_nameText", Make("Name", panel).transform), ("_curug", Make("Curug", panel).transform), ("_gridGizmos", Make("Gizmos", t)) })
+                Engine.SetField(grid, f.Item1, f.Item2);
+            return grid;
         }
 
         [Fact]
         public void GridDialogPlacesTheLineAndTheProfileGivesTheSpeakersIcon()
         {
-            GameObject root = Make("Grid Dialog", null);
-            root.SetActive(false);
-            Transform t = root.transform;
-            RectTransform panel = (RectTransform)Make("Panel", t).transform, bubble = (RectTransform)Make("Bubble", panel).transform,
-                text = (RectTransform)Make("Text", panel).transform, name = (RectTransform)Make("Name", panel).transform, curug = (RectTransform)Make("Curug", panel).transform;
-            var grid = root.AddComponent<UIGridDialog>();
-            foreach (var f in new (string, object)[] { ("_panel", panel), ("_dialogPanel", bubble), ("_dialogText", text), ("_nameText", name), ("_curug", curug), ("_gridGizmos", Make("Gizmos", t)) })
-                Engine.SetField(grid, f.Item1, f.Item2);
+            UIGridDialog grid = BuildGridDialog();
+            RectTransform panel = Engine.GetField<RectTransform>(grid, "_panel"), bubble = Engine.GetField<RectTransform>(grid, "_dialogPanel"),
+                text = Engine.GetField<RectTransform>(grid, "_dialogText"), curug = Engine.GetField<RectTransform>(grid, "_curug");
+            GameObject root = grid.gameObject;
             grid.GridPos = UIGridDialog.Grid.BottomRight;
             grid.Flip = true;
             grid.CurugPosition = UIGridDialog.CurugPos.TopLeft;
@@ -269,13 +292,10 @@ namespace GARRETRA.Tests
             Assert.Equal("Ali", profile.GetIcon("Pak Guru").name);     // an unknown speaker gets the first icon
         }
 
-        [Fact]
-        public void EnsiklopediaPopupShowsEachNewEntryOnceUntilClosed()
+        /// <summary>The encyclopedia popup with its character, good-deed card, trivium and Islamic entry views.</summary>
+        private static UIEnsiklopedia BuildEnsiklopedia()
         {
-            GameObject root = Make("Ensiklopedia", null);
-            root.SetActive(false);
-            root.AddComponent<Animator>();
-            root.AddComponent<PopupAnimator>();
+            GameObject root = Popup("Ensiklopedia");
             Transform t = root.transform;
             RectTransform holder = (RectTransform)Make("Icon Holder", t).transform;
             var character = Add<UINewCharacter>("Character", t, "_name", Label("Name", t), "_explanation", Label("Explanation", t), "_iconHolder", holder);
@@ -288,6 +308,19 @@ namespace GARRETRA.Tests
                 ("_closePanelButton", Btn("Close", t)), ("_splashHijau", Make("Splash", t).AddComponent<ParticleSystem>()), ("_openSFX", new AudioDetail()) })
                 Engine.SetField(popup, f.Item1, f.Item2);
             root.SetActive(true);
+            return popup;
+        }
+
+        [Fact]
+        public void EnsiklopediaPopupShowsEachNewEntryOnceUntilClosed()
+        {
+            UIEnsiklopedia popup = BuildEnsiklopedia();
+            UINewCharacter character = Engine.GetField<UINewCharacter>(popup, "_character");
+            UINewKartuKebaikan kartu = Engine.GetField<UINewKartuKebaikan>(popup, "_kartuKebaikan");
+            UINewTrivium trivium = Engine.GetField<UINewTrivium>(popup, "_trivium");
+            UIIslamicEncyclopedia islamic = Engine.GetField<UIIslamicEncyclopedia>(popup, "_islamicEncyclopedia");
+            RectTransform holder = Engine.GetField<RectTransform>(character, "_iconHolder");
+            ScrollRect scroll = Engine.GetField<ScrollRect>(islamic, "_scroll");
             Assert.False(character.gameObject.activeSelf);
             GameObject iconPrefab = Engine.RegisterPrefab("Icons/Ali", Make("Ali Icon"));
 
@@ -494,6 +527,96 @@ namespace GARRETRA.Tests
             fsm.Input(PlayEpisodeAfterGiveUpFSM.InputKey.GiveUpEpisode);
             fsm.Input(PlayEpisodeAfterGiveUpFSM.InputKey.PlayEpisode);
             Assert.Equal("PlayEpisodeAfterGiveUp", raised);
+        }
+
+        [Fact]
+        public void EpisodeQuizMarksARightAndAWrongAnswerAndTheOverlayDimsUnderPopups()
+        {
+            BuildGridDialog().gameObject.SetActive(true);
+            Engine.GetField<RectTransform>(UIGridDialog.Instance, "_panel").gameObject.SetActive(false);
+            TrophyDisplayer trophies = BuildTrophyDisplayer(out _, out _, out _);
+            BuildEnsiklopedia();
+            GameObject quizPrefab = Popup("UI Quiz");
+            Button[] answers = new[] { "A", "B", "C" }.Select(n => Btn(n, quizPrefab.transform)).ToArray();
+            var quizView = quizPrefab.AddComponent<UIQuiz>();
+            foreach (var f in new (string, object)[] { ("_panel", quizPrefab.GetComponent<PopupAnimator>()), ("_question", Label("Question", quizPrefab.transform)),
+                ("_answerBtns", answers), ("_normalAnswerEffect", Sprite.Blank("normal")), ("_correctAnswerEffect", Sprite.Blank("correct")), ("_wrongAnswerEffect", Sprite.Blank("wrong")) })
+                Engine.SetField(quizView, f.Item1, f.Item2);
+            Engine.RegisterPrefab("P&C/UI Quiz", quizPrefab);
+            CanvasGroup rightPanel = Make("Right Panel").AddComponent<CanvasGroup>();
+            var manager = Add<UIPACManager>("UI PAC", null, "_settingBtn", Btn("Setting", null), "_pauseButton", Btn("Pause", null),
+                "_quizHolder", (RectTransform)Make("Quiz Holder").transform, "_quizPanelPrefab", quizPrefab, "_toRightGroupPanel", rightPanel);
+            manager.gameObject.SetActive(true);
+
+            UIQuiz quiz = manager.Quiz;
+            Assert.Same(quiz, manager.Quiz);
+            Button[] buttons = Engine.GetField<Button[]>(quiz, "_answerBtns");
+            quiz.ResetAllState();                               // before each question
+            quiz.SetCorrectState(0);
+            quiz.SetWrongState(1);
+            quiz.SetEnableButton(false);
+            Assert.Equal(new[] { "correct", "wrong", "normal" }, buttons.Select(b => b.image.sprite.name));
+            Assert.All(buttons, b => Assert.False(b.enabled));
+            quiz.ResetAllState();
+            Assert.All(buttons, b => Assert.True(b.enabled && b.image.sprite.name == "normal"));
+            quiz.Close();
+            quiz.GetComponent<AnimationEventBroadcaster>().PublishEvent("Destroy");   // the end of the close animation
+            Engine.Frame();
+            Assert.True(quiz == null);
+            Assert.NotNull(manager.Quiz);                       // the next question gets a new panel
+
+            Assert.Equal(1f, rightPanel.alpha);
+            trophies.ShowToyBoxTrophy();
+            Engine.Frame();
+            Assert.Equal(0.5f, rightPanel.alpha);
+            Assert.False(rightPanel.blocksRaycasts);
+        }
+
+        [Fact]
+        public void DialogSkipButtonRunsTheLinesActionAndClosingGivesThePlayerBack()
+        {
+            GameObject root = Popup("Dialog");
+            Button skip = Btn("Skip", root.transform);
+            var dialog = root.AddComponent<DialogTextDisplayer>();
+            Engine.SetField(dialog, "_panel", root.GetComponent<PopupAnimator>());
+            Engine.SetField(dialog, "_skipButton", skip);
+            root.SetActive(true);
+            Assert.False(dialog.IsOpen);
+            PlayerInteractionHandler.Instance.enabled = false;  // the player waits while a line shows
+            root.GetComponent<PopupAnimator>().Open();
+            int next = 0;
+            dialog.SetSkipButtonAction(() => next++);
+            dialog.SetSkipButtonAction(() => next += 10);       // a new line replaces the action
+            EventSystem.Click(skip.gameObject);
+            Assert.Equal(10, next);
+            dialog.Close();
+            Assert.False(dialog.IsOpen);
+            Assert.True(PlayerInteractionHandler.Instance.enabled);
+        }
+
+        [Fact]
+        public void TitleCardCoversTheFadeInThenHidesItself()
+        {
+            GameObject root = Make("Title Screen");
+            root.SetActive(false);
+            GameObject panel = Make("Panel", root.transform);
+            FadeScreenCanvas fade = FadeCanvas("Fade", root.transform);
+            var title = root.AddComponent<UITitleScreenEpisode>();
+            foreach (var f in new (string, object)[] { ("_panel", panel), ("_fadeScreen", fade), ("_backgroundHolder", Make("Background", panel.transform).AddComponent<Image>()),
+                ("_episodeTitleText", Label("Title", panel.transform)) })
+                Engine.SetField(title, f.Item1, f.Item2);
+            root.SetActive(true);
+            Assert.False(panel.activeSelf);
+
+            title.Show(Sprite.Blank("arc 1"), new GARRETRA.Data.EpisodeData { Title = "Hari Pertama" });
+            Assert.True(panel.activeSelf);
+            Assert.Equal("\"Hari Pertama\"", Engine.GetField<Text>(title, "_episodeTitleText").text);
+            Assert.Equal(1f, fade.GetComponent<Image>().color.a);
+            Engine.RunFor(1.1f);
+            Assert.Equal(0f, fade.GetComponent<Image>().color.a, 3);
+            Assert.True(title.IsOpen);
+            Assert.True(Engine.RunUntil(() => !title.IsOpen, 4.2f));
+            Assert.False(panel.activeSelf);
         }
     }
 }
