@@ -82,6 +82,8 @@ namespace GameServer
         public string AddParentNews(string childId, int type, string title, string message) { lock (_lock) return _game.AddNews(_game.FindChild(childId), type, title, message).Id; }
         /// <summary>A few counters a test may look at: "users", "sessions", "devices", "vip_requests", "password_resets", "activation_mails".</summary>
         public int Count(string what) { lock (_lock) return _game.Count(what); }
+        /// <summary>A man in the middle: when set, changes every answer after it was signed.</summary>
+        public Func<string, string> AnswerFilter;
 
         #endregion
 
@@ -121,7 +123,8 @@ namespace GameServer
                     {
                         answer = method == "GET" ? _game.Get(path) : method == "POST" ? Process(path, body) : null;
                     }
-                    Write(stream, answer);
+                    Func<string, string> filter = AnswerFilter;
+                    Write(stream, filter == null || answer == null ? answer : filter(answer));
                 }
                 catch (IOException)
                 {

@@ -77,11 +77,12 @@ namespace LansaRen.PHPServerConn.Data
 			}
 			
 			/// <summary>
-			/// Only the rank is kept. The rows and page number are not stored in _pages.
+			/// Keeps the rank, and the rows as that page, stamped with the time they came.
 			/// </summary>
 			public void SetData(string rank, LeaderboardData[] data, int page)
 			{
 				SetData(rank);
+				_pages[page] = new LeaderboardPageData { _id = _id, _leaderboardList = data, _updatedTime = DateTime.Now };
 			}
 		}
 		

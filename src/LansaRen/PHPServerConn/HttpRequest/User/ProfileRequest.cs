@@ -29,7 +29,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
             JSONObject userData = (JSONObject)this.Output["user_data"];
 
             UserProfileData pData = new UserProfileData(int.Parse(userData["userid"].ToString()),
-                userData["name"].ToString(),
+                userData["name"].str,
                 int.Parse(userData["trophy"].ToString()),
                 int.Parse(userData["totalmatch"].ToString()),
                 int.Parse(userData["win"].ToString()),
