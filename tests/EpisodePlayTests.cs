@@ -31,17 +31,16 @@ namespace GARRETRA.Tests
             return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.clip != null && s.clip.name == clip && s.isPlaying);
         }
 
-        /// <summary>The camera, the episode's game manager (camera bounds x -20..20, y -5..5; depth scaling) and the tap marker.</summary>
+        /// <summary>The camera, the episode's game manager (camera bounds x -20..20, y -5..5; scale 1 at y 0, 0.1 less a unit up, 0.5..1), the tap marker and tap input.</summary>
         private static Camera EpisodeScene()
         {
             Camera cam = Make("Main Camera", null, false).AddComponent<Camera>();
             cam.transform.position = new Vector3(0, 0, -10);
             GameManager manager = Add<GameManager>("Game Manager", null, "_equips", new[] { Sprite.Blank("Pedang") });
-            manager.CameraSetting.CameraMoveBound = new RangeValueFloat(-20, 20);
-            manager.CameraSetting.CameraHeightBound = new RangeValueFloat(-5, 5);
-            manager.ZoomSetting.ScaleRangeMultiplier = new RangeValueFloat(0.5f, 1f);
-            manager.ZoomSetting.ScaleSpeed = 0.1f;
-            manager.ZoomSetting.ZoomThreshold = 0;
+            Engine.SetField(manager.CameraSetting, "_cameraMoveBound", new RangeValueFloat(-20, 20));
+            Engine.SetField(manager.CameraSetting, "_cameraHeightBound", new RangeValueFloat(-5, 5));
+            Engine.SetField(manager.ZoomSetting, "_scaleRangeMultiplier", new RangeValueFloat(0.5f, 1f));
+            Engine.SetField(manager.ZoomSetting, "_scaleSpeed", 0.1f);
             manager.gameObject.SetActive(true);
             ClickMark mark = Add<ClickMark>("Click Mark", null);
             Engine.SetField(mark, "_renderer", Make("Mark", mark.transform, false));

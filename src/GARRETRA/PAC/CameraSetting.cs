@@ -18,13 +18,11 @@ namespace GARRETRA.PAC
         public RangeValueFloat CameraMoveBound
         {
             get { return _cameraMoveBound; }
-            set { _cameraMoveBound = value; }
         }
 
         public RangeValueFloat CameraHeightBound
         {
             get { return _cameraHeightBound; }
-            set { _cameraHeightBound = value; }
         }
     }
 }

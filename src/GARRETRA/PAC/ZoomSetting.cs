@@ -20,19 +20,16 @@ namespace GARRETRA.PAC
         public RangeValueFloat ScaleRangeMultiplier
         {
             get { return _scaleRangeMultiplier; }
-            set { _scaleRangeMultiplier = value; }
         }
 
         public float ScaleSpeed
         {
             get { return _scaleSpeed; }
-            set { _scaleSpeed = value; }
         }
 
         public float ZoomThreshold
         {
             get { return _zoomThreshold; }
-            set { _zoomThreshold = value; }
         }
     }
 }
