@@ -73,6 +73,9 @@ namespace GARRETRA.Tests
         {
             Camera cam = EpisodeScene();
             PlayerController player = Add<PlayerController>("Ali", null, "_speed", 10f);
+            var character = player.gameObject.AddComponent<SpineCharacterController>();
+            Engine.SetField(character, "_skeletonAnimation", Make("Skeleton", player.transform, false).AddComponent<Spine.Unity.SkeletonAnimation>());
+            Engine.SetField(player, "_character", character);
             player.gameObject.SetActive(true);
             TwoWayInteractionObject well = InteractionObject("Well", new Vector3(6, 1, 0), new Vector3(4, -1, 0));
             TwoWayInteractionObject clicked = null;
@@ -86,10 +89,12 @@ namespace GARRETRA.Tests
             Tap(cam, new Vector3(-3, -2, 0));
             Assert.True(mark.activeSelf);
             Assert.Equal(new Vector3(-3, -2, -7), mark.transform.position);
+            Assert.False(character.FaceRight);
             Assert.True(Engine.RunUntil(() => player.transform.position == new Vector3(-3, -2, 0)));
 
             Tap(cam, well.transform.position);
             Assert.False(mark.activeSelf);
+            Assert.True(character.FaceRight);
             Assert.True(Engine.RunUntil(() => clicked == well));
             Assert.Equal(new Vector3(4, -1, 0), player.transform.position);
             clicked = null;
