@@ -41,6 +41,9 @@ namespace GARRETRA.Start
         {
             Func<bool> mainMenu = () => SceneManager.GetActiveScene().name == Scenes.MainMenu;
             Func<bool> offline = () => UIGeneral.Instance.Connection.IsOpen;
+            Engine.RunUntil(() => mainMenu() || offline() || UIGeneral.Instance.Loading.IsLoading, 60f);
+            if (UIGeneral.Instance.Loading.IsLoading)
+                Console.WriteLine("[start] loading screen: " + Engine.GetField<UnityEngine.UI.Text>(UIGeneral.Instance.Loading, "_quoteHolder").text);
             Engine.RunUntil(() => mainMenu() || offline(), 60f);
             if (offline())
             {

@@ -63,11 +63,12 @@ namespace GARRETRA.Start
         public static void RegisterPopups()
         {
             GameObject info = Popup("UI Info", null);
-            Wire(info.AddComponent<UIInfo>(), "_message", Text("Message", info.transform), "_closeBtn", Button("Close", info.transform));
+            Wire(info.AddComponent<UIInfo>(), "_message", Text("Message", info.transform), "_closeBtn", Button("Close", info.transform),
+                "_anim", info.GetComponent<PopupAnimator>(), "_animationEvent", info.GetComponent<AnimationEventBroadcaster>());
             Engine.RegisterPrefab("UI/UI Info", info);
 
             GameObject meriah = Popup("UI Selamat Meriah", null);
-            Wire(meriah.AddComponent<UISelamatMeriah>(), "_message", Text("Message", meriah.transform), "_closeBtn", Button("Close", meriah.transform));
+            Wire(meriah.AddComponent<UISelamatMeriah>(), "_messageHolder", Text("Message", meriah.transform), "_closeBtn", Button("Close", meriah.transform));
             Engine.RegisterPrefab("UI/UI Selamat Meriah", meriah);
 
             GameObject confirm = Popup("UI Confirm", null);

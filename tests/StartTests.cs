@@ -1,0 +1,87 @@
+using System;
+using GARRETRA.Start;
+using GARRETRA.Utility;
+using LansaRen.Core.Util;
+using Talaan;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace GARRETRA.Tests
+{
+    /// <summary>The start: splash, version check against the server, loading screen with a quote, main menu.</summary>
+    public class StartTests : ServerFixture
+    {
+        private static bool MainMenuLoaded() { return SceneManager.GetActiveScene().name == Scenes.MainMenu; }
+
+        [Fact]
+        public void SplashChecksTheVersionShowsAQuoteAndLoadsTheMainMenu()
+        {
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("SplashScreen");
+
+            Assert.True(Engine.RunUntil(() => UIGeneral.Instance.Loading.IsLoading));
+            string quote = Engine.GetField<UnityEngine.UI.Text>(UIGeneral.Instance.Loading, "_quoteHolder").text;
+            Assert.Contains(quote, TextParser.ExtractContentFromPointList(Scenes.DataFile("GARRETRA/Resources/Quotes.txt")));
+            Assert.True(Engine.RunUntil(MainMenuLoaded));
+            Assert.Equal(0, PlayerPrefs.GetInt("UpdateRequired"));
+        }
+
+        [Fact]
+        public void WithoutTheServerTheConnectionPopupShowsAndRetryChecksAgain()
+        {
+            Server.Stop();
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("SplashScreen");
+
+            Assert.True(Engine.RunUntil(() => UIGeneral.Instance.Connection.IsOpen));
+            Server.Start();
+            PointAtServer();
+            EventSystem.Click(Engine.GetField<UnityEngine.UI.Button>(UIGeneral.Instance.Connection, "_retryBtn").gameObject);
+            Assert.False(UIGeneral.Instance.Connection.IsOpen);
+            Assert.True(Engine.RunUntil(MainMenuLoaded));
+        }
+
+        private VersionManager.VersionErrorType CheckVersion()
+        {
+            var go = new GameObject("Version");
+            var manager = go.AddComponent<VersionManager>();
+            VersionManager.VersionErrorType? result = null;
+            manager.OnVersionChecked = (type) => result = type;
+            manager.StartCoroutine(manager.CheckVersion());
+            Assert.True(Engine.RunUntil(() => result != null));
+            return result.Value;
+        }
+
+        [Fact]
+        public void VersionCheckComparesTheServerVersionAndSeesMaintenance()
+        {
+            Assert.Equal(VersionManager.VersionErrorType.None, CheckVersion());
+            Server.SetServerVersion(ServerSetting.Instance.serverVersion + 1);
+            Assert.Equal(VersionManager.VersionErrorType.NeedUpdate, CheckVersion());
+            Server.SetMaintenance(true);
+            Assert.Equal(VersionManager.VersionErrorType.MaintenanceMode, CheckVersion());
+        }
+
+        [Fact]
+        public void AnUpdateNeededStillLoadsTheMainMenuAndMarksIt()
+        {
+            Server.SetServerVersion(ServerSetting.Instance.serverVersion + 1);
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("SplashScreen");
+            Assert.True(Engine.RunUntil(MainMenuLoaded));
+            Assert.Equal(1, PlayerPrefs.GetInt("UpdateRequired"));
+        }
+
+        [Fact]
+        public void TheLoadingScreenStaysForItsMinimumDuration()
+        {
+            Scenes.RegisterAll();
+            float start = Time.time;
+            UIGeneral.Instance.Loading.LoadScene(Scenes.MainMenu);
+            Assert.True(Engine.RunUntil(MainMenuLoaded));
+            Assert.True(Time.time - start >= 3f, "loaded after " + (Time.time - start) + " s");
+        }
+    }
+}
