@@ -8,7 +8,7 @@ namespace GARRETRA.Start
 {
     /// <summary>
     /// Starts the game headless: the game server stand-in on this machine (unless --no-server, or
-    /// GARRETRA_SERVER_URL names a running one), the splash scene, then frames until the main menu has loaded
+    /// GARRETRA_SERVER_URL names a running one), the splash scene, then frames until the main menu shows
     /// or the connection popup shows. With --retry, Retry is pressed once on the connection popup.
     /// </summary>
     public static class Program
@@ -53,7 +53,7 @@ namespace GARRETRA.Start
             }
             if (!mainMenu()) return false;
             Console.WriteLine("[start] scene " + Scenes.MainMenu + " loaded");
-            return true;
+            return MainMenuScene.RunUntilShown();
         }
     }
 }

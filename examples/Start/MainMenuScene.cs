@@ -1,0 +1,221 @@
+using System.Collections.Generic;
+using System.Linq;
+using GARRETRA.Data;
+using GARRETRA.Experimental;
+using GARRETRA.MarketingTool;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using static GARRETRA.Start.Scenes;
+
+namespace GARRETRA.Start
+{
+    /// <summary>
+    /// The main menu scene (MainMenuARStandalone) and what it needs from Resources: the content
+    /// catalogue asset that ships in the app and the parental gate. The catalogue asset is built from
+    /// the game server's catalogue file, so its ids are the server's.
+    /// </summary>
+    public static class MainMenuScene
+    {
+        public static void Register()
+        {
+            Resources.Register(ResourcePaths.AssetMarketingContentPath, BuildContent(DataFile("catalogue.json")));
+            Engine.RegisterPrefab("UI/UI Parental Gate", BuildParentalGate());
+            UnityEngine.SceneManagement.SceneManager.RegisterScene(MainMenu, Build);
+        }
+
+        /// <summary>The scene: event system, and the main menu with its panel, play button, popup holder and prefabs.</summary>
+        public static void Build()
+        {
+            Node("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule)).SetActive(true);
+
+            GameObject menu = Node("Main Menu", null, typeof(Canvas));
+            GameObject panel = Node("Main Menu Panel", menu.transform);
+            Wire(menu.AddComponent<MainMenuManager>(),
+                "_mainMenuPanel", panel,
+                "_playBtn", Button("Play", panel.transform),
+                "_UIHolder", (RectTransform)Node("UI Holder", menu.transform).transform,
+                "_selectChildPrefab", Prefab("UI Select Child", BuildSelectChild()).GetComponent<UISelectChild>(),
+                "_selectSeasonPrefab", Prefab("UI Select Season", BuildSelectSeason()).GetComponent<UISelectSeason>(),
+                "_seasonItemPrefab", Prefab("UI Season Item", BuildSeasonItem()).GetComponent<UISeasonItem>(),
+                "_episodeWorldPrefab", Prefab("UI Episode World", BuildEpisodeWorld()).GetComponent<UIEpisodeWorld>(),
+                "_seasonTitleBackground", Sprite.Blank("season title"),
+                "_seasonNumberBackground", Sprite.Blank("season number"),
+                "_trophySprite", Sprite.Blank("trophy"));
+            menu.SetActive(true);
+        }
+
+        /// <summary>
+        /// The start's part after the scene has loaded: runs until the menu waits for the child or
+        /// shows; the child picker is answered with the first child. True when the menu shows.
+        /// </summary>
+        public static bool RunUntilShown()
+        {
+            System.Func<UISelectChild> picker = () => Object.FindObjectOfType<UISelectChild>();
+            if (!Engine.RunUntil(() => picker() != null || MainMenuManager.Instance.EnabledAction, 60f)) return false;
+            if (picker() != null)
+            {
+                System.Console.WriteLine("[start] child picker shown; choosing the first child");
+                EventSystem.Click(Engine.GetField<RectTransform>(picker(), "_content").GetChild(0).gameObject);
+                EventSystem.Click(Engine.GetField<Button>(picker(), "_confirmationBtn").gameObject);
+                if (!Engine.RunUntil(() => MainMenuManager.Instance.EnabledAction, 60f)) return false;
+            }
+            System.Console.WriteLine("[start] main menu shown: " + ContentDataManager.Instance.Seasons.Count + " seasons, child "
+                + PlayerDataManager.Instance.Parent.PlayingChild.Name);
+            return true;
+        }
+
+        private static GameObject Prefab(string name, GameObject root)
+        {
+            Engine.RegisterPrefab("Main Menu/" + name, root);
+            return root;
+        }
+
+        private static GameObject BuildSelectChild()
+        {
+            GameObject root = Popup("UI Select Child", null);
+            GameObject childBtn = Button("Child", null).gameObject;
+            Text("Name", childBtn.transform);
+            GameObject confirmation = Popup("Confirmation", root.transform);
+            Wire(root.AddComponent<UISelectChild>(),
+                "_content", (RectTransform)Node("Content", root.transform).transform,
+                "_childBtnPrefab", Prefab("Child Button", childBtn).GetComponent<Button>(),
+                "_selectChildConfirmation", confirmation.GetComponent<PopupAnimator>(),
+                "_selectedChildName", Text("Message", confirmation.transform),
+                "_confirmationBtn", Button("Yes", confirmation.transform),
+                "_cancelConfirmationBtn", Button("No", confirmation.transform));
+            return root;
+        }
+
+        private static GameObject BuildSelectSeason()
+        {
+            GameObject root = Popup("UI Select Season", null);
+            Wire(root.AddComponent<UISelectSeason>(),
+                "_backBtn", Button("Back", root.transform),
+                "_itemListScrollRect", List("Seasons", root.transform),
+                "_specialItemListScrollRect", List("Special Seasons", root.transform),
+                "_notAvailableText", Text("Not Available", root.transform).gameObject);
+            return root;
+        }
+
+        private static ScrollRect List(string name, Transform parent)
+        {
+            ScrollRect list = Node(name, parent, typeof(ScrollRect)).GetComponent<ScrollRect>();
+            list.content = (RectTransform)Node("Content", list.transform).transform;
+            return list;
+        }
+
+        private static GameObject BuildSeasonItem()
+        {
+            GameObject root = Node("UI Season Item", null);
+            Wire(root.AddComponent<UISeasonItem>(),
+                "_button", Button("Button", root.transform),
+                "_icon", Node("Icon", root.transform, typeof(Image)).GetComponent<Image>(),
+                "_lock", (RectTransform)Node("Lock", root.transform).transform,
+                "_titleHolder", Text("Title", root.transform),
+                "_numberHolder", Text("Number", root.transform),
+                "_numberBackground", Node("Number Background", root.transform, typeof(Image)).GetComponent<Image>(),
+                "_titleBackground", Node("Title Background", root.transform, typeof(Image)).GetComponent<Image>());
+            return root;
+        }
+
+        /// <summary>The episode map: eight episode nodes, the first one marked as the first episode.</summary>
+        private static GameObject BuildEpisodeWorld()
+        {
+            GameObject root = Node("UI Episode World", null);
+            RectTransform tiles = (RectTransform)Node("Tiles", root.transform).transform;
+            var items = new UIEpisodeItem[8];
+            for (int i = 0; i < items.Length; i++)
+            {
+                GameObject node = Node("Episode " + (i + 1), tiles);
+                Button open = Button("Open", node.transform);
+                Node("Image", open.transform, typeof(Image));
+                RectTransform trophy = (RectTransform)Node("Trophy", node.transform).transform;
+                Node("Trophy Image", trophy, typeof(Image)).SetActive(false);
+                Text("Count", trophy);
+                items[i] = Wire(node.AddComponent<UIEpisodeItem>(),
+                    "_numberText", Node("Number", node.transform, typeof(Text), typeof(Outline)).GetComponent<Text>(),
+                    "_trophy", trophy, "_openAchievementButton", open,
+                    "_malikPosition", (RectTransform)Node("Malik Position", node.transform).transform,
+                    "_buttonType", i == 0 ? UIEpisodeItem.ButtonType.FirstEpisode : UIEpisodeItem.ButtonType.OtherEpisode);
+            }
+            Wire(root.AddComponent<UIEpisodeWorld>(),
+                "_closeUIBtn", Button("Close", root.transform), "_nextSeasonBtn", Button("Next Season", root.transform),
+                "_UIEpisodeItems", items, "_linesHolder", (RectTransform)Node("Lines", root.transform).transform, "_tilesHolder", tiles);
+            return root;
+        }
+
+        /// <summary>The parental gate: question, answer, dial buttons 0 (undo) to 9, close.</summary>
+        private static GameObject BuildParentalGate()
+        {
+            GameObject root = Popup("UI Parental Gate", null);
+            var dial = new List<Button>();
+            for (int i = 0; i < 10; i++) dial.Add(Button("Dial " + i, root.transform));
+            Wire(root.AddComponent<UIParentalGate>(),
+                "_questionText", Text("Question", root.transform), "_answerText", Text("Answer", root.transform),
+                "_answerInputField", Node("Input", root.transform, typeof(InputField)).GetComponent<InputField>(),
+                "_closeButton", Button("Close", root.transform), "DialButtons", dial);
+            return root;
+        }
+
+        // ---- the content catalogue asset -------------------------------------------------------------
+
+        /// <summary>
+        /// The app's content catalogue from the server's catalogue file. Entries get the server ids
+        /// (_id); the file's references by client id are turned into server ids. Episodes keep their
+        /// client ids, as the server keys them. Texts and art are blank placeholders.
+        /// </summary>
+        public static MarketingContentData BuildContent(string catalogueJson)
+        {
+            JSONObject root = new JSONObject(catalogueJson);
+            var ids = new Dictionary<string, string>();
+            foreach (string list in new[] { "arcs", "mini_games", "comics", "trivia", "kartu_kebaikans", "characters", "islamic_encyclopedias" })
+                foreach (JSONObject entry in Entries(root, list)) ids[list + "/" + Str(entry, "client_id")] = Str(entry, "_id");
+            System.Func<string, string, string> id = (list, clientId) =>
+                string.IsNullOrEmpty(clientId) ? clientId : ids.TryGetValue(list + "/" + clientId, out string serverId) ? serverId : clientId;
+            System.Func<string, JSONObject, string, string[]> idList = (list, entry, field) => Strs(entry, field).Select(c => id(list, c)).ToArray();
+
+            var content = ScriptableObject.CreateInstance<MarketingContentData>();
+            Wire(content,
+                "_seasons", Entries(root, "seasons").Select(s => Wire(new MarketingSeasonData(),
+                    "_id", Str(s, "_id"), "_name", Str(s, "name"), "_arcs", idList("arcs", s, "arcs"))).ToArray(),
+                "_arcs", Entries(root, "arcs").Select(a => Wire(new MarketingArcData(),
+                    "_id", Str(a, "_id"), "_name", Str(a, "name"), "_kode", Str(a, "kode"),
+                    "_episodes", Entries(a, "episodes").Select(e => Wire(new MarketingEpisodeData(),
+                        "_id", Str(e, "client_id"), "_name", Str(e, "name"),
+                        "_additionalTrophyType", (TrophyType)Int(e, "additional_trophy_type"),
+                        "_scenes", Enumerable.Range(1, Int(e, "scene_count")).Select(n => FormatNaming.EpisodeSceneName(Str(a, "_id"), Str(e, "client_id"), n)).ToArray(),
+                        "_miniGameIds", idList("mini_games", e, "mini_games"),
+                        "_comicId", id("comics", Str(e, "comic")), "_triviumId", id("trivia", Str(e, "trivium")),
+                        "_islamicEncyclopediaIds", idList("islamic_encyclopedias", e, "islamic_encyclopedias"),
+                        "_kartuKebaikanId", id("kartu_kebaikans", Str(e, "kartu_kebaikan")),
+                        "_characterIds", idList("characters", e, "found_characters"))).ToArray(),
+                    "_evaluations", Entries(a, "evaluation_questions").Select(q => Wire(new MarketingEvaluationData(),
+                        "_id", Str(q, "client_id"), "_question", Str(q, "question"), "_answers", Strs(q, "answers"), "_answer", Int(q, "answer"))).ToArray())).ToArray(),
+                "_miniGames", Entries(root, "mini_games").Select(m => Wire(new MarketingMiniGameData(),
+                    "_id", Str(m, "_id"), "_name", Str(m, "name"), "_sceneName", Str(m, "scene_name"), "_categories", Strs(m, "categories"),
+                    "_icon", Sprite.Blank(Str(m, "_id")))).ToArray(),
+                "_comics", Entries(root, "comics").Select(c => Wire(new MarketingComicData(),
+                    "_id", Str(c, "_id"), "_name", Str(c, "name"), "_icon", Sprite.Blank(Str(c, "_id")),
+                    "_quizQuestions", Entries(c, "quiz_questions").Select(q => Wire(new MarketingQuizData(),
+                        "_id", Str(q, "client_id"), "_question", Str(q, "question"), "_answers", Strs(q, "answers"), "_answer", Int(q, "answer"),
+                        "_icon", Sprite.Blank(Str(q, "client_id")))).ToArray())).ToArray(),
+                "_kartuKebaikans", Entries(root, "kartu_kebaikans").Select(k => Wire(new MarketingKartuKebaikanData(),
+                    "_id", Str(k, "_id"), "_name", Str(k, "name"), "_explanation", Blank(), "_icon", Sprite.Blank(Str(k, "_id")))).ToArray(),
+                "_trivia", Entries(root, "trivia").Select(t => Wire(new MarketingTriviumData(),
+                    "_id", Str(t, "_id"), "_name", Str(t, "name"), "_explanation", Blank(), "_icon", Sprite.Blank(Str(t, "_id")))).ToArray(),
+                "_characters", Entries(root, "characters").Select(c => Wire(new MarketingCharacterData(),
+                    "_id", Str(c, "_id"), "_name", Str(c, "name"), "_explanation", Blank())).ToArray(),
+                "_islamicEncyclopedias", Entries(root, "islamic_encyclopedias").Select(i => Wire(new MarketingIslamicEncyclopediaData(),
+                    "_id", Str(i, "_id"), "_name", Str(i, "name"),
+                    "_type", (IslamicEncyclopediaData.ExplanationType)Int(i, "content_type"), "_explanation", Blank())).ToArray());
+            return content;
+        }
+
+        private static IEnumerable<JSONObject> Entries(JSONObject o, string name) { JSONObject l = o.GetField(name); return l == null ? new JSONObject[0] : l.list; }
+        private static string Str(JSONObject o, string name) { JSONObject v = o.GetField(name); return v == null ? string.Empty : v.str; }
+        private static int Int(JSONObject o, string name) { JSONObject v = o.GetField(name); return v == null ? 0 : v.iVal; }
+        private static string[] Strs(JSONObject o, string name) { return Entries(o, name).Select(v => v.str).ToArray(); }
+        private static TextAsset Blank() { return new TextAsset(string.Empty) { name = "EXPLANATION" }; }
+    }
+}
