@@ -4,15 +4,25 @@ using UnityEngine;
 namespace GARRETRA.PAC
 {
     /// <summary>
-    /// The area the camera of an episode scene may show: horizontal move bound and height bound.
+    /// The part of a scene the camera may show: CameraMoveBound is the left and right edge,
+    /// CameraHeightBound the bottom and top.
     /// </summary>
     [System.Serializable]
     public class CameraSetting
     {
-        [SerializeField] private RangeValueFloat _cameraMoveBound = new RangeValueFloat(0f, 0f);
-        [SerializeField] private RangeValueFloat _cameraHeightBound = new RangeValueFloat(0f, 0f);
+        [SerializeField]
+        private RangeValueFloat _cameraMoveBound = new RangeValueFloat(0, 0);
+        [SerializeField]
+        private RangeValueFloat _cameraHeightBound = new RangeValueFloat(0, 0);
 
-        public RangeValueFloat CameraMoveBound { get { return _cameraMoveBound; } }
-        public RangeValueFloat CameraHeightBound { get { return _cameraHeightBound; } }
+        public RangeValueFloat CameraMoveBound
+        {
+            get { return _cameraMoveBound; }
+        }
+
+        public RangeValueFloat CameraHeightBound
+        {
+            get { return _cameraHeightBound; }
+        }
     }
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
+using Spine.Unity;
 using UnityEngine.SceneManagement;
 using com.kleberswf.lib.core;
 
