@@ -1,7 +1,7 @@
 namespace GARRETRA
 {
     /// <summary>
-    /// The mission state GameData keeps between scenes; nothing reads a member of it yet.
+    /// The mission state GameData keeps between scenes (no member of it is read).
     /// </summary>
     [System.Serializable]
     public class PlayerMissionInfo
