@@ -56,7 +56,7 @@ namespace GARRETRA.Start
             RegisterPopups();
             Engine.RegisterPrefab("UI General", BuildUIGeneral());
             UnityEngine.SceneManagement.SceneManager.RegisterScene("SplashScreen", BuildSplash);
-            UnityEngine.SceneManagement.SceneManager.RegisterScene(MainMenu, () => { });
+            MainMenuScene.Register();
         }
 
         /// <summary>The general popups under Resources/UI.</summary>
