@@ -4,36 +4,13 @@ using UnityEngine;
 
 namespace GARRETRA.AR
 {
-    public class MinigameCardDatabase : MonoBehaviour
+    public partial class MinigameCardDatabase : MonoBehaviour
     {
         /// <summary>
         /// Each entry's MetaData becomes its key in CardDictionary, so it must be unique across the
         /// list.
         /// </summary>
         public List<CardData> ARCardData;
-        public Dictionary<string, CardData> CardDictionary;
-
-        /// <summary>
-        /// Also runnable from the component's context menu in the editor.
-        /// </summary>
-        [ContextMenu("GenerateDictionary")]
-        public void GenerateDictionary()
-        {
-            // Rebuilt from scratch on every call; Add throws if two cards share the same MetaData,
-            // leaving the dictionary partly filled.
-            CardDictionary = new Dictionary<string, CardData>();
-            for (int i = 0; i < ARCardData.Count; i++)
-            {
-                CardDictionary.Add(ARCardData[i].MetaData, ARCardData[i]);
-            }
-
-            Debug.Log("Created dictionary with " + CardDictionary.Count + " entries.");
-        }
-
-        public void InitializeAudioClips()
-        {
-            StartCoroutine(AudioLoadCoroutine());
-        }
 
         public void UnloadAudioClips()
         {
@@ -91,36 +68,6 @@ namespace GARRETRA.AR
 
             yield return null;
             Debug.Log("[Audio] Audio processing has been completed in " + elapsedTime + " seconds.");
-        }
-
-        public void ResetObjectVisibility()
-        {
-            for (int i = 0; i < ARCardData.Count; i++)
-            {
-                if (ARCardData[i].RelatedObject != null)
-                {
-                    ARCardData[i].RelatedObject.SetActive(false);
-                }
-
-                for (int j = 0; j < ARCardData[i].PropObjects.Count; j++)
-                {
-                    if (ARCardData[i].PropObjects[j] != null)
-                    {
-                        ARCardData[i].PropObjects[j].SetActive(false);
-                    }
-                }
-            }
-        }
-
-        /// <summary>
-        /// Returns null when the key is absent; GenerateDictionary must have run first, or
-        /// CardDictionary is null.
-        /// </summary>
-        public CardData GetCard(string key)
-        {
-            CardData data;
-            CardDictionary.TryGetValue(key, out data);
-            return data;
         }
     }
 }

@@ -32,12 +32,10 @@ namespace GARRETRA.AR
         /// </summary>
         public float AnswerDuration = 10;
     }
-}
 
-public class MinigameCardDatabase : MonoBehaviour
+public partial class MinigameCardDatabase : MonoBehaviour
 {
     public CardDataDictionary CardDictionary;
-    public List<CardData> ARCardData;
 
 
     private void Awake()
@@ -167,4 +165,5 @@ public class MinigameCardDatabase : MonoBehaviour
             }
         }
     }
+}
 }

@@ -12,7 +12,7 @@ namespace GARRETRA.AR
     /// Bridges target detection to the UI. In a round, a detected target is checked as an answer.
     /// Outside a round, the card's object and info popup are shown.
     /// </summary>
-    public class ObjectAppearanceHandler : MonoBehaviour
+    public partial class ObjectAppearanceHandler : MonoBehaviour
     {
         public GameObject AppearanceObject;
         public GameObject InfoPanelObject;
@@ -92,13 +92,6 @@ namespace GARRETRA.AR
             }
 
 
-        }
-
-        public void SetNormalExitButton()
-        {
-            PopupModalObject.SetActive(false);
-            InfoPanelObject.SetActive(true);
-            ExitButtonObject.SetActive(false);
         }
     }
 }

@@ -8,7 +8,7 @@ namespace GARRETRA.AR
 	/// <summary>
 	/// The script to handle objects appearance on scan
 	/// </summary>
-	public class ObjectAppearanceHandler : MonoBehaviour
+	public partial class ObjectAppearanceHandler : MonoBehaviour
 	{
 		/// <summary>
 		/// ObjectsToHandle, ObjectMetadata and AudioClips are parallel arrays. The metadata tag at
@@ -17,7 +17,6 @@ namespace GARRETRA.AR
 		/// </summary>
 		public GameObject[] ObjectsToHandle;
 		public string[] ObjectMetadata;
-		public Text NameTextObject;
 		public AudioDetail[] AudioClips;
 		public Button BackButton;
 		public Button FlashButton;
@@ -228,22 +227,6 @@ namespace GARRETRA.AR
 			else
 			{
 				Debug.Log("Tag " + tag + " is unregistered.");
-			}
-		}
-
-		public void HideObjects()
-		{
-			if (this.NameTextObject != null)
-			{
-				this.NameTextObject.text = string.Empty;
-			}
-
-			if (this.ObjectsToHandle != null)
-			{
-				foreach (GameObject obj in this.ObjectsToHandle)
-				{
-					obj.SetActive(false);
-				}
 			}
 		}
 

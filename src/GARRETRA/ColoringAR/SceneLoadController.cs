@@ -3,9 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using GARRETRA.AssetBundleSystem;
-using GARRETRA.MainMenu;
 using GARRETRA.Utility;
-using GARRETRA.ObjectCapture;
 
 namespace GARRETRA.ColoringAR
 {

@@ -1,5 +1,4 @@
 using com.kleberswf.lib.core;
-using GARRETRA.ObjectCapture;
 using UnityEngine;
 using UnityEngine.UI;
 using Vuforia;
