@@ -43,7 +43,7 @@ namespace GARRETRA.AR
             }
 
             NameTextObject.text = prefab.name;
-            InfoPanelObject.GetComponentInChildren<Text>().text = contentText;
+            InfoPanelObject.GetComponentInChildren<Text>(true).text = contentText;
 
             if (gameController.IsMinigameStarted)
             {
