@@ -111,9 +111,8 @@ namespace GARRETRA.Tests
             Assert.True(Engine.RunUntil(() => voice.Clip != null, 5f));
             Assert.Equal("(1/5)", game.QuestionNumberIndicator.text);
 
-            // First question: a wrong card is marked wrong and scores nothing; the question is skipped.
-            string wrong = Cards.First(id => id != game.QuestionSets[0].AnswerIds[0]);
-            Target(wrong).ReportFound();
+            // First question: a card of no question is marked wrong and scores nothing; the question is skipped.
+            Target("salam").ReportFound();
             Assert.True(game.WrongIndicator.gameObject.activeSelf);
             Engine.RunFor(2.1f);
             game.SkipQuestion();
