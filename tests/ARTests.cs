@@ -20,6 +20,8 @@ namespace GARRETRA.Tests
         public ARTests()
         {
             Scenes.RegisterPopups();
+            var info = Resources.Load<UIInfo>("UI/UI Info");
+            Scenes.Wire(info, "_anim", info.GetComponent<PopupAnimator>(), "_animationEvent", info.GetComponent<AnimationEventBroadcaster>());
             Engine.RegisterPrefab("UI General", Scenes.BuildUIGeneral());
         }
 
@@ -66,9 +68,9 @@ namespace GARRETRA.Tests
 
         private static ImageTargetBehaviour Target(string id) { return GameObject.Find(id).GetComponent<ImageTargetBehaviour>(); }
 
-        private static bool Playing(string clip)
+        private static bool Playing(AudioDetail voice)
         {
-            return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.clip.name == clip && s.isPlaying);
+            return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.clip == voice.Clip && s.isPlaying);
         }
 
         [Fact]
@@ -76,23 +78,24 @@ namespace GARRETRA.Tests
         {
             ARMinigameController game = BuildCardScene();
             var view = game.GetComponent<ObjectAppearanceHandler>();
-            GameObject model = GameObject.Find("wudhu model");
+            var db = game.GetComponent<MinigameCardDatabase>();
+            GameObject model = db.GetCard("wudhu").RelatedObject;
             Assert.False(model.activeSelf);
 
             Target("wudhu").ReportFound();
             Assert.True(model.activeSelf);
             Assert.Equal("WUDHU", view.NameTextObject.text);
             Assert.Equal("about wudhu", view.InfoPanelObject.GetComponentInChildren<Text>(true).text);
-            Assert.True(Playing("wudhu voice"));
+            Assert.True(Playing(db.GetCard("wudhu").VoiceAudio));
 
             Target("wudhu").ReportLost();
             Assert.False(model.activeSelf);
             Assert.Equal("", view.NameTextObject.text);
-            Assert.False(Playing("wudhu voice"));
+            Assert.False(Playing(db.GetCard("wudhu").VoiceAudio));
 
             // The info panel was hidden by the first scan; the next card still shows.
             Target("adzan").ReportFound();
-            Assert.True(GameObject.Find("adzan model").activeSelf);
+            Assert.True(db.GetCard("adzan").RelatedObject.activeSelf);
             Assert.Equal("about adzan", view.InfoPanelObject.GetComponentInChildren<Text>(true).text);
         }
 
@@ -129,7 +132,7 @@ namespace GARRETRA.Tests
             }
 
             Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<UISelamatMeriah>() != null, 1f));
-            string message = Engine.GetField<Text>(Object.FindObjectOfType<UISelamatMeriah>(), "_message").text;
+            string message = Engine.GetField<Text>(Object.FindObjectOfType<UISelamatMeriah>(), "_messageHolder").text;
             Assert.Contains("menjawab 4 soal", message);
             Assert.Contains("Bersuci", message);
         }
@@ -137,9 +140,9 @@ namespace GARRETRA.Tests
         [Fact]
         public void ColouringFlattensTheScannedPageOntoTheModelAndTheDecorationSceneAppliesIt()
         {
-            // The model that takes the page's colours.
+            // The model that shows the page's colours on its renderer (kept active while the model is hidden).
             GameObject model = Scenes.Node("Masjid model", null);
-            GameObject mesh = Scenes.Node("Mesh", model.transform, typeof(MeshRenderer));
+            GameObject mesh = Scenes.Node("Mesh", null, typeof(MeshRenderer));
             var trackable = Scenes.Wire(model.AddComponent<TrackableObject>(), "_renderer", mesh,
                 "_pivotX", Scenes.Node("X", model.transform).transform, "_pivotY", Scenes.Node("Y", model.transform).transform);
             var data = new TargetData();
@@ -161,7 +164,7 @@ namespace GARRETRA.Tests
             Engine.SetField(page.GetComponent<ImageTargetBehaviour>(), "size", new Vector2(20, 14));
             page.transform.localScale = Vector3.one * 5;
             page.transform.rotation = Quaternion.Euler(0, 0, 20) * Quaternion.Euler(-90, 0, 0);
-            foreach (GameObject go in new[] { model, manager, cameras, scan, page }) go.SetActive(true);
+            foreach (GameObject go in new[] { model, mesh, manager, cameras, scan, page }) go.SetActive(true);
             Engine.Frame();
 
             // The camera picture: the page's quarters in four colours (top left red, top right blue, bottom left green, bottom right yellow).

@@ -67,7 +67,7 @@ namespace GARRETRA.Start
             Engine.RegisterPrefab("UI/UI Info", info);
 
             GameObject meriah = Popup("UI Selamat Meriah", null);
-            Wire(meriah.AddComponent<UISelamatMeriah>(), "_message", Text("Message", meriah.transform), "_closeBtn", Button("Close", meriah.transform));
+            Wire(meriah.AddComponent<UISelamatMeriah>(), "_messageHolder", Text("Message", meriah.transform), "_closeBtn", Button("Close", meriah.transform));
             Engine.RegisterPrefab("UI/UI Selamat Meriah", meriah);
 
             GameObject confirm = Popup("UI Confirm", null);
