@@ -8,7 +8,7 @@ namespace GARRETRA.Start
 {
     /// <summary>
     /// Starts the game headless: the game server stand-in on this machine (unless --no-server, or
-    /// GARRETRA_SERVER_URL names a running one), the splash scene, then frames until the main menu has loaded
+    /// GARRETRA_SERVER_URL names a running one), the splash scene, then frames until the main menu shows
     /// or the connection popup shows. With --retry, Retry is pressed once on the connection popup.
     /// </summary>
     public static class Program
@@ -41,6 +41,9 @@ namespace GARRETRA.Start
         {
             Func<bool> mainMenu = () => SceneManager.GetActiveScene().name == Scenes.MainMenu;
             Func<bool> offline = () => UIGeneral.Instance.Connection.IsOpen;
+            Engine.RunUntil(() => mainMenu() || offline() || UIGeneral.Instance.Loading.IsLoading, 60f);
+            if (UIGeneral.Instance.Loading.IsLoading)
+                Console.WriteLine("[start] loading screen: " + Engine.GetField<UnityEngine.UI.Text>(UIGeneral.Instance.Loading, "_quoteHolder").text);
             Engine.RunUntil(() => mainMenu() || offline(), 60f);
             if (offline())
             {
@@ -53,7 +56,7 @@ namespace GARRETRA.Start
             }
             if (!mainMenu()) return false;
             Console.WriteLine("[start] scene " + Scenes.MainMenu + " loaded");
-            return true;
+            return MainMenuScene.RunUntilShown();
         }
     }
 }
