@@ -57,9 +57,16 @@ namespace GARRETRA.Tests
             return camera;
         }
 
-        /// <summary>The frame: count-down and result prefabs, the how-to-play panel (open or closed), stars at 30/60/90 %.</summary>
+        /// <summary>
+        /// The frame: count-down and result prefabs, the how-to-play panel (open or closed), stars at 30/60/90 %;
+        /// and GameData as the mini-game menu leaves it (the game, its grinding progress, the menu to go back to).
+        /// </summary>
         private static T Frame<T>(GameObject go, bool tutorialOpen = false) where T : BaseGameManager
         {
+            GameData.Instance.TempProgress = new GameData.TemporaryProgress();
+            GameData.Instance.CurrentMiniGame = new MiniGameData { MongoId = "mg1" };
+            GameData.Instance.CurrentMiniGameGrindingProgress = new Data.PlayerProgress.MiniGameGrindingProgress("mg1", 10, 2, DateTime.Now);
+            GameData.Instance.NextSceneLoaded = Start.Scenes.MainMenu;
             GameObject countDown = Root("Count Down");
             Add<UICountDown>(countDown, "_countText", Txt(countDown.transform));
             Engine.RegisterPrefab(ResourcePaths.UICountDownPath, countDown);
@@ -88,6 +95,12 @@ namespace GARRETRA.Tests
         }
 
         private static UIStarScoreResult Result() { return Object.FindObjectOfType<UIStarScoreResult>(); }
+
+        /// <summary>What the result panel shows: the score and the lit stars.</summary>
+        private static string Shown()
+        {
+            return Engine.GetField<Text>(Result(), "_scoreText").text + ", " + Engine.GetField<GameObject[]>(Result(), "_stars").Count(s => s.activeSelf) + " stars";
+        }
 
         /// <summary>A tap on the screen where the camera sees the world point.</summary>
         private static void Tap(Camera camera, Vector3 world)
@@ -149,8 +162,7 @@ namespace GARRETRA.Tests
 
             // 21 units of 476: 5 a pair, 1 for the second match in a row, 10 for the stage.
             Assert.True(Engine.RunUntil(() => Result() != null));
-            Assert.Equal(9996, Result().Score);
-            Assert.Equal(3, Result().Star);
+            Assert.Equal("9996, 3 stars", Shown());
         }
 
         // ---- CariBeda ----------------------------------------------------------------------------------------
@@ -209,8 +221,7 @@ namespace GARRETRA.Tests
 
             Tap(camera, pairs.LeftObject.First(o => o.Id == pairs.RightObject[1].Id).transform.position);
             Assert.True(Engine.RunUntil(() => Result() != null));
-            Assert.Equal(10000, Result().Score);
-            Assert.Equal(3, Result().Star);
+            Assert.Equal("10000, 3 stars", Shown());
         }
 
         // ---- TebakHuruf ---------------------------------------------------------------------------------------
@@ -243,6 +254,15 @@ namespace GARRETRA.Tests
             return Frame<MiniGame.TebakHuruf.GameManager>(go, tutorialOpen);
         }
 
+        /// <summary>The option button of the right answer, once the options take taps again.</summary>
+        private static Button RightAnswer(MiniGame.TebakHuruf.GameManager manager)
+        {
+            var options = (Array)Engine.GetField<object>(manager, "_answerButtonList");
+            Func<Button> right = () => Engine.GetField<Button>(options.GetValue(Engine.GetField<int>(manager, "_currentAnswerIndex")), "Button");
+            Assert.True(Engine.RunUntil(() => right().enabled && right().interactable && manager.GetComponent<Timer>().IsActive));
+            return right();
+        }
+
         [Fact]
         public void TebakHurufAsksScoresARightAndAWrongAnswerAndEndsTheRound()
         {
@@ -250,29 +270,54 @@ namespace GARRETRA.Tests
             manager.gameObject.SetActive(true);
             Text question = Engine.GetField<Text>(manager, "_questionText");
             var scoring = manager.GetComponent<TebakGambarScoringSystem>();
-            var options = (Array)Engine.GetField<object>(manager, "_answerButtonList");
-            Button[] buttons = Enumerable.Range(0, 3).Select(i => Engine.GetField<Button>(options.GetValue(i), "Button")).ToArray();
-            Func<Button> right = () => buttons[Engine.GetField<int>(manager, "_currentAnswerIndex")];
-            Assert.True(Engine.RunUntil(() => manager.GetComponent<Timer>().IsActive));
-            Button wrong = buttons.First(b => b != right());
+            Button right = RightAnswer(manager);
             Assert.StartsWith("Coba cari huruf \"", question.text);
 
-            EventSystem.Click(wrong.gameObject);
+            EventSystem.Click(manager.GetComponentsInChildren<Button>().First(b => b != right && b.name.StartsWith("Option")).gameObject);
             Assert.StartsWith("Bukan itu", question.text);
-            Assert.True(Engine.RunUntil(() => right().enabled));
-            EventSystem.Click(right().gameObject);                     // after one miss: 2 - 1 points
+            EventSystem.Click(RightAnswer(manager).gameObject);        // after one miss: 2 - 1 points
             Assert.Equal(1, scoring.Score);
             Assert.Equal("Betul! Pintar sekali!", question.text);
             for (int i = 0; i < 2; i++)
-            {
-                Assert.True(Engine.RunUntil(() => right().enabled && right().interactable));
-                EventSystem.Click(right().gameObject);                 // at the first try: 2 points
-            }
+                EventSystem.Click(RightAnswer(manager).gameObject);    // at the first try: 2 points
 
             Assert.True(Engine.RunUntil(() => Result() != null));
             Assert.Equal("Kuis selesai!", question.text);
-            Assert.Equal(5, Result().Score);                           // of 6
-            Assert.Equal(2, Result().Star);
+            Assert.Equal("5, 2 stars", Shown());                      // of 6
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ResultSavesTheStarsToGrindingOrToTheEpisodeTrophyAndContinueGoesBack(bool inEpisode)
+        {
+            Engine.RegisterPrefab("UI General", Start.Scenes.BuildUIGeneral());
+            var manager = TebakHuruf();
+            if (inEpisode)                                                // as an episode opens its second mini-game
+            {
+                GameData.Instance.TempProgress.EpisodeData = new Data.EpisodeData { Title = "Hari Pertama", MiniGames = new[] { "mg0", "mg1" } };
+                GameData.Instance.CurrentMiniGame.ArcId = "arc1";
+                GameData.Instance.CurrentMiniGame.EpisodeId = "ep1";
+                GameData.Instance.NextSceneLoaded = "Episode Room";
+            }
+            string back = GameData.Instance.NextSceneLoaded;
+            UnityEngine.SceneManagement.SceneManager.RegisterScene(back, () => { });
+            manager.gameObject.SetActive(true);
+            for (int i = 0; i < 3; i++)
+                EventSystem.Click(RightAnswer(manager).gameObject);
+
+            Assert.True(Engine.RunUntil(() => Result() != null));
+            Assert.Equal("6, 3 stars", Shown());
+            Assert.Equal(3, GameData.Instance.LastMiniGameStar);
+            var saved = Engine.GetField<JSONObject>(PlayerDataManager.Instance, "_cache");
+            Assert.Equal(1, saved.Count);
+            if (inEpisode)
+                Assert.Equal("{\"type\":1,\"arc_id\":\"arc1\",\"episode_id\":\"ep1\",\"mini_game_index\":1,\"star\":3}", saved[0].ToString());
+            else                                                          // 10 stars before, 3 more
+                Assert.Equal("{\"type\":9,\"mini_game_id\":\"mg1\",\"star\":13}", saved[0].ToString());
+
+            EventSystem.Click(Engine.GetField<Button>(Result(), "_continueBtn").gameObject);
+            Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == back));
         }
 
         [Fact]
@@ -346,8 +391,7 @@ namespace GARRETRA.Tests
             }
 
             Assert.True(Engine.RunUntil(() => Result() != null));
-            Assert.Equal((int)(8000 + timer.GetCurrentTimer() * 50f), Result().Score);   // the seconds left count 50 each
-            Assert.Equal(3, Result().Star);
+            Assert.Equal((int)(8000 + timer.GetCurrentTimer() * 50f) + ", 3 stars", Shown());   // the seconds left count 50 each
         }
 
         // ---- AntarBarang --------------------------------------------------------------------------------------
@@ -414,8 +458,7 @@ namespace GARRETRA.Tests
             Assert.Equal("Untagged", parcel.tag);                          // delivered once
 
             Assert.True(Engine.RunUntil(() => Result() != null));
-            Assert.Equal(8000 + 50 * (int)go.GetComponent<Timer>().GetCurrentTimer(), Result().Score);
-            Assert.Equal(3, Result().Star);
+            Assert.Equal(8000 + 50 * (int)go.GetComponent<Timer>().GetCurrentTimer() + ", 3 stars", Shown());
         }
     }
 }
