@@ -92,6 +92,18 @@ namespace UnityEngine
         public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public static void ForceUpdateCanvases() { }
+
+        /// <summary>The topmost canvas above this one (itself when it is not nested).</summary>
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (Transform t = transform.parent; t != null; t = t.parent)
+                    if (t.GetComponent<Canvas>() != null) root = t.GetComponent<Canvas>();
+                return root;
+            }
+        }
     }
 
     public class CanvasGroup : Component
