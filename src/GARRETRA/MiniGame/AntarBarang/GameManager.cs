@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
 using com.kleberswf.lib.core;
+using GARRETRA.MiniGame.Maze;
 
 namespace GARRETRA.MiniGame.AntarBarang
 {

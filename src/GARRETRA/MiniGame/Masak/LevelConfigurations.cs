@@ -31,6 +31,29 @@ namespace GARRETRA.MiniGame.Masak
         [SerializeField]
         private int _maximumGoalQuantity;
 
+        [SerializeField]
+        private Sprite[] _characterImage;
+
+        /// <summary>
+        /// One line per character, "animal - food, food", naming the sprites without their
+        /// "Hewan_" and "Obj_" prefixes.
+        /// </summary>
+        [SerializeField]
+        [TextArea]
+        private string _foodConfigText;
+
+        [SerializeField]
+        private Sprite _gambarPiring;
+
+        [SerializeField]
+        private bool _isDisplayMeja = true;
+
+        [SerializeField]
+        private bool _isDisplayBackgroundOptionPanel = true;
+
+        [SerializeField]
+        private bool _isAssociative;
+
         /// <summary>
         /// Throws when index is outside the array.
         /// </summary>
@@ -72,6 +95,36 @@ namespace GARRETRA.MiniGame.Masak
         public int MaxGoalQuantity
         {
             get { return _maximumGoalQuantity; }
+        }
+
+        public string GetFoodConfigText()
+        {
+            return _foodConfigText;
+        }
+
+        public Sprite[] CharacterImage
+        {
+            get { return _characterImage; }
+        }
+
+        public Sprite GambarPiring
+        {
+            get { return _gambarPiring; }
+        }
+
+        public bool IsDisplayMeja
+        {
+            get { return _isDisplayMeja; }
+        }
+
+        public bool IsDisplayBackgroundOptionPanel
+        {
+            get { return _isDisplayBackgroundOptionPanel; }
+        }
+
+        public bool IsAssociative
+        {
+            get { return _isAssociative; }
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using GARRETRA.Utility;
 using UnityEngine.UI;
 using GARRETRA.MiniGame.PilihMakan;
+using GARRETRA.MiniGame.Masak;
 using GARRETRA.MiniGame;
 
 

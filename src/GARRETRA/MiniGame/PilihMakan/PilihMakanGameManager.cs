@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using com.kleberswf.lib.core;
 using GARRETRA.MiniGame.PilihMakan;
+using GARRETRA.MiniGame.Masak;
 using GARRETRA.Utility;
 using System;
 using System.Text.RegularExpressions;
