@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using GARRETRA.MiniGame;
 using GARRETRA.MiniGame.DoaHarian;
+using GARRETRA.MiniGame.Masak;
+using GARRETRA.MiniGame.Maze;
 using GARRETRA.MiniGame.PilihMakan2;
 using GARRETRA.MiniGame.Snake;
 using GARRETRA.MiniGame.TulisHuruf;
+using GARRETRA.Timeline;
 using MatchThree.Hijaiyah1;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -30,6 +34,141 @@ namespace GARRETRA.Tests
         }
 
         private static Button Button(string name, Transform parent) { return Node(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>(); }
+
+        private static Text Label(string name, Transform parent) { return Node(name, parent, typeof(Text)).GetComponent<Text>(); }
+
+        /// <summary>
+        /// The frame every mini-game scene holds, wired to its manager: how-to-play panel (closed),
+        /// a one-second count-down and the result panel; the manager's object is made under the canvas.
+        /// </summary>
+        private static GameObject Frame(out GameObject canvas, params Type[] components)
+        {
+            GameObject countDown = Make("Count Down");
+            Wire(countDown.AddComponent<UICountDown>(), "_countText", Label("Number", countDown.transform), "_count", 1);
+            Engine.RegisterPrefab(ResourcePaths.UICountDownPath, countDown);
+            GameObject result = Make("Result");
+            Wire(result.AddComponent<UIStarScoreResult>(), "_scoreText", Label("Score", result.transform), "_stars", new GameObject[0]);
+            Engine.RegisterPrefab(ResourcePaths.UIResultPath, result);
+
+            canvas = Canvas();
+            GameObject panel = Node("Panel", canvas.transform);
+            panel.SetActive(false);
+            var tutorial = Wire(Node("Tutorial", canvas.transform).AddComponent<UITutorial>(), "_panel", panel, "_playBtn", Button("Play", canvas.transform));
+            GameObject manager = Node("GameManager", canvas.transform, components);
+            Wire(manager.GetComponent(components[0]), "_tutorial", tutorial, "_UIHolder", canvas.transform);
+            return manager;
+        }
+
+        private static UIStarScoreResult Result()
+        {
+            Engine.RunUntil(() => UnityEngine.Object.FindObjectOfType<UIStarScoreResult>() != null, 120f);
+            return UnityEngine.Object.FindObjectOfType<UIStarScoreResult>();
+        }
+
+        [Fact]
+        public void MazeIsBuiltFromItsLevelAndTheShipCollectsTheGoalsForTheResult()
+        {
+            Make("Camera", null, false).AddComponent<Camera>().transform.position = new Vector3(0, 0, -10);
+            GameObject wall = Make("Wall", null, false);
+            wall.AddComponent<BoxCollider2D>().size = new Vector2(4, 4);
+            wall.AddComponent<StageWall>();
+            wall.tag = "Wall";
+            GameObject goal = Make("Star", null, false);
+            goal.AddComponent<CircleCollider2D>().isTrigger = true;
+            goal.tag = "Goal";
+            var level = Asset<GARRETRA.MiniGame.Maze.LevelConfiguration>("_size", new GARRETRA.MiniGame.Maze.Class.IntVector2(1, 1),
+                "_wall", Engine.RegisterPrefab("Maze/Wall", wall), "_goal", Engine.RegisterPrefab("Maze/Star", goal), "_goalCount", 1, "_duration", 60f);
+
+            GameObject manager = Frame(out GameObject canvas, typeof(MazeGameManager));
+            manager.GetComponent<MazeScoringSystem>().StarConverter.ThreeStarThresholder = 1f;
+            GameObject stage = Make("Stage", canvas.transform, false);
+            GameObject ship = Make("Ship", stage.transform, false);
+            ship.tag = "Player";
+            ship.AddComponent<CircleCollider2D>().isTrigger = true;
+            ship.AddComponent<Animator>();
+            GameObject jet = Make("Jet", ship.transform, false), death = Make("Death", ship.transform, false);
+            jet.AddComponent<Animator>();
+            death.AddComponent<Animator>();
+            Wire(ship.AddComponent<Spaceship>(), "_jetAnimationController", jet, "_deathAnimationController", death,
+                "_onDeathParticle", Engine.RegisterPrefab("Maze/Boom", Make("Boom", null, false)),
+                "_hasteParticle", Make("Haste", ship.transform, false).AddComponent<ParticleSystem>(),
+                "_slowParticle", Make("Slow", ship.transform, false).AddComponent<ParticleSystem>());
+            Wire(manager.GetComponent<MazeGameManager>(), "_defaultConfiguration", level, "_stage", stage.transform,
+                "_spawnManager", Make("Spawner", stage.transform, false).AddComponent<SpawnManager>(),
+                "_UITimer", Label("Timer", canvas.transform), "_UIProgress", Label("Progress", canvas.transform));
+            canvas.SetActive(true);
+            Engine.Frame();
+
+            Assert.Equal(8, UnityEngine.Object.FindObjectsOfType<StageWall>().Length);   // one cell walled all round
+            GameObject star = GameObject.FindGameObjectWithTag("Goal");
+            star.transform.position = new Vector3(1.5f, 0, 0);  // the spawned goal, put in the ship's cell
+            Engine.RunUntil(() => MazeGameManager.Instance.GetTimerStatus());
+            Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(5, 0, 0)), true);   // tap to the right
+            Engine.Frame();
+            Input.SetMouse(Vector3.zero, false);
+            Engine.RunUntil(() => star == null);
+            Assert.Equal("1 dari 1", GameObject.Find("Progress").GetComponent<Text>().text);
+            Assert.True(ship.transform.position.x > 0.5f && ship.transform.position.x < 2f);   // stopped by the wall
+
+            UIStarScoreResult result = Result();
+            Assert.InRange(result.Score, 8000 + 55 * 50, 8000 + 60 * 50);   // all goals and the seconds left
+            Assert.Equal(3, result.Star);
+        }
+
+        /// <summary>A prefab holding an ingredient (image, tick, amount text), as the option and goal prefabs do.</summary>
+        private static GameObject Holder<T>(string name, string foodField, params object[] fields) where T : Component
+        {
+            GameObject holder = Node(name, null, typeof(Image));
+            GameObject food = Node("Food", holder.transform, typeof(Image), typeof(Animator));
+            Label("Name", food.transform);
+            Wire(food.AddComponent<FoodIngredient>(), "TickImage", Node("Tick", food.transform, typeof(Image)).GetComponent<Image>());
+            var fieldList = new List<object>(fields) { foodField, food.GetComponent<FoodIngredient>() };
+            Wire(holder.AddComponent<T>(), fieldList.ToArray());
+            return Engine.RegisterPrefab("Masak/" + name, holder);
+        }
+
+        [Fact]
+        public void MasakCountsTheIngredientsPutInThePotAndScoresTheFinishedDish()
+        {
+            var level = Asset<LevelConfigurations>("_foodItemImage", Sprites("Obj_Bawang", "Obj_Tomat", "Obj_Cabai"), "_countSet", 1,
+                "_maximumCompletionTime", 60f, "_countFoodGoal", 2, "_countFoodOption", 3, "_maximumGoalQuantity", 1);
+            GameObject manager = Frame(out GameObject canvas, typeof(MasakGameManager));
+            GameObject pot = Node("Panci", canvas.transform, typeof(Image));
+            var tracker = Wire(Node("Stars", canvas.transform).AddComponent<UIStarTracker>(), "_slider", Node("Slider", canvas.transform, typeof(Slider)).GetComponent<Slider>(),
+                "_stars", new[] { Make("1", canvas.transform), Make("2", canvas.transform), Make("3", canvas.transform) });
+            Wire(manager.GetComponent<MasakGameManager>(), "_defaultConfiguration", level, "_panci", pot,
+                "_backgroundImage", Node("Background", canvas.transform, typeof(Image)).GetComponent<Image>(),
+                "_goalPanel", Make("Goals", canvas.transform).transform, "_optionPanel", Make("Options", canvas.transform).transform,
+                "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", "_quantity", Label("Amount", null)).GetComponent<FoodIngredientGoal>(),
+                "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem").GetComponent<FoodIngredientOption>(),
+                "_timerText", Label("Timer", canvas.transform), "_starTracker", tracker);
+            canvas.SetActive(true);
+            Engine.RunFor(1.2f);                               // count-down, then the options and the goals
+
+            var goals = UnityEngine.Object.FindObjectsOfType<FoodIngredientGoal>();
+            var options = UnityEngine.Object.FindObjectsOfType<FoodIngredientOption>();
+            Assert.Equal(2, goals.Length);
+            Assert.Equal(3, options.Length);
+            FoodIngredient Option(Func<int, bool> wanted) { return Array.Find(options, o => wanted(o.FoodIngredientItem.Type)).FoodIngredientItem; }
+            bool Goal(int type) { return Array.Exists(goals, g => g.Food.Type == type); }
+
+            FoodIngredient other = Option(t => !Goal(t));
+            EventSystem.Drag(other.gameObject, Vector2.zero, Vector2.one, pot);
+            Assert.True(other.IsInteractable);                  // no goal wants it: not counted
+            Assert.Equal(0f, manager.GetComponent<MasakScoringSystem>().Score);
+
+            FoodIngredient first = Option(Goal);
+            Transform shelf = first.transform.parent;
+            EventSystem.Drag(first.gameObject, Vector2.zero, Vector2.one, pot);
+            Assert.Equal(shelf, first.transform.parent);        // back in its place, used up
+            Assert.False(first.IsInteractable);
+            Assert.Equal(3500f, manager.GetComponent<MasakScoringSystem>().Score);   // (10000 - 60 s x 50) / 2 goals
+            FoodIngredient second = Option(t => Goal(t) && t != first.Type);
+            EventSystem.Drag(second.gameObject, Vector2.zero, Vector2.one, pot);
+
+            UIStarScoreResult result = Result();               // the dish is done: each second left adds 50
+            Assert.InRange(result.Score, 7000 + 55 * 50, 7000 + 59 * 50);
+        }
 
         private static Sprite[] Sprites(params string[] names) { return Array.ConvertAll(names, Sprite.Blank); }
 
