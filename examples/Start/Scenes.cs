@@ -56,18 +56,19 @@ namespace GARRETRA.Start
             RegisterPopups();
             Engine.RegisterPrefab("UI General", BuildUIGeneral());
             UnityEngine.SceneManagement.SceneManager.RegisterScene("SplashScreen", BuildSplash);
-            UnityEngine.SceneManagement.SceneManager.RegisterScene(MainMenu, () => { });
+            MainMenuScene.Register();
         }
 
         /// <summary>The general popups under Resources/UI.</summary>
         public static void RegisterPopups()
         {
             GameObject info = Popup("UI Info", null);
-            Wire(info.AddComponent<UIInfo>(), "_message", Text("Message", info.transform), "_closeBtn", Button("Close", info.transform));
+            Wire(info.AddComponent<UIInfo>(), "_message", Text("Message", info.transform), "_closeBtn", Button("Close", info.transform),
+                "_anim", info.GetComponent<PopupAnimator>(), "_animationEvent", info.GetComponent<AnimationEventBroadcaster>());
             Engine.RegisterPrefab("UI/UI Info", info);
 
             GameObject meriah = Popup("UI Selamat Meriah", null);
-            Wire(meriah.AddComponent<UISelamatMeriah>(), "_message", Text("Message", meriah.transform), "_closeBtn", Button("Close", meriah.transform));
+            Wire(meriah.AddComponent<UISelamatMeriah>(), "_messageHolder", Text("Message", meriah.transform), "_closeBtn", Button("Close", meriah.transform));
             Engine.RegisterPrefab("UI/UI Selamat Meriah", meriah);
 
             GameObject confirm = Popup("UI Confirm", null);
