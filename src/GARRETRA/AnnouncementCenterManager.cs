@@ -1,9 +1,6 @@
 using System;
 using com.kleberswf.lib.core;
 using GARRETRA.Data;
-using GARRETRA.Payloads;
-using GARRETRA.Request;
-using GARRETRA.Response;
 using GARRETRA.StoryBook;
 using UnityEngine;
 using UnityEngine.UI;
