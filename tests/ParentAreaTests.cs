@@ -4,6 +4,9 @@ using System.Linq;
 using GARRETRA.Experimental;
 using GARRETRA.MiniGame;
 using GARRETRA.Utility;
+using LansaRen.Core.Util;
+using LansaRen.PHPServerConn.Base;
+using LansaRen.PHPServerConn.Manager;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -41,6 +44,83 @@ namespace GARRETRA.Tests
         private static void Back() { HardButtonManager.Instance.PeekLastAction()(); }
 
         #endregion
+
+        #region Server
+
+        private readonly GameServer.Server _server = new GameServer.Server();
+
+        public override void Dispose()
+        {
+            _server.Stop();
+            RegisterBaseRequest.RegCode = string.Empty;
+            AuthBaseRequest.ClearSession();
+            base.Dispose();
+        }
+
+        /// <summary>The start's part: the server stand-in on a free port and PHPServerManager initialized against it.</summary>
+        private void StartServer()
+        {
+            RegisterBaseRequest.RegCode = string.Empty;
+            AuthBaseRequest.ClearSession();
+            ServerSetting.Instance.serverUrl = ServerSetting.Instance.baseUrl = _server.Start();
+            bool done = false;
+            PHPServerManager.Instance.OnInitSuccess = () => done = true;
+            PHPServerManager.Instance.Init();
+            Assert.True(Engine.RunUntil(() => done));
+        }
+
+        #endregion
+
+        [Fact]
+        public void AccountForms_RefuseAnEmptyOrMalformedFieldAndSendAGoodOne()
+        {
+            StartServer();
+            GameObject register = Popup("UI Register");
+            InputField email = Node("Email", register.transform, typeof(InputField)).GetComponent<InputField>();
+            InputField password = Node("Password", register.transform, typeof(InputField)).GetComponent<InputField>();
+            Button send = Btn("Register", register.transform);
+            UIRegister uiRegister = Wire(register.AddComponent<UIRegister>(), "_registerBtn", send, "_closeBtn", Btn("Close", register.transform),
+                "_email", email, "_password", password, "_confirmPassword", Node("Confirm", register.transform, typeof(InputField)).GetComponent<InputField>());
+            register.SetActive(true);
+            uiRegister.Init();
+            uiRegister.Open();
+            // The login screen's part: the form's fields go to the account calls.
+            uiRegister.SetRegisterBtnAction(() => AuthManager.Instance.RegisterEmail(uiRegister.Email, uiRegister.Password));
+            var failures = new List<int>();
+            bool registered = false;
+            AuthManager.Instance.OnRegisterFailed = code => failures.Add(code);
+            AuthManager.Instance.OnRegisterSuccess = () => registered = true;
+
+            foreach (string[] entry in new[] { new[] { "", "rahasia1" }, new[] { "ibu@contoh", "rahasia1" }, new[] { "ibu@contoh.id", "" } })
+            {
+                int before = failures.Count;
+                email.text = entry[0];
+                password.text = entry[1];
+                Click(send);
+                Assert.True(Engine.RunUntil(() => failures.Count > before));
+            }
+            email.text = "ibu@contoh.id";
+            password.text = "rahasia1";
+            Click(send);
+            Assert.True(Engine.RunUntil(() => registered));
+            Assert.Equal(1, _server.Count("users"));
+
+            GameObject forgot = Popup("UI Forgot Password");
+            InputField forgotEmail = Node("Email", forgot.transform, typeof(InputField)).GetComponent<InputField>();
+            Button confirm = Btn("Confirm", forgot.transform);
+            UIForgotPassword uiForgot = Wire(forgot.AddComponent<UIForgotPassword>(), "_confirmButton", confirm, "_closeBtn", Btn("Close", forgot.transform), "_email", forgotEmail);
+            forgot.SetActive(true);
+            uiForgot.Init();
+            uiForgot.Open();
+            uiForgot.SetConfirmBtnAction(() => AuthManager.Instance.ResetPassword(uiForgot.Email));
+            foreach (string address in new[] { "", "bapak@contoh.id", "ibu@contoh.id" })
+            {
+                forgotEmail.text = address;
+                Click(confirm);
+                Assert.True(Engine.RunUntil(() => AuthManager.Instance.IsServiceAvailable()));
+            }
+            Assert.Equal(1, _server.Count("password_resets"));
+        }
 
         [Fact]
         public void ParentalGate_TakesTheFourDigitsReadOutInOrderAndAWrongOneFails()
