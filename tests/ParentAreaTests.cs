@@ -3,85 +3,316 @@ using System.Collections.Generic;
 using System.Linq;
 using GARRETRA.Experimental;
 using GARRETRA.MiniGame;
+using GARRETRA.Start;
+using GARRETRA.StoryBook;
 using GARRETRA.Utility;
-using LansaRen.Core.Util;
-using LansaRen.PHPServerConn.Base;
+using LansaRen.PHPServerConn.HttpRequest.User;
 using LansaRen.PHPServerConn.Manager;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static GARRETRA.Start.Scenes;
+using Object = UnityEngine.Object;
 
 namespace GARRETRA.Tests
 {
     /// <summary>Issue 5: the parent area, announcements, the play reminder, the account forms, the parental gate and the general popups.</summary>
-    public class ParentAreaTests : EngineTest
+    public class ParentAreaTests : ServerFixture
     {
         #region Scene objects
 
-        private static GameObject Node(string name, Transform parent, params Type[] components)
-        {
-            GameObject go = Make(name, parent);
-            if (parent == null) go.SetActive(false);
-            foreach (Type t in components) go.AddComponent(t);
-            return go;
-        }
-
-        private static T Wire<T>(T target, params object[] fields)
-        {
-            for (int i = 0; i < fields.Length; i += 2) Engine.SetField(target, (string)fields[i], fields[i + 1]);
-            return target;
-        }
-
-        private static Button Btn(string name, Transform parent) { return Node(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>(); }
-
-        private static Text Txt(string name, Transform parent) { return Node(name, parent, typeof(Text)).GetComponent<Text>(); }
-
-        private static GameObject Popup(string name) { return Node(name, null, typeof(Animator), typeof(PopupAnimator), typeof(AnimationEventBroadcaster)); }
+        private static T Field<T>(object target, string name) { return Engine.GetField<T>(target, name); }
 
         private static void Click(Component c) { EventSystem.Click(c.gameObject); }
 
         private static void Back() { HardButtonManager.Instance.PeekLastAction()(); }
 
-        #endregion
+        private static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-        #region Server
+        private static InputField Input(string name, Transform parent) { return Node(name, parent, typeof(InputField)).GetComponent<InputField>(); }
 
-        private readonly GameServer.Server _server = new GameServer.Server();
-
-        public override void Dispose()
+        /// <summary>Makes a built object a prefab asset (it leaves the scene).</summary>
+        private static T Prefab<T>(T component) where T : Component
         {
-            _server.Stop();
-            RegisterBaseRequest.RegCode = string.Empty;
-            AuthBaseRequest.ClearSession();
-            base.Dispose();
+            Engine.RegisterPrefab("Parent Area/" + component.name, component.gameObject);
+            return component;
         }
 
-        /// <summary>The start's part: the server stand-in on a free port and PHPServerManager initialized against it.</summary>
-        private void StartServer()
+        /// <summary>Puts a wired object into the scene under the parent and activates it.</summary>
+        private static T Place<T>(T component, Transform parent) where T : Component
         {
-            RegisterBaseRequest.RegCode = string.Empty;
-            AuthBaseRequest.ClearSession();
-            ServerSetting.Instance.serverUrl = ServerSetting.Instance.baseUrl = _server.Start();
-            bool done = false;
-            PHPServerManager.Instance.OnInitSuccess = () => done = true;
-            PHPServerManager.Instance.Init();
-            Assert.True(Engine.RunUntil(() => done));
+            component.transform.SetParent(parent, false);
+            component.gameObject.SetActive(true);
+            return component;
+        }
+
+        /// <summary>
+        /// What the main menu scene holds for the parent area: the parent app button and its popups, the
+        /// inbox, the announcement centre, the error popup and the download panel.
+        /// </summary>
+        private static void BuildParentArea()
+        {
+            MainMenuManager menu = Find<MainMenuManager>();
+            RectTransform holder = (RectTransform)Node("Parent Area", menu.transform).transform;
+
+            GameObject error = Popup("UI Error Message", null);
+            Place(Wire(error.AddComponent<UIErrorMessage>(), "_messageHolder", Text("Message", error.transform), "_closeBtn", Button("Close", error.transform)), holder);
+            GameObject download = Node("UI Download Content", null);
+            Place(Wire(download.AddComponent<UIDownloadContent>(), "_panel", Node("Panel", download.transform), "_message", Text("Message", download.transform),
+                "_progress", Text("Progress", download.transform), "_loadingIcon", Node("Icon", download.transform), "_backBtn", Button("Back", download.transform)), holder);
+
+            GameObject app = Popup("UI Parent App", null);
+            var tabs = Enumerable.Range(0, 3).Select(i => Wire(new UIParentApp.Tab(), "_tabButton", Button("Tab " + i, app.transform), "_content", Node("Tab Content " + i, app.transform))).ToArray();
+            var appFields = new List<object> { "_tabs", tabs, "_childName", Text("Child", app.transform), "_email", Text("Email", app.transform) };
+            foreach (string button in new[] { "_closeBtn", "_pengumumanBtn", "_downloadPASBtn", "_logoutBtn", "_petunjukInstalasiBtn", "_pengaduanEmailBtn",
+                "_pengaduanWABtn", "_inputVoucherBtn", "_infoPenjualanBtn", "_IAPOneBtn" })
+                appFields.AddRange(new object[] { button, Button(button, app.transform) });
+            Wire(app.AddComponent<UIParentApp>(), appFields.ToArray());
+            Engine.RegisterPrefab("UI/UI Parent App", app);
+            GameObject guide = Popup("UI Petunjuk Instalasi", null);
+            Wire(guide.AddComponent<UIPopup>(), "_closeButton", Button("Close", guide.transform));
+            Engine.RegisterPrefab("UI/UI Petunjuk Instalasi", guide);
+            GameObject voucher = Popup("UI Input Voucher", null);
+            Wire(voucher.AddComponent<UIInputVoucher>(), "_voucher", Input("Voucher", voucher.transform), "_submitBtn", Button("Submit", voucher.transform),
+                "_closeBtn", Button("Close", voucher.transform));
+            Engine.RegisterPrefab("UI/UI Input Voucher", voucher);
+            Place(Wire(Node("Parent Menu", null).AddComponent<ParentMenuManager>(), "_parentAppBtn", Button("Parent App", holder), "_UIPopupHolder", holder,
+                "_mainMenuManager", menu), holder);
+
+            GameObject announcement = Popup("UI Announcement Center", null);
+            Button[] tabButtons = Enumerable.Range(0, 3).Select(i => Button("Tab " + i, announcement.transform)).ToArray();
+            foreach (Button b in tabButtons) Text("Title", b.transform);
+            ScrollRect scroll = Node("Scroll", announcement.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+            Prefab(Wire(announcement.AddComponent<UIAnnouncementCenterPopup>(), "_tabButtons", tabButtons,
+                "_announcementImages", Enumerable.Range(0, 3).Select(i => Node("Image " + i, announcement.transform, typeof(Image)).GetComponent<Image>()).ToArray(),
+                "_pengumumanImage", Node("Pengumuman", scroll.transform, typeof(RawImage)).GetComponent<RawImage>(),
+                "_pengumumanLoadingHolder", (RectTransform)Node("Loading", scroll.transform).transform, "_scrollRect", scroll,
+                "_tampilkanPopupAgainToggle", Node("Jangan Tampilkan", announcement.transform, typeof(Toggle)).GetComponent<Toggle>(),
+                "_closeBtn", Button("Close", announcement.transform)));
+            // The inspector lists the tabs out of order; each one's Order puts it in its place.
+            string[] titles = { "Al Battani", "Pengumuman", "Al Shifa" };
+            int[] orders = { 1, 0, 2 };
+            Place(Wire(Node("Announcement Center", null).AddComponent<AnnouncementCenterManager>(),
+                "_UIAnnouncementCenterPopupPrefab", announcement.GetComponent<UIAnnouncementCenterPopup>(),
+                "_tabOnSprite", Sprite.Blank("tab on"), "_tabOffSprite", Sprite.Blank("tab off"),
+                "_titleTabOnTextColor", Color.white, "_titleTabOffTextColor", Color.gray, "_UIHolder", holder,
+                "_tabs", Enumerable.Range(0, 3).Select(i => Wire(new AnnouncementCenterManager.Tab(), "_title", titles[i], "_order", orders[i])).ToArray()), holder);
+
+            GameObject inbox = Popup("UI Parent Message", null);
+            ScrollRect list = Node("List", inbox.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+            Prefab(Wire(inbox.AddComponent<UIParentMessage>(), "_scrollRect", list, "_itemHolder", (RectTransform)Node("Content", list.transform).transform,
+                "_closeBtn", Button("Close", inbox.transform)));
+            UIParentMessageItem[] items = new[] { "Semangat Item", "Misi Item" }.Select(name =>
+            {
+                GameObject item = Node(name, null);
+                return Prefab(Wire(item.AddComponent<UIParentMessageItem>(), "_date", Text("Date", item.transform), "_message", Text("Message", item.transform),
+                    "_button", Button("Button", item.transform)));
+            }).ToArray();
+            GameObject detail = Popup("UI Parent Message Detail", null);
+            Prefab(Wire(detail.AddComponent<UIParentMessageDetail>(), "_icon", Node("Icon", detail.transform, typeof(RawImage)).GetComponent<RawImage>(),
+                "_date", Text("Date", detail.transform), "_message", Text("Message", detail.transform),
+                "_deleteBtn", Button("Delete", detail.transform), "_closeBtn", Button("Close", detail.transform)));
+            RectTransform badge = (RectTransform)Node("New Messages", holder).transform;
+            Text("Count", badge);
+            GameObject messages = Node("Parent Message", null, typeof(Timer));
+            Place(Wire(messages.AddComponent<ParentMessageManager>(), "_UIPrefab", inbox.GetComponent<UIParentMessage>(), "_UIHolder", holder,
+                "_totalNewParentMessageHolder", badge, "_parentMessageButton", Button("Inbox", holder), "_itemPrefabs", items,
+                "_itemSemangat", detail.GetComponent<UIParentMessageDetail>()), holder);
+        }
+
+        /// <summary>The start's main menu scene with the parent area; the first child was chosen before. Runs until the menu shows.</summary>
+        private static MainMenuManager OpenMainMenu()
+        {
+            RegisterAll();
+            SceneManager.RegisterScene(MainMenu, () => { MainMenuScene.Build(); BuildParentArea(); });
+            PlayerPrefs.SetInt("ChildIndex", 0);
+            SceneManager.LoadScene(MainMenu);
+            Assert.True(Engine.RunUntil(() => MainMenuManager.Instance.EnabledAction));
+            return MainMenuManager.Instance;
+        }
+
+        private static UIParentApp OpenParentApp()
+        {
+            Click(Field<Button>(Find<ParentMenuManager>(), "_parentAppBtn"));
+            return Find<UIParentApp>();
         }
 
         #endregion
 
         [Fact]
+        public void ParentApp_TabsGuideLinksAnnouncementsAndLogout()
+        {
+            LoginManager.Instance.Email = "ibu@contoh.id";
+            OpenMainMenu();
+            UIParentApp app = OpenParentApp();
+            Assert.Equal("Anak Sholeh", Field<Text>(app, "_childName").text);
+            Assert.Equal(new[] { true, false, false }, app.Tabs.Select(t => t.Content.activeSelf));
+            Click(app.Tabs[2].TabButton);
+            Assert.Equal(new[] { false, false, true }, app.Tabs.Select(t => t.Content.activeSelf));
+            Assert.False(Field<Button>(app, "_IAPOneBtn").gameObject.activeSelf);
+
+            foreach (string button in new[] { "_pengaduanEmailBtn", "_pengaduanWABtn", "_downloadPASBtn", "_infoPenjualanBtn" })
+                Click(Field<Button>(app, button));
+            Assert.Equal(new[] { "mailto:support@feedback.example", "https://api.whatsapp.com/send?phone=620000000000&text=",
+                "https://play.google.com/store/apps/details?id=com.lansaren.sasdash", "http://store.example/" }, Application.OpenedUrls);
+            Click(Field<Button>(app, "_petunjukInstalasiBtn"));
+            Assert.True(Find<UIPopup>().GetComponent<PopupAnimator>().IsOpen);
+            Back();
+            Click(Field<Button>(app, "_pengumumanBtn"));
+            Assert.True(Find<UIAnnouncementCenterPopup>().GetComponent<PopupAnimator>().IsOpen);
+            Back();
+
+            Click(Field<Button>(app, "_logoutBtn"));
+            Click(Field<Button>(Find<UIConfirm>(), "_yesBtn"));
+            Assert.True(GameData.Instance.LogoutMode);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu"));
+            Assert.Null(PlayerDataManager.Instance.Parent);
+            Assert.Equal(string.Empty, LoginManager.Instance.Email);
+            Assert.False(PlayerPrefs.HasKey("ChildIndex"));
+        }
+
+        [Fact]
+        public void Voucher_EmptyIsRefused_UnknownOrFullIsRefused_OneTheServerHoldsUnlocksItsSeason()
+        {
+            LogIn();
+            Server.AddVoucher("HEMAT", 1, "season_02");
+            Server.AddVoucher("PENUH", 0, "season_02");
+            MainMenuManager menu = OpenMainMenu();
+            Click(Field<Button>(OpenParentApp(), "_inputVoucherBtn"));
+            UIInputVoucher popup = Find<UIInputVoucher>();
+            InputField voucher = Field<InputField>(popup, "_voucher");
+            Text error = Field<Text>(UIErrorMessage.Instance, "_messageHolder");
+
+            foreach (string[] refused in new[] { new[] { "", "Kolom tidak boleh kosong" }, new[] { "SALAH", "Error : 1 Kode voucher tidak terdaftar" },
+                new[] { "PENUH", "Error : 1 Maaf, quota kode voucher ini sudah habis" } })
+            {
+                voucher.text = refused[0];
+                Click(Field<Button>(popup, "_submitBtn"));
+                Assert.True(Engine.RunUntil(() => UIErrorMessage.Instance.IsOpen));
+                Assert.Equal(refused[1], error.text);
+                Assert.True(menu.EnabledAction);
+                UIErrorMessage.Instance.Close();
+            }
+
+            voucher.text = "HEMAT";
+            Click(Field<Button>(popup, "_submitBtn"));
+            Assert.False(menu.EnabledAction);
+            Assert.True(Engine.RunUntil(() => Find<UISelamatMeriah>() != null));
+            Assert.Equal("Selamat! Musim 2 sudah terbuka.", Field<Text>(Find<UISelamatMeriah>(), "_messageHolder").text);
+            Assert.True(menu.EnabledAction);
+            Assert.False(popup.GetComponent<PopupAnimator>().IsOpen);
+            Assert.False(UIDownloadContent.Instance.IsOpen);
+        }
+
+        [Fact]
+        public void ParentMessages_OpenMarksThemReadOnTheServer_DetailDeletes()
+        {
+            string childId = LogIn();
+            Server.AddParentNews(childId, 0, "Semangat", "Semangat belajar, Nak!");
+            Server.AddParentNews(childId, 1, "Misi", "Misi khusus minggu ini");
+            MainMenuManager menu = OpenMainMenu();
+            // The account's parent and child as PlayerDataManager's own user-data request builds them,
+            // and the child's inbox as the server lists it.
+            PlayerDataManager data = PlayerDataManager.Instance;
+            bool loaded = false;
+            data.OnLoadUserSuccess = () => loaded = true;
+            Field<GetUserDataRequest>(data, "_getUserData").SendRequest();
+            Assert.True(Engine.RunUntil(() => loaded));
+            data.LoadChild(0);
+            Func<ParentNewsResult> serverNews = () => Answer<ParentNewsResult>(d => { var q = new GetParentNewsRequest(); q.OnCompleted = d; q.SendRequest(childId); });
+            ParentNewsResult news = serverNews();
+            data.Parent.PlayingChild.UpdateParentNews(news.NewsList.Select(n => new Data.ParentNewsData(n.Id, n.Type, n.CreateDate, n.Message, n.IconURL)).ToArray(),
+                news.TotalNewMessages);
+
+            Click(Field<Button>(Find<ParentMessageManager>(), "_parentMessageButton"));
+            UIParentMessage inbox = Find<UIParentMessage>();
+            UIParentMessageItem[] items = Field<RectTransform>(inbox, "_itemHolder").GetComponentsInChildren<UIParentMessageItem>();
+            Assert.Equal(new[] { "Misi khusus minggu ini", "Semangat belajar, Nak!" }, items.Select(i => Field<Text>(i, "_message").text));
+            Assert.False(Field<GameObject>(menu, "_mainMenuPanel").activeSelf);
+            Assert.Equal(0, data.Parent.PlayingChild.TotalNewMessages);
+            Engine.RunFor(0.5f);
+            Assert.Equal(0, serverNews().TotalNewMessages);
+
+            Click(Field<Button>(items[1], "_button"));
+            Assert.True(Engine.RunUntil(() => Find<UIParentMessageDetail>() != null));
+            UIParentMessageDetail detail = Find<UIParentMessageDetail>();
+            Assert.Equal("Semangat belajar, Nak!", Field<Text>(detail, "_message").text);
+            Click(Field<Button>(detail, "_deleteBtn"));
+            Engine.RunFor(0.5f);
+            Assert.True(detail == null && items[1] == null);
+            Assert.Single(data.Parent.PlayingChild.ParentNews);
+            Assert.Equal("Misi khusus minggu ini", serverNews().NewsList.Single().Message);
+
+            Back();
+            Assert.True(Field<GameObject>(menu, "_mainMenuPanel").activeSelf);
+        }
+
+        [Fact]
+        public void Announcements_TabsInTheirOrder_DontShowAgainTodayIsKeptPerChild()
+        {
+            OpenMainMenu();
+            PlayerDataManager.Instance.CreateParent("ibu");
+            PlayerDataManager.Instance.LoadChild(0);
+            AnnouncementCenterManager center = AnnouncementCenterManager.Instance;
+            center.Init();
+            Assert.True(center.IsShowAnnouncementAgain);
+
+            bool closed = false;
+            center.OpenUIAnnouncementCenterPopup(null, () => closed = true);
+            UIAnnouncementCenterPopup popup = Find<UIAnnouncementCenterPopup>();
+            Assert.Equal(new[] { "Pengumuman", "Al Battani", "Al Shifa" }, popup.TabButtons.Select(b => b.GetComponentInChildren<Text>().text));
+            Assert.Equal(new[] { true, false, false }, popup.AnnouncementImages.Select(i => i.gameObject.activeSelf));
+            Click(popup.TabButtons[2]);
+            Assert.Equal(new[] { false, false, true }, popup.AnnouncementImages.Select(i => i.gameObject.activeSelf));
+            Assert.Equal("tab on", popup.TabButtons[2].image.sprite.name);
+            Toggle dontShow = Field<Toggle>(popup, "_tampilkanPopupAgainToggle");
+            Assert.False(dontShow.isOn);
+            Click(dontShow);
+            Back();
+            Assert.True(closed);
+
+            center.Init();
+            Assert.False(center.IsShowAnnouncementAgain);
+            PlayerDataManager.Instance.LoadChild(1);
+            center.Init();
+            Assert.True(center.IsShowAnnouncementAgain);
+        }
+
+        [Fact]
+        public void PlayReminder_ShowsAfterThePlayTime_PausesTheEpisode_ThenRemindsAgain()
+        {
+            RegisterAll();
+            PlayReminder reminder = UIGeneral.Instance.Reminder;
+            // The scene's settings: first reminder after 2 s of play, then every 1 s.
+            Wire(reminder, "_firstDuration", 2f, "_secondReminder", 1f);
+            reminder.CanOpenReminder = true;
+            GameData.Instance.CurrentSceneType = SceneType.PointAndClick;
+            Engine.RunFor(1.5f);
+            Assert.Null(Find<UISelamat>());
+            Engine.RunFor(1f);
+            UISelamat popup = Find<UISelamat>();
+            Assert.Equal("Kamu sudah terlalu lama bermain, istirahat dulu yuk!", Field<Text>(popup, "_message").text);
+            Assert.Equal(0f, Time.timeScale);
+
+            Click(Field<Button>(popup, "_closeBtn"));
+            Assert.Equal(1f, Time.timeScale);
+            Engine.RunFor(0.5f);
+            Assert.Null(Find<UISelamat>());
+            Engine.RunFor(1f);
+            Assert.NotNull(Find<UISelamat>());
+        }
+
+        [Fact]
         public void AccountForms_RefuseAnEmptyOrMalformedFieldAndSendAGoodOne()
         {
-            StartServer();
-            GameObject register = Popup("UI Register");
-            InputField email = Node("Email", register.transform, typeof(InputField)).GetComponent<InputField>();
-            InputField password = Node("Password", register.transform, typeof(InputField)).GetComponent<InputField>();
-            Button send = Btn("Register", register.transform);
-            UIRegister uiRegister = Wire(register.AddComponent<UIRegister>(), "_registerBtn", send, "_closeBtn", Btn("Close", register.transform),
-                "_email", email, "_password", password, "_confirmPassword", Node("Confirm", register.transform, typeof(InputField)).GetComponent<InputField>());
-            register.SetActive(true);
+            Assert.Null(InitServerManager());
+            GameObject register = Popup("UI Register", null);
+            InputField email = Input("Email", register.transform), password = Input("Password", register.transform);
+            Button send = Button("Register", register.transform);
+            UIRegister uiRegister = Place(Wire(register.AddComponent<UIRegister>(), "_registerBtn", send, "_closeBtn", Button("Close", register.transform),
+                "_email", email, "_password", password, "_confirmPassword", Input("Confirm", register.transform)), null);
             uiRegister.Init();
             uiRegister.Open();
             // The login screen's part: the form's fields go to the account calls.
@@ -103,13 +334,13 @@ namespace GARRETRA.Tests
             password.text = "rahasia1";
             Click(send);
             Assert.True(Engine.RunUntil(() => registered));
-            Assert.Equal(1, _server.Count("users"));
+            Assert.Equal(1, Server.Count("users"));
 
-            GameObject forgot = Popup("UI Forgot Password");
-            InputField forgotEmail = Node("Email", forgot.transform, typeof(InputField)).GetComponent<InputField>();
-            Button confirm = Btn("Confirm", forgot.transform);
-            UIForgotPassword uiForgot = Wire(forgot.AddComponent<UIForgotPassword>(), "_confirmButton", confirm, "_closeBtn", Btn("Close", forgot.transform), "_email", forgotEmail);
-            forgot.SetActive(true);
+            GameObject forgot = Popup("UI Forgot Password", null);
+            InputField forgotEmail = Input("Email", forgot.transform);
+            Button confirm = Button("Confirm", forgot.transform);
+            UIForgotPassword uiForgot = Place(Wire(forgot.AddComponent<UIForgotPassword>(), "_confirmButton", confirm, "_closeBtn", Button("Close", forgot.transform),
+                "_email", forgotEmail), null);
             uiForgot.Init();
             uiForgot.Open();
             uiForgot.SetConfirmBtnAction(() => AuthManager.Instance.ResetPassword(uiForgot.Email));
@@ -119,24 +350,18 @@ namespace GARRETRA.Tests
                 Click(confirm);
                 Assert.True(Engine.RunUntil(() => AuthManager.Instance.IsServiceAvailable()));
             }
-            Assert.Equal(1, _server.Count("password_resets"));
+            Assert.Equal(1, Server.Count("password_resets"));
         }
 
         [Fact]
         public void ParentalGate_TakesTheFourDigitsReadOutInOrderAndAWrongOneFails()
         {
-            GameObject go = Popup("UI Parental Gate");
-            List<Button> dials = Enumerable.Range(0, 10).Select(i => Btn("Dial " + i, go.transform)).ToList();
-            Text question = Txt("Question", go.transform), answer = Txt("Answer", go.transform);
-            UIParentalGate gate = Wire(go.AddComponent<UIParentalGate>(), "_questionText", question, "_answerText", answer,
-                "_answerInputField", Node("Input", go.transform, typeof(InputField)).GetComponent<InputField>(),
-                "_closeButton", Btn("Close", go.transform), "DialButtons", dials);
-            go.SetActive(true);
+            RegisterAll();
+            UIParentalGate gate = MainMenuManager.ShowParentalGate(Make("Holder").transform);
             bool correct = false;
             gate.OnCorrectAnswer = () => correct = true;
-            gate.Init();
-            gate.Open();
-
+            List<Button> dials = Field<List<Button>>(gate, "DialButtons");
+            Text question = Field<Text>(gate, "_questionText"), answer = Field<Text>(gate, "_answerText");
             string[] words = { "", "Satu", "Dua", "Tiga", "Empat", "Lima", "Enam", "Tujuh", "Delapan", "Sembilan" };
             Func<int[]> digits = () => question.text.Split(", ").Select(w => Array.IndexOf(words, w)).ToArray();
             int[] asked = digits();
@@ -158,102 +383,90 @@ namespace GARRETRA.Tests
         [Fact]
         public void GeneralPopups_ShowTheirMessageAndCloseByButtonOrBack()
         {
-            Transform holder = Node("Holder", null).transform;
-            holder.gameObject.SetActive(true);
-            GameObject info = Popup("UI Info");
-            Wire(info.AddComponent<UIInfo>(), "_message", Txt("Message", info.transform), "_closeBtn", Btn("Close", info.transform),
-                "_anim", info.GetComponent<PopupAnimator>(), "_animationEvent", info.GetComponent<AnimationEventBroadcaster>());
-            Engine.RegisterPrefab("UI/UI Info", info);
-            GameObject meriah = Popup("UI Selamat Meriah");
-            Wire(meriah.AddComponent<UISelamatMeriah>(), "_messageHolder", Txt("Message", meriah.transform), "_closeBtn", Btn("Close", meriah.transform));
-            Engine.RegisterPrefab("UI/UI Selamat Meriah", meriah);
-
+            RegisterAll();
+            Transform holder = Make("Holder").transform;
             bool closed = false;
-            UIInfo shownInfo = UIUtility.ShowInfoPopup(holder, "Redeem Voucher berhasil", () => closed = true);
-            Assert.Equal("Redeem Voucher berhasil", Engine.GetField<Text>(shownInfo, "_message").text);
-            Click(Engine.GetField<Button>(shownInfo, "_closeBtn"));
+            UIInfo info = UIUtility.ShowInfoPopup(holder, "Redeem Voucher berhasil", () => closed = true);
+            Assert.Equal("Redeem Voucher berhasil", Field<Text>(info, "_message").text);
+            Click(Field<Button>(info, "_closeBtn"));
             Assert.True(closed);
-            UISelamatMeriah shownMeriah = UIUtility.ShowSelamatMeriahPopup(holder, "Hebat!");
+            UISelamatMeriah meriah = UIUtility.ShowSelamatMeriahPopup(holder, "Hebat!");
             Back();
             Engine.RunFor(0.5f);
-            Assert.True(shownInfo == null && shownMeriah == null);
+            Assert.True(info == null && meriah == null);
 
-            GameObject selamat = Popup("UI Selamat");
+            GameObject selamat = Popup("UI Selamat", null);
             Image icon = Node("Icon", selamat.transform, typeof(Image)).GetComponent<Image>();
-            UISelamat uiSelamat = Wire(selamat.AddComponent<UISelamat>(), "_message", Txt("Message", selamat.transform), "_icon", icon,
-                "_closeBtn", Btn("Close", selamat.transform));
-            selamat.SetActive(true);
+            UISelamat uiSelamat = Place(Wire(selamat.AddComponent<UISelamat>(), "_message", Text("Message", selamat.transform), "_icon", icon,
+                "_closeBtn", Button("Close", selamat.transform)), holder);
             Sprite star = Sprite.Blank("star");
             uiSelamat.Open(star, "Selamat!");
             Assert.Same(star, icon.sprite);
 
-            GameObject energi = Popup("UI Energi Kebaikan");
-            GameObject score = Node("Score", energi.transform, typeof(DefaultScoreView));
-            Text scoreText = Txt("Score Text", score.transform), energiText = Txt("Text", energi.transform);
-            Wire(score.GetComponent<DefaultScoreView>(), "_scoreText", scoreText);
-            UIEnergiKebaikan uiEnergi = Wire(energi.AddComponent<UIEnergiKebaikan>(), "_energiKebaikanText", energiText,
-                "_closeBtn", Btn("Close", energi.transform), "_score", score.GetComponent<DefaultScoreView>());
-            energi.SetActive(true);
-            uiEnergi.Open(5, 120);
-            Assert.Equal("5 Energi Kebaikan!", energiText.text);
-            Assert.Equal("120", scoreText.text);
+            UIGeneral.Instance.OpenEnergiKebaikan(5, 120, null);
+            UIEnergiKebaikan energi = Find<UIEnergiKebaikan>();
+            Assert.Equal("5 Energi Kebaikan!", Field<Text>(energi, "_energiKebaikanText").text);
+            Assert.Equal("120", Field<Text>(Field<DefaultScoreView>(energi, "_score"), "_scoreText").text);
             Back();
             Back();
             Assert.Null(HardButtonManager.Instance.PeekLastAction());
             Engine.RunFor(0.5f);
-            Assert.True(uiSelamat == null && uiEnergi == null);
+            Assert.True(uiSelamat == null && energi == null);
 
             GameObject confirmation = Node("Confirmation", null);
-            Text confirmationText = Txt("Message", confirmation.transform);
+            Text confirmationText = Text("Message", confirmation.transform);
             Wire(confirmation.AddComponent<ConfirmationPopup>(), "_messageText", confirmationText).SetMessage("Yakin?");
             Assert.Equal("Yakin?", confirmationText.text);
         }
 
         [Fact]
-        public void GeneralPanels_ErrorMessageConnectionRetryAndExit()
+        public void GeneralPanels_SettingsKeptInPlayerPrefs_ErrorMessage_ConnectionRetry_Exit()
         {
-            GameObject error = Popup("UI Error Message");
-            Text errorText = Txt("Message", error.transform);
-            Wire(error.AddComponent<UIErrorMessage>(), "_messageHolder", errorText, "_closeBtn", Btn("Close", error.transform));
-            error.SetActive(true);
+            RegisterAll();
+            UIGeneral general = UIGeneral.Instance;
+            general.OpenSettingPanel(GameData.Instance.AutoDialog);
+            Click(Field<Toggle>(Find<UISetting>(), "_autoDialogToggle"));
+            Assert.True(GameData.Instance.AutoDialog);
+            Back();
+            PlayerPrefs.Reload();
+            GameData.Instance.AutoDialog = false;
+            general.Touch();
+            Assert.True(GameData.Instance.AutoDialog);
+
+            GameObject error = Popup("UI Error Message", null);
+            Text errorText = Text("Message", error.transform);
+            Place(Wire(error.AddComponent<UIErrorMessage>(), "_messageHolder", errorText, "_closeBtn", Button("Close", error.transform)), null);
             UIErrorMessage.Instance.Open("Kolom tidak boleh kosong");
             UIErrorMessage.Instance.Open("Koneksi terputus");
             Assert.Equal("Kolom tidak boleh kosong", errorText.text);
             Back();
             Assert.False(UIErrorMessage.Instance.IsOpen);
 
-            GameObject connection = Node("Connection", null);
-            GameObject panel = Node("Connection Panel", connection.transform);
-            Button retry = Btn("Retry", panel.transform), close = Btn("Close", panel.transform);
-            ConnectionManager connectionManager = Wire(connection.AddComponent<ConnectionManager>(), "_panel", panel, "_retryBtn", retry, "_closeBtn", close);
-            connection.SetActive(true);
+            ConnectionManager connection = general.Connection;
+            GameObject panel = Field<GameObject>(connection, "_panel");
             Assert.False(panel.activeSelf);
             int retries = 0;
-            connectionManager.OnRetry = () => { retries++; connectionManager.Open(); };
-            connectionManager.Open();
-            Assert.False(close.gameObject.activeSelf);
-            Click(retry);
+            connection.OnRetry = () => { retries++; connection.Open(); };
+            connection.Open();
+            Assert.False(Field<Button>(connection, "_closeBtn").gameObject.activeSelf);
+            Click(Field<Button>(connection, "_retryBtn"));
             Assert.Equal(1, retries);
-            Assert.True(connectionManager.IsOpen && panel.activeSelf);
-            connectionManager.Close();
-            connectionManager.Open(true);
+            Assert.True(connection.IsOpen && panel.activeSelf);
+            connection.Close();
+            connection.Open(true);
             Back();
             Assert.False(panel.activeSelf);
 
-            GameObject exit = Node("Exit", null, typeof(Animator));
-            Button yes = Btn("Yes", exit.transform), no = Btn("No", exit.transform);
-            UIExit uiExit = Wire(exit.AddComponent<UIExit>(), "_panel", exit.GetComponent<Animator>(), "_message", Txt("Message", exit.transform),
-                "_smallMessage", Txt("Small Message", exit.transform), "_confirmExitBtn", yes, "_cancelExitBtn", no);
-            exit.SetActive(true);
-            uiExit.InitView("Keluar?", "Sampai jumpa");
-            uiExit.SetConfirmExitBtnAction(Application.Quit);
-            uiExit.SetCancelExitBtnAction(uiExit.Close);
-            uiExit.Open();
+            UIExit exit = general.Exit;
+            exit.InitView("Keluar?", "Sampai jumpa");
+            exit.SetConfirmExitBtnAction(Application.Quit);
+            exit.SetCancelExitBtnAction(exit.Close);
+            exit.Open();
             Assert.True(exit.GetComponent<Animator>().GetBool("Open"));
-            Click(no);
-            Assert.False(uiExit.IsOpen || exit.GetComponent<Animator>().GetBool("Open"));
-            uiExit.Open();
-            Click(yes);
+            Click(Field<Button>(exit, "_cancelExitBtn"));
+            Assert.False(exit.IsOpen || exit.GetComponent<Animator>().GetBool("Open"));
+            exit.Open();
+            Click(Field<Button>(exit, "_confirmExitBtn"));
             Assert.True(Application.QuitRequested);
         }
     }
