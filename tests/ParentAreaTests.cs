@@ -384,6 +384,7 @@ namespace GARRETRA.Tests
         public void GeneralPopups_ShowTheirMessageAndCloseByButtonOrBack()
         {
             RegisterAll();
+            UIGeneral general = UIGeneral.Instance;
             Transform holder = Make("Holder").transform;
             bool closed = false;
             UIInfo info = UIUtility.ShowInfoPopup(holder, "Redeem Voucher berhasil", () => closed = true);
@@ -403,7 +404,7 @@ namespace GARRETRA.Tests
             uiSelamat.Open(star, "Selamat!");
             Assert.Same(star, icon.sprite);
 
-            UIGeneral.Instance.OpenEnergiKebaikan(5, 120, null);
+            general.OpenEnergiKebaikan(5, 120, null);
             UIEnergiKebaikan energi = Find<UIEnergiKebaikan>();
             Assert.Equal("5 Energi Kebaikan!", Field<Text>(energi, "_energiKebaikanText").text);
             Assert.Equal("120", Field<Text>(Field<DefaultScoreView>(energi, "_score"), "_scoreText").text);
@@ -424,10 +425,15 @@ namespace GARRETRA.Tests
         {
             RegisterAll();
             UIGeneral general = UIGeneral.Instance;
-            general.OpenSettingPanel(GameData.Instance.AutoDialog);
-            Click(Field<Toggle>(Find<UISetting>(), "_autoDialogToggle"));
-            Assert.True(GameData.Instance.AutoDialog);
-            Back();
+            foreach (bool on in new[] { false, true })
+            {
+                general.OpenSettingPanel(GameData.Instance.AutoDialog);
+                Click(Field<Toggle>(Find<UISetting>(), "_autoDialogToggle"));
+                Assert.Equal(on, GameData.Instance.AutoDialog);
+                Assert.Equal(on ? 1 : 0, PlayerPrefs.GetInt("AutoDialog", -1));
+                Back();
+                Engine.RunFor(0.5f);
+            }
             PlayerPrefs.Reload();
             GameData.Instance.AutoDialog = false;
             general.Touch();
