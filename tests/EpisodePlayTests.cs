@@ -577,7 +577,7 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void DialogSkipButtonRunsTheLinesActionAndClosingGivesThePlayerBack()
+        public void DialogSkipButtonOrAutoDialogRunsTheLinesActionAndClosingGivesThePlayerBack()
         {
             GameObject root = Popup("Dialog");
             Button skip = Btn("Skip", root.transform);
@@ -593,6 +593,14 @@ namespace GARRETRA.Tests
             dialog.SetSkipButtonAction(() => next += 10);       // a new line replaces the action
             EventSystem.Click(skip.gameObject);
             Assert.Equal(10, next);
+            Engine.RunFor(4f);
+            Assert.Equal(10, next);                            // auto dialog off: the line waits
+            GameData.Instance.AutoDialog = true;
+            dialog.SetSkipButtonAction(() => { next++; dialog.SetSkipButtonAction(() => next += 100); });
+            Engine.RunFor(3.5f);
+            Assert.Equal(11, next);                            // auto dialog advances after 3 s...
+            Engine.RunFor(3.5f);
+            Assert.Equal(111, next);                           // ...and the next line counts again
             dialog.Close();
             Assert.False(dialog.IsOpen);
             Assert.True(PlayerInteractionHandler.Instance.enabled);

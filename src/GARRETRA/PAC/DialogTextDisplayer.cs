@@ -102,16 +102,20 @@ namespace GARRETRA.PAC
         public void SetSkipButtonAction(UnityAction skipAction)
         {
             // The wrapper also stops the auto-advance timer, so button and auto-advance share one
-            // path.
+            // path. It stops before the action, so a next line set by the action keeps its count.
             CurrentSkipAction = () =>
             {
-                skipAction.Invoke();
                 _startCountUp = false;
                 _timer.StopTimer();
+                skipAction.Invoke();
             };
             // Listeners are cleared first so only the latest action runs on a press.
             _skipButton.onClick.RemoveAllListeners();
             _skipButton.onClick.AddListener(CurrentSkipAction);
+            // The line is shown: auto dialog counts from here.
+            _timer.ResetTimer();
+            _timer.StartCountUp();
+            _startCountUp = true;
         }
     }
 }
