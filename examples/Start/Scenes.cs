@@ -99,6 +99,7 @@ namespace GARRETRA.Start
 
             GameObject connection = Node("Connection", root.transform);
             GameObject connectionPanel = Node("Connection Panel", connection.transform);
+            connectionPanel.SetActive(false);
             ConnectionManager connectionManager = Wire(connection.AddComponent<ConnectionManager>(),
                 "_panel", connectionPanel,
                 "_retryBtn", Button("Retry", connectionPanel.transform),
