@@ -4,6 +4,7 @@ using GARRETRA.MiniGame;
 using GARRETRA.MiniGame.DoaHarian;
 using GARRETRA.MiniGame.Masak;
 using GARRETRA.MiniGame.Maze;
+using GARRETRA.MiniGame.PilihMakan;
 using GARRETRA.MiniGame.PilihMakan2;
 using GARRETRA.MiniGame.Snake;
 using GARRETRA.MiniGame.TulisHuruf;
@@ -37,6 +38,15 @@ namespace GARRETRA.Tests
 
         private static Text Label(string name, Transform parent) { return Node(name, parent, typeof(Text)).GetComponent<Text>(); }
 
+        private static Sprite[] Sprites(params string[] names) { return Array.ConvertAll(names, Sprite.Blank); }
+
+        private static GameObject Canvas() { return Node("Canvas", null, typeof(Canvas)); }
+
+        private static T Asset<T>(params object[] fields) where T : ScriptableObject
+        {
+            return Wire(ScriptableObject.CreateInstance<T>(), fields);
+        }
+
         /// <summary>
         /// The frame every mini-game scene holds, wired to its manager: how-to-play panel (closed),
         /// a one-second count-down and the result panel; the manager's object is made under the canvas.
@@ -55,7 +65,7 @@ namespace GARRETRA.Tests
             panel.SetActive(false);
             var tutorial = Wire(Node("Tutorial", canvas.transform).AddComponent<UITutorial>(), "_panel", panel, "_playBtn", Button("Play", canvas.transform));
             GameObject manager = Node("GameManager", canvas.transform, components);
-            Wire(manager.GetComponent(components[0]), "_tutorial", tutorial, "_UIHolder", canvas.transform);
+            Wire(manager.GetComponent(components[0]), "_tutorial", tutorial, "_UICanvas", canvas.GetComponent<Canvas>());
             return manager;
         }
 
@@ -115,16 +125,21 @@ namespace GARRETRA.Tests
             Assert.Equal(3, result.Star);
         }
 
-        /// <summary>A prefab holding an ingredient (image, tick, amount text), as the option and goal prefabs do.</summary>
-        private static GameObject Holder<T>(string name, string foodField, params object[] fields) where T : Component
+        /// <summary>An ingredient (image, tick, name text) of the given kind.</summary>
+        private static FoodIngredient Ingredient(Type kind, Transform parent)
+        {
+            GameObject food = Node("Food", parent, typeof(Image), typeof(Animator));
+            Label("Name", food.transform);
+            return Wire((FoodIngredient)food.AddComponent(kind), "TickImage", Node("Tick", food.transform, typeof(Image)).GetComponent<Image>());
+        }
+
+        /// <summary>A prefab holding an ingredient, as the option and goal prefabs do.</summary>
+        private static T Holder<T>(string name, string foodField, Type kind, params object[] fields) where T : Component
         {
             GameObject holder = Node(name, null, typeof(Image));
-            GameObject food = Node("Food", holder.transform, typeof(Image), typeof(Animator));
-            Label("Name", food.transform);
-            Wire(food.AddComponent<FoodIngredient>(), "TickImage", Node("Tick", food.transform, typeof(Image)).GetComponent<Image>());
-            var fieldList = new List<object>(fields) { foodField, food.GetComponent<FoodIngredient>() };
+            var fieldList = new List<object>(fields) { foodField, Ingredient(kind, holder.transform) };
             Wire(holder.AddComponent<T>(), fieldList.ToArray());
-            return Engine.RegisterPrefab("Masak/" + name, holder);
+            return Engine.RegisterPrefab("Food/" + name, holder).GetComponent<T>();
         }
 
         [Fact]
@@ -139,8 +154,8 @@ namespace GARRETRA.Tests
             Wire(manager.GetComponent<MasakGameManager>(), "_defaultConfiguration", level, "_panci", pot,
                 "_backgroundImage", Node("Background", canvas.transform, typeof(Image)).GetComponent<Image>(),
                 "_goalPanel", Make("Goals", canvas.transform).transform, "_optionPanel", Make("Options", canvas.transform).transform,
-                "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", "_quantity", Label("Amount", null)).GetComponent<FoodIngredientGoal>(),
-                "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem").GetComponent<FoodIngredientOption>(),
+                "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", typeof(FoodIngredient), "_quantity", Label("Amount", null)),
+                "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem", typeof(FoodIngredient)),
                 "_timerText", Label("Timer", canvas.transform), "_starTracker", tracker);
             canvas.SetActive(true);
             Engine.RunFor(1.2f);                               // count-down, then the options and the goals
@@ -170,13 +185,52 @@ namespace GARRETRA.Tests
             Assert.InRange(result.Score, 7000 + 55 * 50, 7000 + 59 * 50);
         }
 
-        private static Sprite[] Sprites(params string[] names) { return Array.ConvertAll(names, Sprite.Blank); }
-
-        private static GameObject Canvas() { return Node("Canvas", null, typeof(Canvas)); }
-
-        private static T Asset<T>(params object[] fields) where T : ScriptableObject
+        [Fact]
+        public void PilihMakanFeedsEachAnimalTheFoodsItsLevelTextGivesIt()
         {
-            return Wire(ScriptableObject.CreateInstance<T>(), fields);
+            var level = Asset<LevelConfigurations>("_foodItemImage", Sprites("Obj_Wortel", "Obj_Daging", "Obj_Rumput", "Obj_Ikan"),
+                "_characterImage", Sprites("Hewan_Kelinci", "Hewan_Kucing"), "_isAssociative", true,
+                "_foodConfigText", "Kelinci - Wortel, Rumput\nKucing - Ikan, Daging", "_countSet", 2, "_countFoodGoal", 2, "_countFoodOption", 4);
+            var foods = new Dictionary<int, int[]> { { 0, new[] { 0, 2 } }, { 1, new[] { 1, 3 } } };   // by animal, as the text says
+            GameObject character = Node("Character", null, typeof(PilihMakanCharacter));   // made first: it starts before the manager
+            GameObject frameManager = Frame(out GameObject canvas, typeof(PilihMakanGameManager), typeof(Timer), typeof(MasakScoringSystem));
+            character.transform.SetParent(canvas.transform, false);
+            character.SetActive(true);
+            GameObject plate = Node("Piring", canvas.transform, typeof(Image));
+            Transform options = Make("Options", canvas.transform).transform;
+            var food = Engine.RegisterPrefab("Food/Item", Ingredient(typeof(FoodItem), null).gameObject).GetComponent<FoodItem>();
+            Wire(frameManager.GetComponent<PilihMakanGameManager>(), "_defaultConfiguration", level, "_duration", 60, "_plateObject", plate,
+                "_backgroundImage", Node("Background", canvas.transform, typeof(Image)).GetComponent<Image>(),
+                "_optionPanel", new[] { Node("Row", options, typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>() },
+                "_goalPanel", Node("Goals", canvas.transform, typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>(),
+                "_foodPrefab", food, "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", typeof(FoodIngredient), "_quantity", Label("Amount", null)),
+                "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem", typeof(FoodItem)), "_timerText", Label("Timer", canvas.transform),
+                "StarTracker", Wire(Node("Stars", canvas.transform).AddComponent<UIStarTracker>(), "_slider", Node("Slider", canvas.transform, typeof(Slider)).GetComponent<Slider>(), "_stars", new GameObject[0]),
+                "_setCompletedParticleFX", Engine.RegisterPrefab("FX/Done", Make("Done", null, false)).AddComponent<ParticleSystem>(),
+                "_gambarMeja", Node("Meja", canvas.transform, typeof(Image)).GetComponent<Image>(), "_backgroundOptionPanel", options.gameObject.AddComponent<Image>());
+            canvas.SetActive(true);
+            Engine.RunFor(1.2f);
+
+            var manager = PilihMakanGameManager.Instance;
+            FoodIngredient Option(int type) { return Array.Find(UnityEngine.Object.FindObjectsOfType<FoodIngredientOption>(), o => o.FoodIngredientItem.Type == type).FoodIngredientItem; }
+            for (int stage = 0; stage < 2; stage++)
+            {
+                int[] wanted = foods[PilihMakanCharacter.Instance.CurrentIndex];
+                var goals = Array.ConvertAll(UnityEngine.Object.FindObjectsOfType<FoodIngredientGoal>(), g => g.Food.Type);
+                Array.Sort(goals);
+                Assert.Equal(wanted, goals);                   // this animal's foods are the goals
+                FoodIngredient wrong = Option(foods[1 - PilihMakanCharacter.Instance.CurrentIndex][0]);
+                EventSystem.Drag(wrong.gameObject, Vector2.zero, Vector2.one, plate);
+                Assert.Equal(0, manager.CountSuccess);          // another animal's food is not counted
+                EventSystem.Drag(Option(wanted[0]).gameObject, Vector2.zero, Vector2.one, plate);
+                Assert.Equal(1, manager.CountSuccess);
+                Assert.Equal(1, plate.transform.childCount);    // it is on the plate
+                EventSystem.Drag(Option(wanted[1]).gameObject, Vector2.zero, Vector2.one, plate);
+                Engine.RunFor(3.5f);                            // the plate is cleared, the next animal comes
+            }
+
+            UIStarScoreResult result = Result();                // the last animal is fed: the end
+            Assert.Equal(9230, result.Score);                  // 4 goals give 22 s; each food (10000 - 22 x 35) / 4
         }
 
         [Fact]
