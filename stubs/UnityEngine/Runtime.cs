@@ -280,6 +280,8 @@ namespace UnityEngine
             Screen.height = height;
             fullScreen = fullscreen;
         }
+
+        internal static void Reset() { SetResolution(1280, 720, false); }
     }
 
     public static class SystemInfo
