@@ -289,7 +289,7 @@ namespace GARRETRA.Tests
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void ResultSavesTheStarsToGrindingOrToTheEpisodeTrophyAndContinueGoesBack(bool inEpisode)
+        public void ResultContinueSavesTheStarsToGrindingOrToTheEpisodeTrophyAndGoesBack(bool inEpisode)
         {
             Engine.RegisterPrefab("UI General", Start.Scenes.BuildUIGeneral());
             var manager = TebakHuruf();
@@ -308,6 +308,7 @@ namespace GARRETRA.Tests
 
             Assert.True(Engine.RunUntil(() => Result() != null));
             Assert.Equal("6, 3 stars", Shown());
+            EventSystem.Click(Engine.GetField<Button>(Result(), "_continueBtn").gameObject);
             Assert.Equal(3, GameData.Instance.LastMiniGameStar);
             var saved = Engine.GetField<JSONObject>(PlayerDataManager.Instance, "_cache");
             Assert.Equal(1, saved.Count);
@@ -316,7 +317,6 @@ namespace GARRETRA.Tests
             else                                                          // 10 stars before, 3 more
                 Assert.Equal("{\"type\":9,\"mini_game_id\":\"mg1\",\"star\":13}", saved[0].ToString());
 
-            EventSystem.Click(Engine.GetField<Button>(Result(), "_continueBtn").gameObject);
             Assert.True(Engine.RunUntil(() => UnityEngine.SceneManagement.SceneManager.GetActiveScene().name == back));
         }
 

@@ -6,9 +6,9 @@ using UnityEngine.UI;
 namespace GARRETRA.MiniGame
 {
     /// <summary>
-    /// Result panel of a round: the score and the stars earned. Opening it saves the stars, to the
+    /// Result panel of a round: the score and the stars earned. Continue saves the stars, to the
     /// episode's mini-game trophy when the game is played in an episode, else to the game's grinding
-    /// stars; continue goes back to the scene the game was opened from.
+    /// stars, and goes back to the scene the game was opened from.
     /// </summary>
     public class UIStarScoreResult : MonoBehaviour
     {
@@ -20,6 +20,14 @@ namespace GARRETRA.MiniGame
         [SerializeField]
         private Button _continueBtn;
 
+        public int Score { get; private set; }
+        public int Star { get; private set; }
+
+        private void Awake()
+        {
+            _continueBtn.onClick.AddListener(Continue);
+        }
+
         private void OnDestroy()
         {
             _scoreText = null;
@@ -29,14 +37,13 @@ namespace GARRETRA.MiniGame
 
         public void Open(int score, int star)
         {
+            Score = score;
+            Star = star;
             _scoreText.text = score.ToString();
             for (int i = 0; i < _stars.Length; i++)
             {
                 _stars[i].SetActive(i < star);
             }
-
-            SaveStar(star);
-            _continueBtn.onClick.AddListener(Continue);
         }
 
         /// <summary>
@@ -65,6 +72,7 @@ namespace GARRETRA.MiniGame
         private void Continue()
         {
             _continueBtn.interactable = false;
+            SaveStar(Star);
             if (GameData.Instance.IsMiniGamePAC)
             {
                 SceneManagerExtensionMethods.GoToStory();
