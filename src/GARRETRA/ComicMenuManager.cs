@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using com.kleberswf.lib.core;
 using GARRETRA.Data;
+using PlayerProgress = GARRETRA.Data.PlayerProgress;
 using LansaRen.Core.Base;
 using LansaRen.Networking.REST;
 using GARRETRA.Utility;

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using GARRETRA.Data;
+using PlayerProgress = GARRETRA.Data.PlayerProgress;
 using GARRETRA.AssetBundleSystem;
 using UnityEngine;
 using UnityEngine.Events;
@@ -169,7 +170,7 @@ namespace GARRETRA
                         // Each bundle's 0..1 progress is scaled to its share of the list. With 4
                         // characters, 2 done and the third at half, that is (0.5 + 0.125) / 2 *
                         // 100 = 31.
-                        yield return StartCoroutine(AssetBundleManager.Instance.LoadAssetBundle(data.AssetBundle, null, () => { ;isSuccess = false; }, (float progress) => { OnLoadCharactersProgressUpdated(progress / ContentDataManager.Instance.FoundCharacters.Count); }, useCoroutinesProgressValueOnly: true));
+                        yield return StartCoroutine(AssetBundleManager.Instance.LoadAssetBundle(data.AssetBundle, null, () => { ;isSuccess = false; }, (float progress) => { OnLoadCharactersProgressUpdated(progress / ContentDataManager.Instance.FoundCharacters.Count); }, loadAllAssets: true));
                         // Stops at the first failed bundle, leaving the later slots null.
                         if (!isSuccess) break;
                         characters[i] = GenerateCharacterItemPrefab(data, true, itemPrefab);
@@ -485,7 +486,7 @@ namespace GARRETRA
         private void LoadKartuKebaikanContent(KartuKebaikanData data)
         {
             // On failure the chain moves on to the next card, and this card's icon stays unset.
-            StartCoroutine(AssetBundleManager.Instance.LoadAssetBundle(data.AssetBundle, () => { OnLoadKartuKebaikanContentSuccess(data); }, () => { LoadKartuKebaikanContent(); }, useCoroutinesProgressValueOnly: true));
+            StartCoroutine(AssetBundleManager.Instance.LoadAssetBundle(data.AssetBundle, () => { OnLoadKartuKebaikanContentSuccess(data); }, () => { LoadKartuKebaikanContent(); }, loadAllAssets: true));
         }
 
         private void OnLoadKartuKebaikanContentSuccess(KartuKebaikanData data)
