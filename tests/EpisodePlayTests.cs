@@ -9,6 +9,8 @@ using Xunit;
 
 namespace GARRETRA.Tests
 {
+    using UIEnsiklopedia = GARRETRA.PAC.UIEnsiklopedia;
+
     /// <summary>Episode play (point-and-click): GARRETRA.PAC and GARRETRA.Story.</summary>
     public class EpisodePlayTests : EngineTest
     {
