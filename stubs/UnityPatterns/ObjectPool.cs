@@ -16,7 +16,8 @@ namespace UnityPatterns
                 while (stack.Count > 0)
                 {
                     GameObject go = stack.Pop();
-                    if (go != null) return go;
+                    // Out of wherever it was recycled, at the root as a new copy is.
+                    if (go != null) { go.transform.SetParent(null, false); return go; }
                 }
             GameObject made = Object.Instantiate(prefab);
             _prefabOf[made] = prefab;
