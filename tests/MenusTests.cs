@@ -155,10 +155,11 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void Comics_ListedLockedOrOpen_AnOpenOneLoadsItsScene_ALockedOneTellsHowToUnlock()
+        public void Comics_ListedLockedOrOpen_ALockedOneTellsHowToUnlock_AnOpenOneLoadsItsScene()
         {
             OpenMainMenu();
-            SceneManager.RegisterScene("comic_01", () => { });
+            SceneManager.RegisterScene("comic_02", () => { });
+            PlayerDataManager.Instance.Parent.PlayingChild.GetComicProgress("comic_01").IsLock = true;
             GameObject comicPopup = Popup("UI Comic", null);
             Wire(comicPopup.AddComponent<UIComic>(), "_closeButton", Button("Back", comicPopup.transform), "_itemListScrollRect", List("List", comicPopup.transform));
             ComicMenuManager comics = Manager<ComicMenuManager>("_UIComicPrefab", Prefab<UIComic>("Test/UI Comic", comicPopup),
@@ -168,15 +169,15 @@ namespace GARRETRA.Tests
             comics.OpenUIComic();
             UIGeneralEncyclopediaItem[] items = Items(Field<ScrollRect>(Find<UIComic>(), "_itemListScrollRect")).Select(b => b.GetComponent<UIGeneralEncyclopediaItem>()).ToArray();
             Assert.Equal(new[] { "Komik Berbagi", "Komik Bonus" }, items.Select(i => Field<Text>(i, "_titleHolder").text));
-            Assert.Equal(new[] { false, true }, items.Select(Locked));   // the second comic belongs to no arc
+            Assert.Equal(new[] { true, false }, items.Select(Locked));
             Assert.Equal("comic_01", items[0].GetIcon().name);
 
-            Click(items[1]);
-            Assert.StartsWith("Kisah ini hanya bisa diakses setelah pembelian", Message<UIInfo>("_message"));
-
             Click(items[0]);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "comic_01"));
-            Assert.Equal("comic_01", GameData.Instance.CurrentComic.Id);
+            Assert.Equal("Mainkan Episode 1 Musim 1 untuk membuka kisah teladan ini!", Message<UIInfo>("_message"));
+
+            Click(items[1]);
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "comic_02"));
+            Assert.Equal("comic_02", GameData.Instance.CurrentComic.Id);
             Assert.Equal(MainMenu, GameData.Instance.NextSceneLoaded);
         }
 
@@ -189,6 +190,7 @@ namespace GARRETRA.Tests
             for (int i = 0; entries.Count < 53; i++)
                 entries.Add(new IslamicEncyclopediaData { Id = "ency_03", MongoId = "extra_" + i, Name = "Entri " + i, Bonus = true });
             PlayerDataManager.Instance.Parent.PlayingChild.GetIslamicEncyclopediaProgress("ency_02").IsLock = true;
+            PlayerDataManager.Instance.Parent.PlayingChild.GetTriviumProgress("trivia_02").IsLock = true;
 
             GameObject hub = Popup("UI Ensiklopedia", null);
             Wire(hub.AddComponent<UIEnsiklopedia>(), "_backBtn", Button("Back", hub.transform),
@@ -255,7 +257,7 @@ namespace GARRETRA.Tests
             Click(Field<Button>(ui, "_openGeneralEncyclopedia"));
             UIGeneralEncyclopediaItem[] trivia = Items(Field<ScrollRect>(ui.UIGeneralEncyclopediaMenu, "_itemListScrollRect")).Select(b => b.GetComponent<UIGeneralEncyclopediaItem>()).ToArray();
             Assert.Equal(new[] { "Kurma", "Unta", "Zamzam" }, trivia.Select(i => Field<Text>(i, "_titleHolder").text));
-            Assert.Equal(new[] { false, false, true }, trivia.Select(Locked));
+            Assert.Equal(new[] { false, true, false }, trivia.Select(Locked));
             Click(trivia[0]);
             Assert.Equal("Kurma", Message<UIGeneralEncyclopediaDetail>("_name"));
         }
@@ -277,7 +279,6 @@ namespace GARRETRA.Tests
                 "_openKarakterMenuBtn", Button("Characters", koleksi.transform), "_openKartuKebaikanMenuBtn", Button("Cards", koleksi.transform),
                 "_UIKarakterMenu", characterMenu, "_UIKartuKebaikanMenu", SubMenu<UIGeneralEncyclopediaMenu>("Card Menu", koleksi.transform),
                 "_loopItemSlider", Slider(characterMenu.transform, new RectTransform[0]), "_objectPool", Node("Pool", koleksi.transform).transform);
-            Field<RectTransform>(koleksi.GetComponent<UIKoleksi>(), "_objectPool").gameObject.SetActive(false);   // the slider's source items wait hidden
             Engine.RegisterPrefab("UI/UI Koleksi", koleksi);
             Button characterItem = Button("UI Character Item", null);
             Node("Figure Holder", characterItem.transform);

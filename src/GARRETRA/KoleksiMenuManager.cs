@@ -108,6 +108,7 @@ namespace GARRETRA
             _characters = null;
             Actions = null;
             _kartuKebaikans = null;
+            _kartuKebaikanItemDict.Clear();
             if (OnClosed != null) OnClosed();
         }
 
@@ -499,8 +500,8 @@ namespace GARRETRA
         }
 
         /// <summary>
-        /// Unloads the online card bundles, then clears the lookup so a rebuild can add the same
-        /// ids again.
+        /// Unloads the online card bundles. The lookup stays with the cells, which live until the
+        /// collection closes.
         /// </summary>
         private void UnloadKartuKebaikanContent()
         {
@@ -513,7 +514,6 @@ namespace GARRETRA
                     AssetBundleManager.Instance.UnloadAssetBundle(data.AssetBundle, true);
                 }
             }
-            _kartuKebaikanItemDict.Clear();
         }
 
         private void CleanKartuKebaikanContentMemory()
