@@ -214,17 +214,17 @@ namespace GARRETRA.Tests
             Server.AddParentNews(childId, 1, "Misi", "Misi khusus minggu ini");
             MainMenuManager menu = OpenMainMenu();
             // The account's parent and child as PlayerDataManager's own user-data request builds them,
-            // and the child's inbox as the server lists it.
+            // and the child's inbox as the manager's sync fetches it.
             PlayerDataManager data = PlayerDataManager.Instance;
             bool loaded = false;
             data.OnLoadUserSuccess = () => loaded = true;
             Field<GetUserDataRequest>(data, "_getUserData").SendRequest();
             Assert.True(Engine.RunUntil(() => loaded));
             data.LoadChild(0);
+            Find<ParentMessageManager>().StartSync();
+            Assert.True(Engine.RunUntil(() => data.Parent.PlayingChild.ParentNews.Count == 2));
+            Assert.True(Field<RectTransform>(Find<ParentMessageManager>(), "_totalNewParentMessageHolder").gameObject.activeSelf);
             Func<ParentNewsResult> serverNews = () => Answer<ParentNewsResult>(d => { var q = new GetParentNewsRequest(); q.OnCompleted = d; q.SendRequest(childId); });
-            ParentNewsResult news = serverNews();
-            data.Parent.PlayingChild.UpdateParentNews(news.NewsList.Select(n => new Data.ParentNewsData(n.Id, n.Type, n.CreateDate, n.Message, n.IconURL)).ToArray(),
-                news.TotalNewMessages);
 
             Click(Field<Button>(Find<ParentMessageManager>(), "_parentMessageButton"));
             UIParentMessage inbox = Find<UIParentMessage>();

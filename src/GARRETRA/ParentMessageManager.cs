@@ -233,6 +233,9 @@ namespace GARRETRA {
         _firstTimeSync = true;
       }
       _timer.StopTimer();
+      _getParentNews = new GetParentNewsRequest();
+      _getParentNews.OnCompleted = OnGetParentNewsCompleted;
+      _getParentNews.SendRequest(PlayerDataManager.Instance.Parent.PlayingChild.Id);
     }
 
     private void SendSetParentNewsRead() {
