@@ -83,54 +83,53 @@ namespace UnityEngine
     /// <summary>Input of the frame: the host sets keys, the mouse and touches before a frame (Input.Press...).</summary>
     public static class Input
     {
-        private static readonly System.Collections.Generic.HashSet<KeyCode> _down = new System.Collections.Generic.HashSet<KeyCode>();
-        private static readonly System.Collections.Generic.HashSet<KeyCode> _up = new System.Collections.Generic.HashSet<KeyCode>();
         private static readonly System.Collections.Generic.HashSet<KeyCode> _held = new System.Collections.Generic.HashSet<KeyCode>();
-        private static bool[] _mouse = new bool[3], _mouseDown = new bool[3], _mouseUp = new bool[3];
-        private static Touch[] _touches = new Touch[0];
-        private static bool _keep;
+        private static System.Collections.Generic.HashSet<KeyCode> _down = new System.Collections.Generic.HashSet<KeyCode>(), _up = new System.Collections.Generic.HashSet<KeyCode>();
+        private static System.Collections.Generic.HashSet<KeyCode> _nextDown = new System.Collections.Generic.HashSet<KeyCode>(), _nextUp = new System.Collections.Generic.HashSet<KeyCode>();
+        private static bool _mouse, _mouseDown, _mouseUp, _nextMouseDown, _nextMouseUp;
+        private static Touch[] _touches = new Touch[0], _nextTouches;
 
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get { return _touches; } }
         public static int touchCount { get { return _touches.Length; } }
-        public static bool anyKeyDown { get { return _down.Count > 0 || _mouseDown[0]; } }
+        public static bool anyKeyDown { get { return _down.Count > 0 || _mouseDown; } }
 
         public static Touch GetTouch(int index) { return _touches[index]; }
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
         public static bool GetKey(KeyCode key) { return _held.Contains(key); }
-        public static bool GetMouseButton(int button) { return _mouse[button]; }
-        public static bool GetMouseButtonDown(int button) { return _mouseDown[button]; }
-        public static bool GetMouseButtonUp(int button) { return _mouseUp[button]; }
+        public static bool GetMouseButton(int button) { return button == 0 && _mouse; }
+        public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
+        public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUp; }
 
-        // host API: what happens in the next frame
-        public static void PressKey(KeyCode key) { _down.Add(key); _held.Add(key); _keep = true; }
-        public static void ReleaseKey(KeyCode key) { _up.Add(key); _held.Remove(key); _keep = true; }
+        // host API: what happens in the next frame (a press or release shows in that frame only)
+        public static void PressKey(KeyCode key) { _nextDown.Add(key); _held.Add(key); }
+        public static void ReleaseKey(KeyCode key) { _nextUp.Add(key); _held.Remove(key); }
         public static void SetMouse(Vector3 position, bool held)
         {
             mousePosition = position;
-            _mouseDown[0] = held && !_mouse[0];
-            _mouseUp[0] = !held && _mouse[0];
-            _mouse[0] = held;
-            _keep = true;
+            _nextMouseDown |= held && !_mouse;
+            _nextMouseUp |= !held && _mouse;
+            _mouse = held;
         }
-        public static void SetTouches(params Touch[] touches) { _touches = touches; _keep = true; }
+        public static void SetTouches(params Touch[] touches) { _nextTouches = touches; }
 
         internal static void BeginFrame()
         {
-            if (_keep) { _keep = false; return; }
-            _down.Clear();
-            _up.Clear();
-            _mouseDown = new bool[3];
-            _mouseUp = new bool[3];
-            _touches = new Touch[0];
+            var down = _down; _down = _nextDown; _nextDown = down; _nextDown.Clear();
+            var up = _up; _up = _nextUp; _nextUp = up; _nextUp.Clear();
+            _mouseDown = _nextMouseDown; _mouseUp = _nextMouseUp;
+            _nextMouseDown = _nextMouseUp = false;
+            _touches = _nextTouches ?? new Touch[0];
+            _nextTouches = null;
         }
 
         internal static void Reset()
         {
-            _down.Clear(); _up.Clear(); _held.Clear();
-            _mouse = new bool[3]; _mouseDown = new bool[3]; _mouseUp = new bool[3];
+            _held.Clear(); _down.Clear(); _up.Clear(); _nextDown.Clear(); _nextUp.Clear();
+            _mouse = _mouseDown = _mouseUp = _nextMouseDown = _nextMouseUp = false;
             _touches = new Touch[0];
+            _nextTouches = null;
             mousePosition = Vector3.zero;
         }
     }
