@@ -42,16 +42,10 @@ namespace UnityEngine
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, DXT1 = 10, DXT5 = 12 }
 
-    public enum FilterMode { Point, Bilinear, Trilinear }
-
-    public enum TextureWrapMode { Repeat, Clamp }
-
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -88,10 +82,6 @@ namespace UnityEngine
             _pixels[y * width + x] = color;
         }
 
-        public Color[] GetPixels() { return (Color[])_pixels.Clone(); }
-
-        public void SetPixels(Color[] colors) { Array.Copy(colors, _pixels, Math.Min(colors.Length, _pixels.Length)); }
-
         /// <summary>Colour at normalised coordinates, blended from the four nearest pixels.</summary>
         public Color GetPixelBilinear(float u, float v)
         {
@@ -113,8 +103,6 @@ namespace UnityEngine
         }
 
         public void Apply() { }
-
-        public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
     }
 
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1 }

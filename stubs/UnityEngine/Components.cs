@@ -21,7 +21,6 @@ namespace UnityEngine
     {
         public Sprite sprite { get; set; }
         public Color color { get; set; } = Color.white;
-        public bool flipX { get; set; }
 
         public override Bounds bounds
         {
@@ -38,10 +37,9 @@ namespace UnityEngine
     public class LineRenderer : Renderer
     {
         private Vector3[] _positions = new Vector3[0];
-        public int positionCount { get { return _positions.Length; } set { Array.Resize(ref _positions, value); } }
-        public void SetVertexCount(int count) { positionCount = count; }
+        public void SetVertexCount(int count) { System.Array.Resize(ref _positions, count); }
         public void SetPosition(int index, Vector3 position) { _positions[index] = position; }
-        public Vector3 GetPosition(int index) { return _positions[index]; }
+
     }
 
     public class Camera : Behaviour
@@ -52,12 +50,9 @@ namespace UnityEngine
         public bool orthographic { get; set; } = true;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
         public float aspect { get { return (float)Screen.width / Screen.height; } set { } }
         public Color backgroundColor { get; set; }
         public RenderTexture targetTexture { get; set; }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
 
         /// <summary>Orthographic mapping: the screen's height covers twice orthographicSize world units.</summary>
         public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -78,18 +73,11 @@ namespace UnityEngine
         {
             return ScreenToWorldPoint(new Vector3(position.x * Screen.width, position.y * Screen.height, position.z));
         }
-
-        public void Render() { }
     }
-
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode { get; set; }
-        public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
         public static void ForceUpdateCanvases() { }
 
@@ -118,10 +106,8 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = clip != null; }
-        public void PlayOneShot(AudioClip clip) { }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
         public void UnPause() { isPlaying = clip != null; }
@@ -139,7 +125,6 @@ namespace UnityEngine
     {
         internal string Name;
         public float normalizedTime { get; internal set; }
-        public bool IsName(string name) { return Name == name; }
     }
 
     /// <summary>Keeps the parameters and the state the game plays; a state lasts one second of game time.</summary>
@@ -170,9 +155,7 @@ namespace UnityEngine
         public bool GetBool(string name) { return _parameters.TryGetValue(name, out object v) && (bool)v; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public float GetFloat(string name) { return _parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public void SetInteger(string name, int value) { _parameters[name] = value; }
         public void SetTrigger(string name) { Triggers.Add(name); }
-        public void ResetTrigger(string name) { Triggers.Remove(name); }
     }
 
     public class ParticleSystem : Component
@@ -225,7 +208,6 @@ namespace UnityEngine
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireSphere(Vector3 center, float radius) { }
     }
 
     public class GUIContent

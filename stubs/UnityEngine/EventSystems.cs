@@ -26,7 +26,6 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-        public GameObject selectedObject { get; set; }
     }
 
     public class PointerEventData : BaseEventData
@@ -40,7 +39,6 @@ namespace UnityEngine.EventSystems
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public bool dragging { get; set; }
-        public int pointerId { get; set; }
     }
 
     public abstract class BaseInputModule : UIBehaviour { }
@@ -54,11 +52,7 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
         protected void OnEnable() { current = this; }
-
-        public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
         private static void Send<T>(GameObject go, Action<T> call) where T : IEventSystemHandler
         {

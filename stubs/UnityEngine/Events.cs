@@ -15,8 +15,6 @@ namespace UnityEngine.Events
 
         public void RemoveAllListeners() { Listeners.Clear(); }
 
-        public int GetListenerCount() { return Listeners.Count; }
-
         protected void InvokeAll(params object[] args)
         {
             foreach (Delegate d in Listeners.ToArray()) d.DynamicInvoke(args);

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
-        public Rigidbody2D attachedRigidbody { get { return GetComponent<Rigidbody2D>(); } }
         public virtual Bounds bounds { get { return new Bounds(Center, Vector3.zero); } }
         internal Vector2 Center { get { return transform.TransformPoint(offset); } }
         public virtual bool OverlapPoint(Vector2 point) { return bounds.Contains(point); }
@@ -50,9 +49,7 @@ namespace UnityEngine
     {
         public Vector2 velocity { get; set; }
         public float mass { get; set; } = 1f;
-        public float gravityScale { get; set; }
         public bool isKinematic { get; set; }
-        public float angularVelocity { get; set; }
 
         public void AddForce(Vector2 force, ForceMode2D mode)
         {
@@ -60,8 +57,6 @@ namespace UnityEngine
         }
 
         public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-
-        public void MovePosition(Vector2 position) { transform.position = position; }
     }
 
     public struct RaycastHit2D

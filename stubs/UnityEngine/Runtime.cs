@@ -13,15 +13,9 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return FrameStep; } }
         public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get { return FrameStep; } }
         public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get { return Engine.FrameCount; } }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time - LevelLoadTime; } }
-
-        internal static float LevelLoadTime;
 
         internal static void BeginFrame() { deltaTime = FrameStep * timeScale; }
 
@@ -33,7 +27,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            time = unscaledTime = deltaTime = LevelLoadTime = 0f;
+            time = unscaledTime = deltaTime = 0f;
             timeScale = 1f;
         }
     }
@@ -74,9 +68,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -92,12 +84,10 @@ namespace UnityEngine
         public static Vector3 mousePosition { get; set; }
         public static Touch[] touches { get { return _touches; } }
         public static int touchCount { get { return _touches.Length; } }
-        public static bool anyKeyDown { get { return _down.Count > 0 || _mouseDown; } }
 
         public static Touch GetTouch(int index) { return _touches[index]; }
         public static bool GetKeyDown(KeyCode key) { return _down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return _up.Contains(key); }
-        public static bool GetKey(KeyCode key) { return _held.Contains(key); }
         public static bool GetMouseButton(int button) { return button == 0 && _mouse; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && _mouseDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && _mouseUp; }
@@ -213,7 +203,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
@@ -222,8 +211,6 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
-
-    public enum RuntimePlatform { Android, IPhonePlayer, WindowsEditor, LinuxPlayer }
 
     public static class Application
     {
@@ -247,10 +234,6 @@ namespace UnityEngine
 
         public static string version { get; set; } = "1.0.0";
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-        public static int targetFrameRate { get; set; } = 30;
-        public static bool runInBackground { get; set; }
 
         /// <summary>URLs the app asked to open, for the host to read.</summary>
         public static readonly System.Collections.Generic.List<string> OpenedUrls = new System.Collections.Generic.List<string>();
@@ -270,8 +253,6 @@ namespace UnityEngine
         public static int height { get; private set; } = 720;
         public static bool fullScreen { get; set; }
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.LandscapeLeft;
-        public static float dpi { get { return 160f; } }
-        public static int sleepTimeout { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
@@ -288,6 +269,5 @@ namespace UnityEngine
         public static string operatingSystem { get; set; } = Environment.OSVersion.ToString();
         public static int systemMemorySize { get; set; } = 4096;
         public static string deviceUniqueIdentifier { get; set; } = "device-" + Environment.MachineName.ToLowerInvariant();
-        public static string deviceModel { get { return "Headless"; } }
     }
 }

@@ -16,9 +16,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(string name) { _name = name; }
 
         public string name { get { return _name; } }
-        public bool isLoaded { get { return _name != null && _name == SceneManager.activeSceneName; } }
         public bool IsValid() { return _name != null; }
-        public int buildIndex { get { return SceneManager.BuildIndex(_name); } }
 
         public static bool operator ==(Scene a, Scene b) { return a._name == b._name; }
         public static bool operator !=(Scene a, Scene b) { return a._name != b._name; }
@@ -30,18 +28,12 @@ namespace UnityEngine.SceneManagement
     {
         internal static string activeSceneName = "";
         private static readonly Dictionary<string, Action> _builders = new Dictionary<string, Action>();
-        private static readonly List<string> _loaded = new List<string>();
 
         /// <summary>Raised after a scene is loaded and its objects are created.</summary>
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
 
-        /// <summary>Scenes loaded so far, in order (host API).</summary>
-        public static IReadOnlyList<string> LoadedScenes { get { return _loaded; } }
-
         /// <summary>Host API: what the named scene holds; the builder creates its objects when the scene loads.</summary>
         public static void RegisterScene(string name, Action build) { _builders[name] = build; }
-
-        internal static int BuildIndex(string name) { return new List<string>(_builders.Keys).IndexOf(name); }
 
         public static Scene GetActiveScene() { return new Scene(activeSceneName); }
 
@@ -49,8 +41,6 @@ namespace UnityEngine.SceneManagement
         {
             Engine.DestroySceneObjects();
             activeSceneName = sceneName;
-            _loaded.Add(sceneName);
-            Time.LevelLoadTime = Time.time;
             Debug.Log("Scene loaded: " + sceneName);
             if (_builders.TryGetValue(sceneName, out Action build)) build();
             sceneLoaded?.Invoke(GetActiveScene(), LoadSceneMode.Single);
@@ -81,7 +71,6 @@ namespace UnityEngine.SceneManagement
         {
             activeSceneName = "";
             _builders.Clear();
-            _loaded.Clear();
             sceneLoaded = null;
         }
 

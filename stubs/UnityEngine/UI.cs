@@ -10,10 +10,7 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public virtual Color color { get; set; } = Color.white;
-        public bool raycastTarget { get; set; } = true;
         public RectTransform rectTransform { get { return transform as RectTransform; } }
-        public void SetNativeSize() { }
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { Color c = color; c.a = alpha; color = c; }
     }
 
     public abstract class MaskableGraphic : Graphic { }
@@ -23,18 +20,14 @@ namespace UnityEngine.UI
         public enum Type { Simple, Sliced, Tiled, Filled }
 
         public Sprite sprite { get; set; }
-        public Sprite overrideSprite { get { return sprite; } set { sprite = value; } }
         public Type type { get; set; }
         public float fillAmount { get; set; } = 1f;
-        public bool preserveAspect { get; set; }
     }
 
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
     }
-
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
     public class Text : MaskableGraphic
     {
@@ -44,8 +37,6 @@ namespace UnityEngine.UI
         public virtual string text { get { return _text; } set { _text = value ?? ""; } }
         public int fontSize { get; set; } = 14;
         public float lineSpacing { get; set; } = 1f;
-        public TextAnchor alignment { get; set; }
-        public bool resizeTextForBestFit { get; set; }
         public float pixelsPerUnit { get { return 1f; } }
         public TextGenerator cachedTextGenerator { get { return _generator ?? (_generator = new TextGenerator()); } }
 
@@ -83,7 +74,6 @@ namespace UnityEngine.UI
 
         public bool interactable { get; set; } = true;
         public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public Graphic targetGraphic { get; set; }
         public Image image { get { return _image ?? GetComponent<Image>(); } set { _image = value; } }
 
         public bool IsInteractable() { return interactable && gameObject.activeInHierarchy; }
@@ -158,13 +148,9 @@ namespace UnityEngine.UI
         [Serializable]
         public class OnChangeEvent : UnityEvent<string> { }
 
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
         private string _text = "";
 
         public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
-        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
         public string text
         {
@@ -198,18 +184,6 @@ namespace UnityEngine.UI
             set { _normalizedPosition = value; onValueChanged.Invoke(value); }
         }
 
-        public float horizontalNormalizedPosition
-        {
-            get { return _normalizedPosition.x; }
-            set { normalizedPosition = new Vector2(value, _normalizedPosition.y); }
-        }
-
-        public float verticalNormalizedPosition
-        {
-            get { return _normalizedPosition.y; }
-            set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
-        }
-
         public void StopMovement() { velocity = Vector2.zero; }
     }
 
@@ -218,8 +192,6 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
@@ -230,7 +202,6 @@ namespace UnityEngine.UI
 
     public class Shadow : BaseMeshEffect
     {
-        public Color effectColor { get; set; } = Color.black;
     }
 
     public class Outline : Shadow { }

@@ -57,15 +57,6 @@ namespace UnityEngine
         }
     }
 
-    public class WWWForm
-    {
-        private readonly List<string> _fields = new List<string>();
-        public void AddField(string fieldName, string value) { _fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value)); }
-        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", _fields)); } }
-        public Dictionary<string, string> headers { get { return new Dictionary<string, string>(); } }
-    }
-
     public class WWW : CustomYieldInstruction, IDisposable
     {
         private volatile bool _done;
@@ -73,8 +64,6 @@ namespace UnityEngine
         private string _error;
 
         public WWW(string url) : this(url, null, null) { }
-
-        public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
 
         public WWW(string url, byte[] postData) : this(url, postData, null) { }
 
