@@ -66,7 +66,7 @@ namespace GARRETRA.Tests
             GameObject app = Popup("UI Parent App", null);
             var tabs = Enumerable.Range(0, 3).Select(i => Wire(new UIParentApp.Tab(), "_tabButton", Button("Tab " + i, app.transform), "_content", Node("Tab Content " + i, app.transform))).ToArray();
             var appFields = new List<object> { "_tabs", tabs, "_childName", Text("Child", app.transform), "_email", Text("Email", app.transform) };
-            foreach (string button in new[] { "_closeBtn", "_pengumumanBtn", "_downloadPASBtn", "_logoutBtn", "_petunjukInstalasiBtn", "_pengaduanEmailBtn",
+            foreach (string button in new[] { "_closeButton", "_pengumumanBtn", "_downloadPASBtn", "_logoutBtn", "_petunjukInstalasiBtn", "_pengaduanEmailBtn",
                 "_pengaduanWABtn", "_inputVoucherBtn", "_infoPenjualanBtn", "_IAPOneBtn" })
                 appFields.AddRange(new object[] { button, Button(button, app.transform) });
             Wire(app.AddComponent<UIParentApp>(), appFields.ToArray());
@@ -76,7 +76,7 @@ namespace GARRETRA.Tests
             Engine.RegisterPrefab("UI/UI Petunjuk Instalasi", guide);
             GameObject voucher = Popup("UI Input Voucher", null);
             Wire(voucher.AddComponent<UIInputVoucher>(), "_voucher", Input("Voucher", voucher.transform), "_submitBtn", Button("Submit", voucher.transform),
-                "_closeBtn", Button("Close", voucher.transform));
+                "_closeButton", Button("Close", voucher.transform));
             Engine.RegisterPrefab("UI/UI Input Voucher", voucher);
             Place(Wire(Node("Parent Menu", null).AddComponent<ParentMenuManager>(), "_parentAppBtn", Button("Parent App", holder), "_UIPopupHolder", holder,
                 "_mainMenuManager", menu), holder);
@@ -90,7 +90,7 @@ namespace GARRETRA.Tests
                 "_pengumumanImage", Node("Pengumuman", scroll.transform, typeof(RawImage)).GetComponent<RawImage>(),
                 "_pengumumanLoadingHolder", (RectTransform)Node("Loading", scroll.transform).transform, "_scrollRect", scroll,
                 "_tampilkanPopupAgainToggle", Node("Jangan Tampilkan", announcement.transform, typeof(Toggle)).GetComponent<Toggle>(),
-                "_closeBtn", Button("Close", announcement.transform)));
+                "_closeButton", Button("Close", announcement.transform)));
             // The inspector lists the tabs out of order; each one's Order puts it in its place.
             string[] titles = { "Al Battani", "Pengumuman", "Al Shifa" };
             int[] orders = { 1, 0, 2 };
@@ -103,7 +103,7 @@ namespace GARRETRA.Tests
             GameObject inbox = Popup("UI Parent Message", null);
             ScrollRect list = Node("List", inbox.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
             Prefab(Wire(inbox.AddComponent<UIParentMessage>(), "_scrollRect", list, "_itemHolder", (RectTransform)Node("Content", list.transform).transform,
-                "_closeBtn", Button("Close", inbox.transform)));
+                "_closeButton", Button("Close", inbox.transform)));
             UIParentMessageItem[] items = new[] { "Semangat Item", "Misi Item" }.Select(name =>
             {
                 GameObject item = Node(name, null);
@@ -113,7 +113,7 @@ namespace GARRETRA.Tests
             GameObject detail = Popup("UI Parent Message Detail", null);
             Prefab(Wire(detail.AddComponent<UIParentMessageDetail>(), "_icon", Node("Icon", detail.transform, typeof(RawImage)).GetComponent<RawImage>(),
                 "_date", Text("Date", detail.transform), "_message", Text("Message", detail.transform),
-                "_deleteBtn", Button("Delete", detail.transform), "_closeBtn", Button("Close", detail.transform)));
+                "_deleteBtn", Button("Delete", detail.transform), "_closeButton", Button("Close", detail.transform)));
             RectTransform badge = (RectTransform)Node("New Messages", holder).transform;
             Text("Count", badge);
             GameObject messages = Node("Parent Message", null, typeof(Timer));

@@ -73,12 +73,12 @@ namespace GARRETRA.Start
 
             GameObject confirm = Popup("UI Confirm", null);
             Wire(confirm.AddComponent<UIConfirm>(), "_message", Text("Message", confirm.transform),
-                "_yesBtn", Button("Yes", confirm.transform), "_noBtn", Button("No", confirm.transform));
+                "_yesBtn", Button("Yes", confirm.transform), "_closeButton", Button("No", confirm.transform));
             Engine.RegisterPrefab("UI/UI Confirm", confirm);
 
             GameObject setting = Popup("UI Setting", null);
             Wire(setting.AddComponent<UISetting>(), "_autoDialogToggle", Node("Auto Dialog", setting.transform, typeof(Toggle)).GetComponent<Toggle>(),
-                "_closeBtn", Button("Close", setting.transform));
+                "_closeButton", Button("Close", setting.transform));
             Engine.RegisterPrefab("UI/UI Setting", setting);
         }
 

@@ -8,10 +8,9 @@ namespace GARRETRA
 {
     /// <summary>
     /// The parent app popup: the playing child's name and the parent's email, tabs that each show their
-    /// own panel, and the buttons whose actions the parent menu sets. It destroys itself after its close
-    /// animation.
+    /// own panel, and the buttons whose actions the parent menu sets.
     /// </summary>
-    public class UIParentApp : MonoBehaviour
+    public class UIParentApp : UIPopup
     {
         [Serializable]
         public class Tab
@@ -31,8 +30,6 @@ namespace GARRETRA
         private Text _childName;
         [SerializeField]
         private Text _email;
-        [SerializeField]
-        private Button _closeBtn;
 
         [Header("Buttons")]
         [SerializeField]
@@ -54,54 +51,18 @@ namespace GARRETRA
         [SerializeField]
         private Button _IAPOneBtn;
 
-        private PopupAnimator _anim;
-        private UnityAction OnHardBackButtonPressed;
-
-        public UnityAction OnOpened;
-        public UnityAction OnClosed;
-
         public Tab[] Tabs { get { return _tabs; } }
 
         private void Awake()
         {
-            _anim = GetComponent<PopupAnimator>();
-            _anim.Close();
-            GetComponent<AnimationEventBroadcaster>().OnEventRaises = OnEventRaises;
-
-            OnHardBackButtonPressed = UIUtility.GenerateButtonAction(Close);
-            UIUtility.SetButtonAction(_closeBtn, Close);
-        }
-
-        private void OnDestroy()
-        {
-            _tabs = null;
-            _anim = null;
+            Init();
         }
 
         public void Open(string childName, string email)
         {
-            if (_anim.IsOpen)
-                return;
-
             _childName.text = childName;
             _email.text = email;
-            HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
-            _anim.Open();
-
-            if (OnOpened != null)
-                OnOpened();
-        }
-
-        public void Close()
-        {
-            if (!_anim.IsOpen)
-                return;
-
-            HardButtonManager.Instance.PopLastAction();
-            _anim.Close();
-
-            if (OnClosed != null)
-                OnClosed();
+            Open();
         }
 
         /// <summary>
@@ -132,12 +93,6 @@ namespace GARRETRA
         public void SetIAPOneButtonAction()
         {
             _IAPOneBtn.gameObject.SetActive(false);
-        }
-
-        private void OnEventRaises(string eventKey)
-        {
-            if (eventKey == "Closed")
-                Destroy(gameObject);
         }
     }
 }

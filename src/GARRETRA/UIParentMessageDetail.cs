@@ -8,9 +8,9 @@ namespace GARRETRA
 {
     /// <summary>
     /// One parent message in full, with its icon. Delete hands the message to the action given in Init
-    /// and closes the popup, which destroys itself after its close animation.
+    /// and closes the popup.
     /// </summary>
-    public class UIParentMessageDetail : MonoBehaviour
+    public class UIParentMessageDetail : UIPopup
     {
         [SerializeField]
         private RawImage _icon;
@@ -20,30 +20,10 @@ namespace GARRETRA
         private Text _message;
         [SerializeField]
         private Button _deleteBtn;
-        [SerializeField]
-        private Button _closeBtn;
-
-        private PopupAnimator _anim;
-        private UnityAction OnHardBackButtonPressed;
-
-        private void OnDestroy()
-        {
-            _icon = null;
-            _date = null;
-            _message = null;
-            _deleteBtn = null;
-            _closeBtn = null;
-            _anim = null;
-        }
 
         public void Init(ParentNewsData parentNews, UnityAction<ParentNewsData> OnDeleted)
         {
-            _anim = GetComponent<PopupAnimator>();
-            _anim.Close();
-            GetComponent<AnimationEventBroadcaster>().OnEventRaises = OnEventRaises;
-
-            OnHardBackButtonPressed = UIUtility.GenerateButtonAction(Close);
-            UIUtility.SetButtonAction(_closeBtn, Close);
+            Init();
             UIUtility.SetButtonAction(_deleteBtn, () =>
             {
                 Close();
@@ -56,31 +36,11 @@ namespace GARRETRA
         /// </summary>
         public void Open(ParentNewsData parentNews)
         {
-            if (_anim.IsOpen)
-                return;
-
             _icon.texture = parentNews.Icon;
             _icon.gameObject.SetActive(parentNews.Icon != null);
             _date.text = parentNews.SubmitDate.ToString("dd/MM/yyyy");
             _message.text = parentNews.Message;
-
-            HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
-            _anim.Open();
-        }
-
-        public void Close()
-        {
-            if (!_anim.IsOpen)
-                return;
-
-            HardButtonManager.Instance.PopLastAction();
-            _anim.Close();
-        }
-
-        private void OnEventRaises(string eventKey)
-        {
-            if (eventKey == "Closed")
-                Destroy(gameObject);
+            Open();
         }
     }
 }

@@ -7,10 +7,9 @@ namespace GARRETRA.StoryBook
 {
     /// <summary>
     /// The announcement popup: a row of tab buttons, an image per tab, a scrolled announcement image and
-    /// the "don't show again today" toggle. What the tabs and the toggle do is set by the caller. It
-    /// destroys itself after its close animation.
+    /// the "don't show again today" toggle. What the tabs and the toggle do is set by the caller.
     /// </summary>
-    public class UIAnnouncementCenterPopup : MonoBehaviour
+    public class UIAnnouncementCenterPopup : UIPopup
     {
         [SerializeField]
         private Button[] _tabButtons;
@@ -24,64 +23,10 @@ namespace GARRETRA.StoryBook
         private ScrollRect _scrollRect;
         [SerializeField]
         private Toggle _tampilkanPopupAgainToggle;
-        [SerializeField]
-        private Button _closeBtn;
-
-        private PopupAnimator _anim;
-        private UnityAction OnHardBackButtonPressed;
-
-        public UnityAction OnOpened;
-        public UnityAction OnClosed;
 
         public Button[] TabButtons { get { return _tabButtons; } }
         public Image[] AnnouncementImages { get { return _announcementImages; } }
         public RectTransform PengumumanLoadingHolder { get { return _pengumumanLoadingHolder; } }
-
-        private void OnDestroy()
-        {
-            _tabButtons = null;
-            _announcementImages = null;
-            _pengumumanImage = null;
-            _pengumumanLoadingHolder = null;
-            _scrollRect = null;
-            _tampilkanPopupAgainToggle = null;
-            _closeBtn = null;
-            _anim = null;
-        }
-
-        public void Init()
-        {
-            _anim = GetComponent<PopupAnimator>();
-            _anim.Close();
-            GetComponent<AnimationEventBroadcaster>().OnEventRaises = OnEventRaises;
-
-            OnHardBackButtonPressed = UIUtility.GenerateButtonAction(Close);
-            UIUtility.SetButtonAction(_closeBtn, Close);
-        }
-
-        public void Open()
-        {
-            if (_anim.IsOpen)
-                return;
-
-            HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
-            _anim.Open();
-
-            if (OnOpened != null)
-                OnOpened();
-        }
-
-        public void Close()
-        {
-            if (!_anim.IsOpen)
-                return;
-
-            HardButtonManager.Instance.PopLastAction();
-            _anim.Close();
-
-            if (OnClosed != null)
-                OnClosed();
-        }
 
         /// <summary>
         /// Set before the toggle's action, so showing the saved value reports nothing.
@@ -131,12 +76,6 @@ namespace GARRETRA.StoryBook
         public void ResetScroll()
         {
             UIUtility.ResetScroll(_scrollRect);
-        }
-
-        private void OnEventRaises(string eventKey)
-        {
-            if (eventKey == "Closed")
-                Destroy(gameObject);
         }
     }
 }

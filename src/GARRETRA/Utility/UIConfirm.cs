@@ -5,34 +5,15 @@ using UnityEngine.UI;
 namespace GARRETRA.Utility
 {
     /// <summary>
-    /// A yes/no question popup. Yes runs the action that was set; No and back close it. Destroys itself
-    /// once its close animation has played.
+    /// A yes/no question popup. Yes runs the action that was set; the close (No) button and back close it.
     /// </summary>
-    public class UIConfirm : MonoBehaviour
+    public class UIConfirm : UIPopup
     {
         [SerializeField]
         private Text _message;
 
         [SerializeField]
         private Button _yesBtn;
-
-        [SerializeField]
-        private Button _noBtn;
-
-        public UnityAction OnClosed;
-
-        private PopupAnimator _anim;
-        private UnityAction OnHardBackButtonPressed;
-
-        public void Init()
-        {
-            _anim = GetComponent<PopupAnimator>();
-            _anim.Close();
-            GetComponent<AnimationEventBroadcaster>().OnEventRaises = OnEventRaises;
-
-            UIUtility.SetButtonAction(_noBtn, Close);
-            OnHardBackButtonPressed = UIUtility.GenerateButtonAction(Close);
-        }
 
         public void SetYesButtonAction(UnityAction action)
         {
@@ -41,30 +22,8 @@ namespace GARRETRA.Utility
 
         public void Open(string message)
         {
-            if (_anim.IsOpen)
-                return;
-
             _message.text = message;
-            HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
-            _anim.Open();
-        }
-
-        public void Close()
-        {
-            if (!_anim.IsOpen)
-                return;
-
-            HardButtonManager.Instance.PopLastAction();
-            _anim.Close();
-
-            if (OnClosed != null)
-                OnClosed();
-        }
-
-        private void OnEventRaises(string eventKey)
-        {
-            if (eventKey == "Closed")
-                Destroy(gameObject);
+            Open();
         }
     }
 }
