@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static GARRETRA.Start.Scenes;
 
 namespace GARRETRA.Tests
 {
@@ -23,10 +24,6 @@ namespace GARRETRA.Tests
             for (int i = 0; i < fields.Length; i += 2) Engine.SetField(c, (string)fields[i], fields[i + 1]);
             return c;
         }
-
-        private static Text Label(string name, Transform parent) { return Make(name, parent).AddComponent<Text>(); }
-
-        private static Button Btn(string name, Transform parent) { GameObject go = Make(name, parent); go.AddComponent<Image>(); return go.AddComponent<Button>(); }
 
         private static bool Playing(string clip)
         {
@@ -178,25 +175,14 @@ namespace GARRETRA.Tests
             Assert.Equal(1f, cam.transform.position.x, 3);      // follows the saved character
         }
 
-        /// <summary>A popup object: animator, popup animator, animation events.</summary>
-        private static GameObject Popup(string name)
-        {
-            GameObject root = Make(name, null);
-            root.SetActive(false);
-            root.AddComponent<Animator>();
-            root.AddComponent<PopupAnimator>();
-            root.AddComponent<AnimationEventBroadcaster>();
-            return root;
-        }
-
         /// <summary>The trophy popup with its book, mini-game, quiz and trivia captions and the toy box.</summary>
         private static TrophyDisplayer BuildTrophyDisplayer(out UITextGetTrophy[] views, out GameObject toyBox, out Button close)
         {
-            GameObject root = Popup("Trophy Displayer");
+            GameObject root = Popup("Trophy Displayer", null);
             Transform t = root.transform;
-            views = new[] { "Book", "Mini Game", "Quiz", "Trivia" }.Select(n => Add<UITextGetTrophy>(n, t, "_title", Label("Title", t))).ToArray();
+            views = new[] { "Book", "Mini Game", "Quiz", "Trivia" }.Select(n => Add<UITextGetTrophy>(n, t, "_title", Text("Title", t))).ToArray();
             toyBox = Make("Toy Box", t);
-            close = Btn("Close", t);
+            close = Button("Close", t);
             var displayer = root.AddComponent<TrophyDisplayer>();
             foreach (var f in new (string, object)[] { ("_closePanelButton", close), ("_getBookTrophy", views[0]), ("_getMiniGameTrophy", views[1]),
                 ("_getQuizTrophy", views[2]), ("_getTriviaTrophy", views[3]), ("_toyBoxTrophy", toyBox) })
@@ -245,12 +231,12 @@ namespace GARRETRA.Tests
             Add<UIMiniGameTrophy>("Stars", root, "_stars", stars.Select(s => (RectTransform)s.transform).ToArray()).InitView(2, true);
             Assert.Equal(new[] { true, true, false }, stars.Select(s => s.activeSelf));
             Image icon = Make("Icon").AddComponent<Image>();
-            var toy = Add<UIToyBoxTrophy>("Toy", root, "_text", Label("Count", root), "_iconHolder", icon,
+            var toy = Add<UIToyBoxTrophy>("Toy", root, "_text", Text("Count", root), "_iconHolder", icon,
                 "_activeIcon", Sprite.Blank("gold"), "_deactiveIcon", Sprite.Blank("grey"));
             toy.InitView(3, 10, false);
             Assert.Equal("3 / 10", Engine.GetField<Text>(toy, "_text").text);
             Assert.Equal("grey", icon.sprite.name);
-            var title = Add<UIGetMiniGameTrophy>("Get", root, "_miniGameTitle", Label("Title", root));
+            var title = Add<UIGetMiniGameTrophy>("Get", root, "_miniGameTitle", Text("Title", root));
             title.InitView("Maze");
             Assert.Equal("Minigame <size=55>Maze</size>", Engine.GetField<Text>(title, "_miniGameTitle").text);
         }
@@ -301,17 +287,17 @@ namespace GARRETRA.Tests
         /// <summary>The encyclopedia popup with its character, good-deed card, trivium and Islamic entry views.</summary>
         private static UIEnsiklopedia BuildEnsiklopedia()
         {
-            GameObject root = Popup("Ensiklopedia");
+            GameObject root = Popup("Ensiklopedia", null);
             Transform t = root.transform;
             RectTransform holder = (RectTransform)Make("Icon Holder", t).transform;
-            var character = Add<UINewCharacter>("Character", t, "_name", Label("Name", t), "_explanation", Label("Explanation", t), "_iconHolder", holder);
-            var kartu = Add<UINewKartuKebaikan>("Kartu", t, "_name", Label("Name", t), "_explanation", Label("Explanation", t), "_icon", Make("Icon", t).AddComponent<Image>());
-            var trivium = Add<UINewTrivium>("Trivium", t, "_name", Label("Name", t), "_explanation", Label("Explanation", t), "_icon", Make("Icon", t).AddComponent<Image>());
+            var character = Add<UINewCharacter>("Character", t, "_name", Text("Name", t), "_explanation", Text("Explanation", t), "_iconHolder", holder);
+            var kartu = Add<UINewKartuKebaikan>("Kartu", t, "_name", Text("Name", t), "_explanation", Text("Explanation", t), "_icon", Make("Icon", t).AddComponent<Image>());
+            var trivium = Add<UINewTrivium>("Trivium", t, "_name", Text("Name", t), "_explanation", Text("Explanation", t), "_icon", Make("Icon", t).AddComponent<Image>());
             ScrollRect scroll = Make("Scroll", t).AddComponent<ScrollRect>();
-            var islamic = Add<UIIslamicEncyclopedia>("Islamic", t, "_name", Label("Name", t), "_explanation", Label("Explanation", t), "_scroll", scroll);
+            var islamic = Add<UIIslamicEncyclopedia>("Islamic", t, "_name", Text("Name", t), "_explanation", Text("Explanation", t), "_scroll", scroll);
             var popup = root.AddComponent<UIEnsiklopedia>();
             foreach (var f in new (string, object)[] { ("_character", character), ("_kartuKebaikan", kartu), ("_trivium", trivium), ("_islamicEncyclopedia", islamic),
-                ("_closePanelButton", Btn("Close", t)), ("_splashHijau", Make("Splash", t).AddComponent<ParticleSystem>()), ("_openSFX", new AudioDetail()) })
+                ("_closePanelButton", Button("Close", t)), ("_splashHijau", Make("Splash", t).AddComponent<ParticleSystem>()), ("_openSFX", new AudioDetail()) })
                 Engine.SetField(popup, f.Item1, f.Item2);
             root.SetActive(true);
             return popup;
@@ -504,7 +490,7 @@ namespace GARRETRA.Tests
             var buttons = new System.Collections.Generic.Dictionary<FiniteStateMachine.InputKey, GameObject>();
             foreach (FiniteStateMachine.InputKey key in System.Enum.GetValues(typeof(FiniteStateMachine.InputKey)))
             {
-                GameObject go = Btn(key.ToString(), null).gameObject;
+                GameObject go = Button(key.ToString(), null).gameObject;
                 go.SetActive(false);
                 go.AddComponent<Animator>();
                 Engine.SetField(go.AddComponent<UIInteractable>(), "_input", key);
@@ -542,15 +528,15 @@ namespace GARRETRA.Tests
             Engine.GetField<RectTransform>(UIGridDialog.Instance, "_panel").gameObject.SetActive(false);
             TrophyDisplayer trophies = BuildTrophyDisplayer(out _, out _, out _);
             BuildEnsiklopedia();
-            GameObject quizPrefab = Popup("UI Quiz");
-            Button[] answers = new[] { "A", "B", "C" }.Select(n => Btn(n, quizPrefab.transform)).ToArray();
+            GameObject quizPrefab = Popup("UI Quiz", null);
+            Button[] answers = new[] { "A", "B", "C" }.Select(n => Button(n, quizPrefab.transform)).ToArray();
             var quizView = quizPrefab.AddComponent<UIQuiz>();
-            foreach (var f in new (string, object)[] { ("_panel", quizPrefab.GetComponent<PopupAnimator>()), ("_question", Label("Question", quizPrefab.transform)),
+            foreach (var f in new (string, object)[] { ("_panel", quizPrefab.GetComponent<PopupAnimator>()), ("_question", Text("Question", quizPrefab.transform)),
                 ("_answerBtns", answers), ("_normalAnswerEffect", Sprite.Blank("normal")), ("_correctAnswerEffect", Sprite.Blank("correct")), ("_wrongAnswerEffect", Sprite.Blank("wrong")) })
                 Engine.SetField(quizView, f.Item1, f.Item2);
             Engine.RegisterPrefab("P&C/UI Quiz", quizPrefab);
             CanvasGroup rightPanel = Make("Right Panel").AddComponent<CanvasGroup>();
-            var manager = Add<UIPACManager>("UI PAC", null, "_settingBtn", Btn("Setting", null), "_pauseButton", Btn("Pause", null),
+            var manager = Add<UIPACManager>("UI PAC", null, "_settingBtn", Button("Setting", null), "_pauseButton", Button("Pause", null),
                 "_quizHolder", (RectTransform)Make("Quiz Holder").transform, "_quizPanelPrefab", quizPrefab, "_toRightGroupPanel", rightPanel);
             manager.gameObject.SetActive(true);
 
@@ -581,8 +567,8 @@ namespace GARRETRA.Tests
         [Fact]
         public void DialogSkipButtonOrAutoDialogRunsTheLinesActionAndClosingGivesThePlayerBack()
         {
-            GameObject root = Popup("Dialog");
-            Button skip = Btn("Skip", root.transform);
+            GameObject root = Popup("Dialog", null);
+            Button skip = Button("Skip", root.transform);
             var dialog = root.AddComponent<DialogTextDisplayer>();
             Engine.SetField(dialog, "_panel", root.GetComponent<PopupAnimator>());
             Engine.SetField(dialog, "_skipButton", skip);
@@ -617,7 +603,7 @@ namespace GARRETRA.Tests
             FadeScreenCanvas fade = FadeCanvas("Fade", root.transform);
             var title = root.AddComponent<UITitleScreenEpisode>();
             foreach (var f in new (string, object)[] { ("_panel", panel), ("_fadeScreen", fade), ("_backgroundHolder", Make("Background", panel.transform).AddComponent<Image>()),
-                ("_episodeTitleText", Label("Title", panel.transform)) })
+                ("_episodeTitleText", Text("Title", panel.transform)) })
                 Engine.SetField(title, f.Item1, f.Item2);
             root.SetActive(true);
             Assert.False(panel.activeSelf);

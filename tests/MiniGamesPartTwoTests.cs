@@ -14,30 +14,13 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
+using static GARRETRA.Start.Scenes;
 
 namespace GARRETRA.Tests
 {
     /// <summary>Mini-games, part two: Maze, Snake, DoaHarian, Masak, PilihMakan, PilihMakan2, TulisHuruf, sort order.</summary>
     public class MiniGamesPartTwoTests : EngineTest
     {
-        private static GameObject Node(string name, Transform parent, params Type[] components)
-        {
-            GameObject go = Make(name, parent);
-            if (parent == null) go.SetActive(false);
-            foreach (Type t in components) go.AddComponent(t);
-            return go;
-        }
-
-        private static T Wire<T>(T target, params object[] fields)
-        {
-            for (int i = 0; i < fields.Length; i += 2) Engine.SetField(target, (string)fields[i], fields[i + 1]);
-            return target;
-        }
-
-        private static Button Button(string name, Transform parent) { return Node(name, parent, typeof(Image), typeof(Button)).GetComponent<Button>(); }
-
-        private static Text Label(string name, Transform parent) { return Node(name, parent, typeof(Text)).GetComponent<Text>(); }
-
         private static Sprite[] Sprites(params string[] names) { return Array.ConvertAll(names, Sprite.Blank); }
 
         private static GameObject Canvas() { return Node("Canvas", null, typeof(Canvas)); }
@@ -54,10 +37,10 @@ namespace GARRETRA.Tests
         private static GameObject Frame(out GameObject canvas, params Type[] components)
         {
             GameObject countDown = Make("Count Down");
-            Wire(countDown.AddComponent<UICountDown>(), "_countText", Label("Number", countDown.transform), "_count", 1);
+            Wire(countDown.AddComponent<UICountDown>(), "_countText", Text("Number", countDown.transform), "_count", 1);
             Engine.RegisterPrefab(ResourcePaths.UICountDownPath, countDown);
             GameObject result = Make("Result");
-            Wire(result.AddComponent<UIStarScoreResult>(), "_scoreText", Label("Score", result.transform), "_stars", new GameObject[0]);
+            Wire(result.AddComponent<UIStarScoreResult>(), "_scoreText", Text("Score", result.transform), "_stars", new GameObject[0]);
             Engine.RegisterPrefab(ResourcePaths.UIResultPath, result);
 
             canvas = Canvas();
@@ -105,7 +88,7 @@ namespace GARRETRA.Tests
                 "_slowParticle", Make("Slow", ship.transform, false).AddComponent<ParticleSystem>());
             Wire(manager.GetComponent<MazeGameManager>(), "_defaultConfiguration", level, "_stage", stage.transform,
                 "_spawnManager", Make("Spawner", stage.transform, false).AddComponent<SpawnManager>(),
-                "_UITimer", Label("Timer", canvas.transform), "_UIProgress", Label("Progress", canvas.transform));
+                "_UITimer", Text("Timer", canvas.transform), "_UIProgress", Text("Progress", canvas.transform));
             canvas.SetActive(true);
             Engine.Frame();
 
@@ -129,7 +112,7 @@ namespace GARRETRA.Tests
         private static FoodIngredient Ingredient(Type kind, Transform parent)
         {
             GameObject food = Node("Food", parent, typeof(Image), typeof(Animator));
-            Label("Name", food.transform);
+            Text("Name", food.transform);
             return Wire((FoodIngredient)food.AddComponent(kind), "TickImage", Node("Tick", food.transform, typeof(Image)).GetComponent<Image>());
         }
 
@@ -154,9 +137,9 @@ namespace GARRETRA.Tests
             Wire(manager.GetComponent<MasakGameManager>(), "_defaultConfiguration", level, "_panci", pot,
                 "_backgroundImage", Node("Background", canvas.transform, typeof(Image)).GetComponent<Image>(),
                 "_goalPanel", Make("Goals", canvas.transform).transform, "_optionPanel", Make("Options", canvas.transform).transform,
-                "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", typeof(FoodIngredient), "_quantity", Label("Amount", null)),
+                "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", typeof(FoodIngredient), "_quantity", Text("Amount", null)),
                 "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem", typeof(FoodIngredient)),
-                "_timerText", Label("Timer", canvas.transform), "_starTracker", tracker);
+                "_timerText", Text("Timer", canvas.transform), "_starTracker", tracker);
             canvas.SetActive(true);
             Engine.RunFor(1.2f);                               // count-down, then the options and the goals
 
@@ -203,8 +186,8 @@ namespace GARRETRA.Tests
                 "_backgroundImage", Node("Background", canvas.transform, typeof(Image)).GetComponent<Image>(),
                 "_optionPanel", new[] { Node("Row", options, typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>() },
                 "_goalPanel", Node("Goals", canvas.transform, typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>(),
-                "_foodPrefab", food, "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", typeof(FoodIngredient), "_quantity", Label("Amount", null)),
-                "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem", typeof(FoodItem)), "_timerText", Label("Timer", canvas.transform),
+                "_foodPrefab", food, "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", typeof(FoodIngredient), "_quantity", Text("Amount", null)),
+                "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem", typeof(FoodItem)), "_timerText", Text("Timer", canvas.transform),
                 "StarTracker", Wire(Node("Stars", canvas.transform).AddComponent<UIStarTracker>(), "_slider", Node("Slider", canvas.transform, typeof(Slider)).GetComponent<Slider>(), "_stars", new GameObject[0]),
                 "_setCompletedParticleFX", Engine.RegisterPrefab("FX/Done", Make("Done", null, false)).AddComponent<ParticleSystem>(),
                 "_gambarMeja", Node("Meja", canvas.transform, typeof(Image)).GetComponent<Image>(), "_backgroundOptionPanel", options.gameObject.AddComponent<Image>());
