@@ -20,8 +20,6 @@ namespace GARRETRA.Tests
         public ARTests()
         {
             Scenes.RegisterPopups();
-            var info = Resources.Load<UIInfo>("UI/UI Info");
-            Scenes.Wire(info, "_anim", info.GetComponent<PopupAnimator>(), "_animationEvent", info.GetComponent<AnimationEventBroadcaster>());
             Engine.RegisterPrefab("UI General", Scenes.BuildUIGeneral());
         }
 
