@@ -136,5 +136,20 @@ namespace GARRETRA.Tests
 
             Assert.True(Logged("\"lorem\", \"ipsum\", \"dolor\", \"sit\", \"amet\", "));
         }
+    
+        [Fact]
+        public void OutsideAppLaunchesAnInstalledAppElseOpensItsStorePage()
+        {
+            AndroidJavaObject.InstalledPackages.Add("com.agatelevelup.garretra");
+            GARRETRA.Experimental.OutsideAppCaller.LaunchStandaloneAR();
+            Assert.True(Logged(".startActivity"));
+            Assert.Empty(Application.OpenedUrls);
+
+            AndroidJavaObject.InstalledPackages.Clear();
+            lock (Debug.Lines) Debug.Lines.Clear();
+            GARRETRA.Experimental.OutsideAppCaller.LaunchStandaloneAR();
+            Assert.False(Logged(".startActivity"));
+            Assert.Equal(new[] { "https://play.google.com/store/apps/details?id=com.agatelevelup.garretra" }, Application.OpenedUrls);
+        }
     }
 }

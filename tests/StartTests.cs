@@ -83,5 +83,28 @@ namespace GARRETRA.Tests
             Assert.True(Engine.RunUntil(MainMenuLoaded));
             Assert.True(Time.time - start >= 3f, "loaded after " + (Time.time - start) + " s");
         }
+    
+        private static System.Collections.IEnumerator Step(System.Collections.Generic.List<string> seen, UnityEngine.UI.Text percent, string name)
+        {
+            seen.Add(name + " at " + percent.text);
+            yield return null;
+        }
+
+        [Fact]
+        public void LoadingStepsRunInOrderAndShowTheShareDoneAfterEach()
+        {
+            GameObject go = Scenes.Node("Loading", null);
+            UnityEngine.UI.Text percent = Scenes.Text("Percent", go.transform);
+            UILoading view = Scenes.Wire(go.AddComponent<UILoading>(), "_progressText", percent);
+            var loading = Scenes.Wire(go.AddComponent<AllDataLoadingManager>(), "_UILoading", view, "_loadSceneOnComplete", "Next");
+            var seen = new System.Collections.Generic.List<string>();
+            loading.RegisterProcess(Step(seen, percent, "first"));
+            loading.RegisterProcess(Step(seen, percent, "second"));
+            go.SetActive(true);
+
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Next"));
+            Assert.Equal(new[] { "first at ", "second at 50%" }, seen);
+            Assert.Equal("100%", percent.text);
+        }
     }
 }

@@ -49,7 +49,7 @@ namespace GARRETRA
                 // Steps run one at a time in registration order, each to completion before the
                 // next is dequeued.
                 yield return StartCoroutine(_processes.Dequeue());
-                _UILoading.UpdateView((_totalProcess - _processes.Count) / _totalProcess);
+                _UILoading.UpdateView((float)(_totalProcess - _processes.Count) / _totalProcess);
                 if (_failed)
                     break;
             }

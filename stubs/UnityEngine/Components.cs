@@ -220,9 +220,12 @@ namespace UnityEngine
         public static void Box(Rect position, GUIContent content) { }
     }
 
-    /// <summary>There is no Android here: calls are logged and answer nothing.</summary>
+    /// <summary>There is no Android here: calls are logged and answer nothing, but the launch intent of an installed package.</summary>
     public class AndroidJavaObject : IDisposable
     {
+        /// <summary>The packages installed on the device, named by the host: getLaunchIntentForPackage finds no other.</summary>
+        public static readonly List<string> InstalledPackages = new List<string>();
+
         protected readonly string ClassName;
 
         public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
@@ -230,6 +233,7 @@ namespace UnityEngine
         public T Call<T>(string methodName, params object[] args)
         {
             Debug.Log("AndroidJavaObject " + ClassName + "." + methodName);
+            if (methodName == "getLaunchIntentForPackage" && !InstalledPackages.Contains((string)args[0])) return default(T);
             return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(ClassName + "." + methodName) : default(T);
         }
 
