@@ -95,6 +95,17 @@ namespace GARRETRA.Tests
             Target("adzan").ReportFound();
             Assert.True(db.GetCard("adzan").RelatedObject.activeSelf);
             Assert.Equal("about adzan", view.InfoPanelObject.GetComponentInChildren<Text>(true).text);
+
+            // Losing it brings the normal controls back, with the one back action that opens the exit popup.
+            Target("adzan").ReportLost();
+            Assert.False(view.PopupModalObject.activeSelf);
+            Assert.True(view.InfoPanelObject.activeSelf);
+            Assert.False(view.ExitButtonObject.activeSelf);
+            Assert.Single(Engine.GetField<List<UnityEngine.Events.UnityAction>>(HardButtonManager.Instance, "_actions"));
+            Input.ReleaseKey(KeyCode.Escape);
+            Engine.Frame();
+            Engine.Frame();
+            Assert.True(UIGeneral.Instance.Exit.IsOpen);
         }
 
         [Fact]
@@ -107,6 +118,10 @@ namespace GARRETRA.Tests
             voice.AudioPath = Path.Combine(DataPath, "wudhu.mp3");
             Directory.CreateDirectory(DataPath);
             File.WriteAllBytes(voice.AudioPath, new byte[] { 1, 2, 3 });
+            // The voices set in the scene are unloaded; preparing the round loads them again.
+            MinigameCardDatabase db = game.GetComponent<MinigameCardDatabase>();
+            db.UnloadAudioClips();
+            Assert.True(Engine.RunUntil(() => db.ARCardData.All(c => c.VoiceAudio.Clip == null || c.VoiceAudio.Clip.loadState == AudioDataLoadState.Unloaded)));
             game.PrepareMinigame();
             Assert.True(Engine.RunUntil(() => game.IsMinigameStarted));
             Assert.True(Engine.RunUntil(() => voice.Clip != null, 5f));
@@ -126,6 +141,7 @@ namespace GARRETRA.Tests
                 Target(answer).ReportFound();
                 Assert.True(game.CorrectIndicator.gameObject.activeSelf);
                 Assert.True(Engine.RunUntil(() => GameObject.Find(answer + " model") != null));
+                Assert.True(Engine.RunUntil(() => Playing(db.GetCard(answer).VoiceAudio), 1f));
                 Assert.True(Engine.RunUntil(() => GameObject.Find(answer + " model") == null));
             }
 

@@ -221,14 +221,12 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void Discovery_ServerBroadcastIsHeardByListeningClient()
+        public void Discovery_TheChatServersBroadcastIsHeardByAListeningClient()
         {
             int broadcastPort = FreePort();
             Discovery server = null;
-            MakeServer(go => server = go.AddComponent<Discovery>());
-            server.BroadcastPort = broadcastPort;
-            server.IsServer = true;
-            Assert.True(server.Initialize());
+            MakeServer(go => (server = go.AddComponent<Discovery>()).BroadcastPort = broadcastPort);
+            Assert.True(server.Running);
 
             var app = new OtherApp();
             Type engine = app.Type("Stubs", "UnityEngine.Engine");
@@ -240,9 +238,9 @@ namespace GARRETRA.Tests
                 go.SetActive(false);
                 dynamic client = go.AddComponent(app.Type("Assembly-CSharp", "Renvetra.Network.Discovery"));
                 go.GetComponent(app.Type("Assembly-CSharp", "Renvetra.Network.ChatServer")).BindPort = FreePort();
-                go.SetActive(true);
                 client.BroadcastPort = broadcastPort;
                 client.IsClient = true;
+                go.SetActive(true);
                 Assert.True(client.Initialize());
 
                 Assert.True(Engine.RunUntil(() => { frame(); return client.BroadcastsReceived.Count > 0; }));
@@ -250,6 +248,11 @@ namespace GARRETRA.Tests
                 Assert.Equal("127.0.0.1", (string)heard.PacketAddress);
                 Assert.Equal(_server.BindPort, (int)heard.Port);
                 Assert.Equal("HELLO", (string)heard.Data);
+
+                // Shutting the chat server down stops its broadcasts.
+                UnityEngine.Object.Destroy(_server);
+                Engine.Frame();
+                Assert.False(server.Running);
             }
             finally
             {

@@ -49,8 +49,8 @@ public partial class MinigameCardDatabase : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts an asynchronous load for each card's voice file. Only .mp3 and .wav paths are loaded,
-    /// and others keep their current Clip. Failures are only logged.
+    /// Loads the voice clips set on the cards, and starts an asynchronous load for each card's voice
+    /// file. Only .mp3 and .wav paths are loaded, and others keep their current Clip. Failures are only logged.
     /// </summary>
     public void InitializeAudioClips()
     {
@@ -58,6 +58,8 @@ public partial class MinigameCardDatabase : MonoBehaviour
         {
             return;
         }
+
+        StartCoroutine(AudioLoadCoroutine());
 
         for (int i = 0; i < ARCardData.Count; i++)
         {

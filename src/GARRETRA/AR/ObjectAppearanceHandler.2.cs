@@ -86,12 +86,19 @@ namespace GARRETRA.AR
             {
                 if (ExitButtonObject != null && PopupModalObject != null)
                 {
-                    SetNormalExitButton();
+                    SetNormalExitButtonView();
                     gameController.HideMinigameObjects();
                 }
             }
 
 
+        }
+
+        public void SetNormalExitButtonView()
+        {
+            PopupModalObject.SetActive(false);
+            InfoPanelObject.SetActive(true);
+            ExitButtonObject.SetActive(false);
         }
     }
 }

@@ -102,6 +102,15 @@ namespace Renvetra.Network
 
             Debug.Log($"Chat server is listening on {Ip} port {BindPort}");
             Debug.Log(NetworkServer.serverHostId);
+
+            // Clients on the network hear the server through its discovery, if it has one (one set to
+            // listen stays a listener).
+            _discovery = GetComponent<Discovery>();
+            if (_discovery != null && !_discovery.IsClient)
+            {
+                _discovery.IsServer = true;
+                _discovery.Initialize();
+            }
         }
 
         /// <summary>
@@ -109,6 +118,7 @@ namespace Renvetra.Network
         /// </summary>
         private void Shutdown()
         {
+            if (_discovery != null && _discovery.Running) _discovery.StopBroadcast();
             NetworkServer.ClearHandlers();
             NetworkServer.DisconnectAll();
             NetworkServer.Reset();
