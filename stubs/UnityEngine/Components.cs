@@ -127,11 +127,19 @@ namespace UnityEngine
         public float normalizedTime { get; internal set; }
     }
 
-    /// <summary>Keeps the parameters and the state the game plays; a state lasts one second of game time.</summary>
+    /// <summary>
+    /// Keeps the parameters and the state the game plays; a state lasts one second of game time. The clip that a
+    /// trigger or state plays sends the events the host named for it (ClipEvents) to the object's scripts as frames run.
+    /// </summary>
     public class Animator : Behaviour
     {
         private readonly Dictionary<string, object> _parameters = new Dictionary<string, object>();
         private float _stateStart;
+        private string _clip;
+        private float _clipTime;
+
+        /// <summary>Host API (engine data): per trigger or state, the events its clip sends (method, time in seconds at speed 1).</summary>
+        public List<(string Trigger, string Method, float Time)> ClipEvents = new List<(string Trigger, string Method, float Time)>();
 
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
         public float speed { get; set; } = 1f;
@@ -144,6 +152,8 @@ namespace UnityEngine
         {
             CurrentState = stateName;
             _stateStart = Time.time - normalizedTime;
+            _clip = stateName;
+            _clipTime = normalizedTime;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -155,7 +165,18 @@ namespace UnityEngine
         public bool GetBool(string name) { return _parameters.TryGetValue(name, out object v) && (bool)v; }
         public void SetFloat(string name, float value) { _parameters[name] = value; }
         public float GetFloat(string name) { return _parameters.TryGetValue(name, out object v) ? (float)v : 0f; }
-        public void SetTrigger(string name) { Triggers.Add(name); }
+        public void SetTrigger(string name) { Triggers.Add(name); _clip = name; _clipTime = 0f; }
+
+        /// <summary>Each frame: the clip playing runs on and sends the events it passes.</summary>
+        internal void Advance()
+        {
+            if (_clip == null || !isActiveAndEnabled) return;
+            float from = _clipTime;
+            _clipTime += Time.deltaTime * speed;
+            foreach (var e in ClipEvents.ToArray())
+                if (e.Trigger == _clip && e.Time >= from && e.Time < _clipTime)
+                    foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>()) Engine.Call(mb, e.Method);
+        }
     }
 
     public class ParticleSystem : Component
