@@ -115,10 +115,10 @@ namespace GARRETRA.Tests
         // ---- Memory ------------------------------------------------------------------------------------------
 
         [Fact]
-        public void MemoryOpensCardsByButtonsKeepsPairsChargesAMissAndEndsWithScoreAndStars()
+        public void MemoryTurnsAMissBackRecyclesFoundPairsForTheNextStageAndEndsWithScoreAndStars()
         {
             GameObject card = Root("Card");
-            card.AddComponent<Animator>();
+            card.AddComponent<Animator>().ClipEvents.AddRange(new[] { ("Flip", "UpdateCard", 0.5f), ("Remove", "DestroyCard", 1f) });
             Add<MiniGame.Memory.UICard>(card, "CardImage", Img(card.transform), "_flipImage", Img(card.transform), "_button", card.AddComponent<Button>());
             Prefab(card);
 
@@ -133,7 +133,8 @@ namespace GARRETRA.Tests
             Frame<MiniGame.Memory.GameManager>(go);
             var config = ScriptableObject.CreateInstance<MiniGame.Memory.LevelConfiguration>();
             config.PairCardsData = new[] { "a", "b" }.Select(n => new MiniGame.Memory.PairCardData { Card1 = Sprite.Blank(n + 1), Card2 = Sprite.Blank(n + 2) }).ToArray();
-            config.PairNumberPerStageList = new[] { 2 };
+            config.PairNumberPerStageList = new[] { 2, 1 };
+            config.CardBackSprite = Sprite.Blank("back");
             GameData.Instance.LevelConfiguration = config;
             go.SetActive(true);
 
@@ -142,6 +143,7 @@ namespace GARRETRA.Tests
             Assert.True(Engine.RunUntil(ready));                      // count-down, then the cards shown and turned down
             Assert.Equal(4, cards.Count);
             Assert.DoesNotContain(cards, c => c.IsOpen);
+            Func<MiniGame.Memory.UICard, string> face = c => Engine.GetField<Image>(c, "CardImage").sprite.name;
             MiniGame.Memory.UICard a1 = cards.First(c => c.ID == 0), a2 = cards.Last(c => c.ID == 0), b1 = cards.First(c => c.ID == 1), b2 = cards.Last(c => c.ID == 1);
             Timer timer = go.GetComponent<Timer>();
 
@@ -151,18 +153,27 @@ namespace GARRETRA.Tests
             Assert.True(a1.IsOpen && b1.IsOpen);
             Assert.True(Engine.RunUntil(ready));
             Assert.False(a1.IsOpen || b1.IsOpen);                      // a miss turns both back
+            Assert.Equal("back back", face(a1) + " " + face(b1));    // face hidden by the flip's event
             Assert.True(timer.GetCurrentTimer() < before - 2f);        // and costs two seconds
 
             EventSystem.Click(a1.Button.gameObject);
             EventSystem.Click(a2.Button.gameObject);
             Assert.True(Engine.RunUntil(ready));
-            Assert.True(a1.IsOpen && a2.IsOpen);                       // a pair stays open
+            Assert.False(a1.gameObject.activeSelf || a2.gameObject.activeSelf);   // a found pair leaves
             EventSystem.Click(b1.Button.gameObject);
             EventSystem.Click(b2.Button.gameObject);
 
-            // 21 units of 476: 5 a pair, 1 for the second match in a row, 10 for the stage.
+            var first = cards.ToList();
+            Assert.True(Engine.RunUntil(() => ready() && !first.SequenceEqual(cards)));   // the second stage
+            Assert.All(cards, c => Assert.Contains(c, first));         // its cards are the recycled ones
+            EventSystem.Click(first.First(c => !cards.Contains(c)).Button.gameObject);   // a first-stage card left out
+            Assert.DoesNotContain(cards, c => c.IsOpen);
+            EventSystem.Click(cards[0].Button.gameObject);
+            EventSystem.Click(cards[1].Button.gameObject);
+
+            // 38 units of 263: 5 a pair, 1 and 2 for the second and third match in a row, 10 a stage.
             Assert.True(Engine.RunUntil(() => Result() != null));
-            Assert.Equal("9996, 3 stars", Shown());
+            Assert.Equal("9994, 3 stars", Shown());
         }
 
         // ---- CariBeda ----------------------------------------------------------------------------------------
