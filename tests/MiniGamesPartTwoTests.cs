@@ -126,9 +126,9 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void MasakCountsTheIngredientsPutInThePotAndScoresTheFinishedDish()
+        public void MasakCountsTheIngredientsPutInThePotAndScoresBothDishes()
         {
-            var level = Asset<LevelConfigurations>("_foodItemImage", Sprites("Obj_Bawang", "Obj_Tomat", "Obj_Cabai"), "_countSet", 1,
+            var level = Asset<LevelConfigurations>("_foodItemImage", Sprites("Obj_Bawang", "Obj_Tomat", "Obj_Cabai"), "_countSet", 2,
                 "_maximumCompletionTime", 60f, "_countFoodGoal", 2, "_countFoodOption", 3, "_maximumGoalQuantity", 1);
             GameObject manager = Frame(out GameObject canvas, typeof(MasakGameManager));
             GameObject pot = Node("Panci", canvas.transform, typeof(Image));
@@ -160,11 +160,15 @@ namespace GARRETRA.Tests
             EventSystem.Drag(first.gameObject, Vector2.zero, Vector2.one, pot);
             Assert.Equal(shelf, first.transform.parent);        // back in its place, used up
             Assert.False(first.IsInteractable);
-            Assert.Equal(3500f, manager.GetComponent<MasakScoringSystem>().Score);   // (10000 - 60 s x 50) / 2 goals
+            Assert.Equal(1750f, manager.GetComponent<MasakScoringSystem>().Score);   // (10000 - 60 s x 50) / 4 goals
             FoodIngredient second = Option(t => Goal(t) && t != first.Type);
             EventSystem.Drag(second.gameObject, Vector2.zero, Vector2.one, pot);
+            Engine.RunFor(0.1f);                               // the next dish
+            Assert.All(options, o => Assert.True(o.FoodIngredientItem.IsInteractable));
+            goals = UnityEngine.Object.FindObjectsOfType<FoodIngredientGoal>();
+            foreach (FoodIngredientGoal goal in goals) EventSystem.Drag(Option(t => t == goal.Food.Type).gameObject, Vector2.zero, Vector2.one, pot);
 
-            UIStarScoreResult result = Result();               // the dish is done: each second left adds 50
+            UIStarScoreResult result = Result();               // both dishes done: each second left adds 50
             Assert.InRange(result.Score, 7000 + 55 * 50, 7000 + 59 * 50);
         }
 

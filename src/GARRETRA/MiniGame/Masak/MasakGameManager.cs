@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using com.kleberswf.lib.core;
 using GARRETRA.MiniGame;
@@ -182,13 +183,22 @@ namespace GARRETRA.Timeline
             _currentSet++;
             if (_currentSet < _levelConfiguration.CountSet)
             {
-                GenerateGoals();
+                StartCoroutine(DelayedGenerateGoals());
             }
             else
             {
                 _scoringSystem.AddScore(Mathf.Floor(_timer.GetCurrentTimer()) * _scoringSystem.BonusTimeScore);
                 Finish();
             }
+        }
+
+        /// <summary>
+        /// The next set comes a frame later, once the drop that met the last goal has used up its option.
+        /// </summary>
+        private IEnumerator DelayedGenerateGoals()
+        {
+            yield return null;
+            GenerateGoals();
         }
 
         /// <summary>
