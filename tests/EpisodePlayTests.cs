@@ -565,30 +565,49 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void DialogSkipButtonOrAutoDialogRunsTheLinesActionAndClosingGivesThePlayerBack()
+        public void DialogTypesEachLineWithItsSpeakerAndTheSkipButtonOrAutoDialogGoesOn()
         {
             GameObject root = Popup("Dialog", null);
             Button skip = Button("Skip", root.transform);
-            var dialog = root.AddComponent<DialogTextDisplayer>();
-            Engine.SetField(dialog, "_panel", root.GetComponent<PopupAnimator>());
-            Engine.SetField(dialog, "_skipButton", skip);
+            Text line = Text("Line", root.transform), speaker = Text("Name", root.transform);
+            Image icon = Node("Icon", root.transform, typeof(Image)).GetComponent<Image>();
+            var dialog = Wire(root.AddComponent<DialogTextDisplayer>(), "_panel", root.GetComponent<PopupAnimator>(), "_skipButton", skip,
+                "_textHolder", line, "_nameHolder", speaker, "_iconHolder", icon, "_anonymousIcon", Sprite.Blank("anonim"));
             root.SetActive(true);
             Assert.False(dialog.IsOpen);
             PlayerInteractionHandler.Instance.enabled = false;  // the player waits while a line shows
-            root.GetComponent<PopupAnimator>().Open();
+            dialog.Show("Ali", Sprite.Blank("ali"), "Assalamualaikum");    // 10 letters a second
             int next = 0;
             dialog.SetSkipButtonAction(() => next++);
             dialog.SetSkipButtonAction(() => next += 10);       // a new line replaces the action
+            Assert.True(dialog.IsOpen);
+            Assert.Equal(("Ali", "ali"), (speaker.text, icon.sprite.name));
+            Engine.RunFor(0.5f);
+            Assert.StartsWith(line.text, "Assalamualaikum");
+            Assert.InRange(line.text.Length, 4, 5);
+            dialog.Skip();
+            Assert.Equal("Assalamualaikum", line.text);
+            Engine.Frame();
+            Assert.True(dialog.IsDone);
             EventSystem.Click(skip.gameObject);
             Assert.Equal(10, next);
             Engine.RunFor(4f);
             Assert.Equal(10, next);                            // auto dialog off: the line waits
+
             GameData.Instance.AutoDialog = true;
-            dialog.SetSkipButtonAction(() => { next++; dialog.SetSkipButtonAction(() => next += 100); });
+            dialog.Show("Muza", null, "Halo", AudioClip.Blank("halo"));     // its voice lasts 1 s
+            Assert.Equal(("Muza", "anonim"), (speaker.text, icon.sprite.name));
+            dialog.SetSkipButtonAction(() => { next++; dialog.Show("Ali", null, "Ya"); dialog.SetSkipButtonAction(() => next += 100); });
+            Engine.RunFor(0.6f);
+            Assert.Equal("Halo", line.text);
+            Assert.False(dialog.IsDone);                       // typed, the voice still speaks
+            Engine.RunFor(3.2f);
+            Assert.Equal(10, next);                            // auto dialog counts 3 s from the end of the line...
+            Engine.RunFor(0.5f);
+            Assert.Equal(11, next);
+            Assert.Equal("Ali", speaker.text);                 // ...on to the next line
             Engine.RunFor(3.5f);
-            Assert.Equal(11, next);                            // auto dialog advances after 3 s...
-            Engine.RunFor(3.5f);
-            Assert.Equal(111, next);                           // ...and the next line counts again
+            Assert.Equal(111, next);                           // ...and counts again
             dialog.Close();
             Assert.False(dialog.IsOpen);
             Assert.True(PlayerInteractionHandler.Instance.enabled);

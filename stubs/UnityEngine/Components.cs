@@ -101,16 +101,19 @@ namespace UnityEngine
         public bool blocksRaycasts { get; set; } = true;
     }
 
+    /// <summary>A clip that does not loop stops once its length has played (in real time).</summary>
     public class AudioSource : Behaviour
     {
+        private bool _playing;
+        private float _left, _since;
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
-        public void Play() { isPlaying = clip != null; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
+        public bool isPlaying { get { return _playing && (loop || Time.unscaledTime - _since < _left); } }
+        public void Play() { _playing = clip != null; _left = _playing ? clip.length : 0f; _since = Time.unscaledTime; }
+        public void Stop() { _playing = false; }
+        public void Pause() { if (_playing) _left -= Time.unscaledTime - _since; _playing = false; }
+        public void UnPause() { _playing = clip != null; _since = Time.unscaledTime; }
     }
 
     public class AnimationCurve
