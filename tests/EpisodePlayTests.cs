@@ -522,7 +522,7 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void EpisodeQuizMarksARightAndAWrongAnswerAndTheOverlayDimsUnderPopups()
+        public void EpisodeQuizHandsOnTheTappedAnswersAndMarksThemAndTheOverlayDimsUnderPopups()
         {
             BuildGridDialog().gameObject.SetActive(true);
             Engine.GetField<RectTransform>(UIGridDialog.Instance, "_panel").gameObject.SetActive(false);
@@ -530,6 +530,7 @@ namespace GARRETRA.Tests
             BuildEnsiklopedia();
             GameObject quizPrefab = Popup("UI Quiz", null);
             Button[] answers = new[] { "A", "B", "C" }.Select(n => Button(n, quizPrefab.transform)).ToArray();
+            foreach (Button b in answers) Text("Label", b.transform);
             var quizView = quizPrefab.AddComponent<UIQuiz>();
             foreach (var f in new (string, object)[] { ("_panel", quizPrefab.GetComponent<PopupAnimator>()), ("_question", Text("Question", quizPrefab.transform)),
                 ("_answerBtns", answers), ("_normalAnswerEffect", Sprite.Blank("normal")), ("_correctAnswerEffect", Sprite.Blank("correct")), ("_wrongAnswerEffect", Sprite.Blank("wrong")) })
@@ -543,6 +544,14 @@ namespace GARRETRA.Tests
             UIQuiz quiz = manager.Quiz;
             Assert.Same(quiz, manager.Quiz);
             Button[] buttons = Engine.GetField<Button[]>(quiz, "_answerBtns");
+            var taps = new System.Collections.Generic.List<int>();
+            quiz.Show("Nabi terakhir?", new[] { "Musa", "Muhammad", "Isa" }, taps.Add);
+            Assert.True(quiz.GetComponent<PopupAnimator>().IsOpen);
+            Assert.Equal("Nabi terakhir?", Engine.GetField<Text>(quiz, "_question").text);
+            Assert.Equal(new[] { "Musa", "Muhammad", "Isa" }, buttons.Select(b => b.GetComponentInChildren<Text>().text));
+            EventSystem.Click(buttons[0].gameObject);           // a wrong answer, then the right one
+            EventSystem.Click(buttons[1].gameObject);
+            Assert.Equal(new[] { 0, 1 }, taps);
             quiz.ResetAllState();                               // before each question
             quiz.SetCorrectState(0);
             quiz.SetWrongState(1);

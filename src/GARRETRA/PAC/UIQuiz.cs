@@ -71,6 +71,21 @@ namespace GARRETRA.PAC
             });
         }
 
+        /// <summary>
+        /// Opens the panel with the question and each answer on its button; a tap on an answer
+        /// hands its index to the click action.
+        /// </summary>
+        public void Show(string question, string[] answers, UnityAction<int> clickAction)
+        {
+            _question.text = question;
+            for (int i = 0; i < _answerBtns.Length; i++)
+            {
+                _answerBtns[i].GetComponentInChildren<Text>().text = answers[i];
+                SetButtonAction(i, clickAction);
+            }
+            _panel.Open();
+        }
+
         public void Close()
         {
             _panel.Close();
