@@ -30,7 +30,8 @@ namespace GARRETRA.Tests
             return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.clip != null && s.clip.name == clip && s.isPlaying);
         }
 
-        /// <summary>The camera, the episode's game manager (camera bounds x -20..20, y -5..5; scale 1 at y 0, 0.1 less a unit up, 0.5..1), the tap marker and tap input.</summary>
+        /// <summary>The camera, the episode's game manager (camera bounds x -20..20, y -5..5; scale 1 at y 0, 0.1 less a unit up, 0.5..1), the tap marker, tap input
+        /// and the walk dust manager's prefab (its functions y = 10x + 1; a puff lasts 0.5 s).</summary>
         private static Camera EpisodeScene()
         {
             Camera cam = Make("Main Camera", null, false).AddComponent<Camera>();
@@ -45,6 +46,13 @@ namespace GARRETRA.Tests
             Engine.SetField(mark, "_renderer", Make("Mark", mark.transform, false));
             mark.gameObject.SetActive(true);
             Add<PlayerInteractionHandler>("Input", null).gameObject.SetActive(true);
+            GameObject dust = Make("Dust", null, false);
+            dust.AddComponent<ParticleSystem>().duration = 0.5f;
+            Engine.RegisterPrefab("P&C/Dust", dust);
+            var dustManager = Add<WalkDustManager>("Walk Dust Manager", null, "_dustPrefab", dust);
+            foreach (var f in new[] { "_emissionFunction", "_startSpeedFuntion", "_startLifeTimeFunction", "_sizeOverLifeTimeFunction" })
+                Engine.SetField(dustManager, f, new LinearFunction(10, 1));
+            Engine.RegisterPrefab("P&C/Walk Dust Manager", dustManager.gameObject);
             return cam;
         }
 
@@ -379,29 +387,28 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void WalkingDustPuffsLastOneCycleAndCharactersScaleWithHeight()
+        public void WalkingRaisesDustPuffsAtTheFeetAndCharactersScaleWithHeight()
         {
-            EpisodeScene();
-            GameObject dust = Make("Dust", null, false);
-            dust.AddComponent<ParticleSystem>().duration = 0.5f;
-            Engine.RegisterPrefab("P&C/Dust", dust);
-            GameObject managerPrefab = Make("Walk Dust Manager", null, false);
-            managerPrefab.SetActive(false);
-            Engine.SetField(managerPrefab.AddComponent<WalkDustManager>(), "_dustPrefab", dust);
-            foreach (var f in new[] { "_emissionFunction", "_startSpeedFuntion", "_startLifeTimeFunction", "_sizeOverLifeTimeFunction" })
-                Engine.SetField(managerPrefab.GetComponent<WalkDustManager>(), f, new LinearFunction(10, 1));
-            Engine.RegisterPrefab("P&C/Walk Dust Manager", managerPrefab);
+            Camera cam = EpisodeScene();
+            PlayerController player = Add<PlayerController>("Muza", null, "_speed", 2f);
+            player.transform.position = new Vector3(-3, -2, 0);
+            player.gameObject.SetActive(true);
+            Engine.RunFor(1f);
+            Assert.Empty(Object.FindObjectsOfType<ParticleSystem>());     // standing still raises none
 
-            WalkDustManager.Instance.SpawnDust(new Vector3(1, -2, 0));
-            Assert.Same(WalkDustManager.Instance, WalkDustManager.Instance);
+            Tap(cam, new Vector3(3, -2, 0));
             ParticleSystem puff = Object.FindObjectsOfType<ParticleSystem>().Single();
+            Assert.Equal(new Vector3(-3, -2, 0), puff.transform.position);
             Assert.True(puff.isPlaying);
             Assert.False(puff.loop);
-            WalkDustManager.Instance.SetDustSpeed(puff, 2);
-            Assert.Equal(21f, puff.emission.rate.constant);
+            Assert.Equal(21f, puff.emission.rate.constant);    // scaled by the walking speed 2
             Assert.Equal(21f, puff.startSpeed);
             Engine.RunFor(0.6f);
-            Assert.True(puff == null);
+            Assert.True(puff == null);                         // a puff lasts one cycle
+            Assert.NotEmpty(Object.FindObjectsOfType<ParticleSystem>());     // more while it walks
+            Engine.RunFor(3.5f);
+            Assert.Equal(3f, player.transform.position.x, 3);
+            Assert.Empty(Object.FindObjectsOfType<ParticleSystem>());        // arrived: no more
 
             var ali = Add<DepthScaler>("Ali", null);
             ali.transform.position = new Vector3(0, 3, 0);

@@ -6,7 +6,8 @@ namespace GARRETRA.PAC
 {
     /// <summary>
     /// The player's character in an episode: walks to a point at a steady speed, facing the way it
-    /// goes, and on reaching the walk target of a clicked object hands that object the player.
+    /// goes, raising dust puffs at its feet while it walks, and on reaching the walk target of a
+    /// clicked object hands that object the player.
     /// </summary>
     public class PlayerController : Singleton<PlayerController>
     {
@@ -14,6 +15,10 @@ namespace GARRETRA.PAC
         private float _speed = 3f;
         [SerializeField]
         private SpineCharacterController _character;
+        [SerializeField]
+        private float _dustInterval = 0.25f;
+
+        private float _dustTimer;
 
         private TwoWayInteractionObject _clickedTarget;
         private Vector3 _destination;
@@ -65,6 +70,13 @@ namespace GARRETRA.PAC
             if (!_isWalking)
                 return;
 
+            _dustTimer -= Time.deltaTime;
+            if (_dustTimer <= 0 && transform.position != _destination)
+            {
+                // A puff where the feet are, its particles scaled by the walking speed.
+                _dustTimer = _dustInterval;
+                WalkDustManager.Instance.SetDustSpeed(WalkDustManager.Instance.SpawnDust(transform.position), _speed);
+            }
             transform.position = Vector3.MoveTowards(transform.position, _destination, _speed * Time.deltaTime);
             if (transform.position == _destination)
             {

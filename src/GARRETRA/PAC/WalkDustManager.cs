@@ -103,9 +103,9 @@ namespace GARRETRA.PAC
 
         /// <summary>
         /// Spawns from the pool as a single non-looping burst and attaches a Destroyer timed to one
-        /// cycle of the system.
+        /// cycle of the system; returns the puff so its particles can be scaled by the speed.
         /// </summary>
-        public void SpawnDust(Vector3 position)
+        public ParticleSystem SpawnDust(Vector3 position)
         {
             var dustGo = _dustPrefab.Spawn(position, Quaternion.Euler(_spawnRotation));
             var dust = dustGo.GetComponent<ParticleSystem>();
@@ -119,6 +119,7 @@ namespace GARRETRA.PAC
             }
             destroyer.Duration = dust.duration;
             dust.Play();
+            return dust;
         }
     }
 }
