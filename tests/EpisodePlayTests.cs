@@ -30,7 +30,8 @@ namespace GARRETRA.Tests
             return AudioManager.Instance.GetComponents<AudioSource>().Any(s => s.clip != null && s.clip.name == clip && s.isPlaying);
         }
 
-        /// <summary>The camera, the episode's game manager (camera bounds x -20..20, y -5..5; scale 1 at y 0, 0.1 less a unit up, 0.5..1), the tap marker and tap input.</summary>
+        /// <summary>The camera, the episode's game manager (camera bounds x -20..20, y -5..5; scale 1 at y 0, 0.1 less a unit up, 0.5..1), the tap marker, tap input
+        /// and the walk dust manager's prefab (its functions y = 10x + 1; a puff lasts 0.5 s).</summary>
         private static Camera EpisodeScene()
         {
             Camera cam = Make("Main Camera", null, false).AddComponent<Camera>();
@@ -45,6 +46,13 @@ namespace GARRETRA.Tests
             Engine.SetField(mark, "_renderer", Make("Mark", mark.transform, false));
             mark.gameObject.SetActive(true);
             Add<PlayerInteractionHandler>("Input", null).gameObject.SetActive(true);
+            GameObject dust = Make("Dust", null, false);
+            dust.AddComponent<ParticleSystem>().duration = 0.5f;
+            Engine.RegisterPrefab("P&C/Dust", dust);
+            var dustManager = Add<WalkDustManager>("Walk Dust Manager", null, "_dustPrefab", dust);
+            foreach (var f in new[] { "_emissionFunction", "_startSpeedFuntion", "_startLifeTimeFunction", "_sizeOverLifeTimeFunction" })
+                Engine.SetField(dustManager, f, new LinearFunction(10, 1));
+            Engine.RegisterPrefab("P&C/Walk Dust Manager", dustManager.gameObject);
             return cam;
         }
 
@@ -379,29 +387,28 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void WalkingDustPuffsLastOneCycleAndCharactersScaleWithHeight()
+        public void WalkingRaisesDustPuffsAtTheFeetAndCharactersScaleWithHeight()
         {
-            EpisodeScene();
-            GameObject dust = Make("Dust", null, false);
-            dust.AddComponent<ParticleSystem>().duration = 0.5f;
-            Engine.RegisterPrefab("P&C/Dust", dust);
-            GameObject managerPrefab = Make("Walk Dust Manager", null, false);
-            managerPrefab.SetActive(false);
-            Engine.SetField(managerPrefab.AddComponent<WalkDustManager>(), "_dustPrefab", dust);
-            foreach (var f in new[] { "_emissionFunction", "_startSpeedFuntion", "_startLifeTimeFunction", "_sizeOverLifeTimeFunction" })
-                Engine.SetField(managerPrefab.GetComponent<WalkDustManager>(), f, new LinearFunction(10, 1));
-            Engine.RegisterPrefab("P&C/Walk Dust Manager", managerPrefab);
+            Camera cam = EpisodeScene();
+            PlayerController player = Add<PlayerController>("Muza", null, "_speed", 2f);
+            player.transform.position = new Vector3(-3, -2, 0);
+            player.gameObject.SetActive(true);
+            Engine.RunFor(1f);
+            Assert.Empty(Object.FindObjectsOfType<ParticleSystem>());     // standing still raises none
 
-            WalkDustManager.Instance.SpawnDust(new Vector3(1, -2, 0));
-            Assert.Same(WalkDustManager.Instance, WalkDustManager.Instance);
+            Tap(cam, new Vector3(3, -2, 0));
             ParticleSystem puff = Object.FindObjectsOfType<ParticleSystem>().Single();
+            Assert.Equal(new Vector3(-3, -2, 0), puff.transform.position);
             Assert.True(puff.isPlaying);
             Assert.False(puff.loop);
-            WalkDustManager.Instance.SetDustSpeed(puff, 2);
-            Assert.Equal(21f, puff.emission.rate.constant);
+            Assert.Equal(21f, puff.emission.rate.constant);    // scaled by the walking speed 2
             Assert.Equal(21f, puff.startSpeed);
             Engine.RunFor(0.6f);
-            Assert.True(puff == null);
+            Assert.True(puff == null);                         // a puff lasts one cycle
+            Assert.NotEmpty(Object.FindObjectsOfType<ParticleSystem>());     // more while it walks
+            Engine.RunFor(3.5f);
+            Assert.Equal(3f, player.transform.position.x, 3);
+            Assert.Empty(Object.FindObjectsOfType<ParticleSystem>());        // arrived: no more
 
             var ali = Add<DepthScaler>("Ali", null);
             ali.transform.position = new Vector3(0, 3, 0);
@@ -522,7 +529,7 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void EpisodeQuizMarksARightAndAWrongAnswerAndTheOverlayDimsUnderPopups()
+        public void EpisodeQuizHandsOnTheTappedAnswersAndMarksThemAndTheOverlayDimsUnderPopups()
         {
             BuildGridDialog().gameObject.SetActive(true);
             Engine.GetField<RectTransform>(UIGridDialog.Instance, "_panel").gameObject.SetActive(false);
@@ -530,6 +537,7 @@ namespace GARRETRA.Tests
             BuildEnsiklopedia();
             GameObject quizPrefab = Popup("UI Quiz", null);
             Button[] answers = new[] { "A", "B", "C" }.Select(n => Button(n, quizPrefab.transform)).ToArray();
+            foreach (Button b in answers) Text("Label", b.transform);
             var quizView = quizPrefab.AddComponent<UIQuiz>();
             foreach (var f in new (string, object)[] { ("_panel", quizPrefab.GetComponent<PopupAnimator>()), ("_question", Text("Question", quizPrefab.transform)),
                 ("_answerBtns", answers), ("_normalAnswerEffect", Sprite.Blank("normal")), ("_correctAnswerEffect", Sprite.Blank("correct")), ("_wrongAnswerEffect", Sprite.Blank("wrong")) })
@@ -543,6 +551,14 @@ namespace GARRETRA.Tests
             UIQuiz quiz = manager.Quiz;
             Assert.Same(quiz, manager.Quiz);
             Button[] buttons = Engine.GetField<Button[]>(quiz, "_answerBtns");
+            var taps = new System.Collections.Generic.List<int>();
+            quiz.Show("Nabi terakhir?", new[] { "Musa", "Muhammad", "Isa" }, taps.Add);
+            Assert.True(quiz.GetComponent<PopupAnimator>().IsOpen);
+            Assert.Equal("Nabi terakhir?", Engine.GetField<Text>(quiz, "_question").text);
+            Assert.Equal(new[] { "Musa", "Muhammad", "Isa" }, buttons.Select(b => b.GetComponentInChildren<Text>().text));
+            EventSystem.Click(buttons[0].gameObject);           // a wrong answer, then the right one
+            EventSystem.Click(buttons[1].gameObject);
+            Assert.Equal(new[] { 0, 1 }, taps);
             quiz.ResetAllState();                               // before each question
             quiz.SetCorrectState(0);
             quiz.SetWrongState(1);
@@ -565,30 +581,49 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void DialogSkipButtonOrAutoDialogRunsTheLinesActionAndClosingGivesThePlayerBack()
+        public void DialogTypesEachLineWithItsSpeakerAndTheSkipButtonOrAutoDialogGoesOn()
         {
             GameObject root = Popup("Dialog", null);
             Button skip = Button("Skip", root.transform);
-            var dialog = root.AddComponent<DialogTextDisplayer>();
-            Engine.SetField(dialog, "_panel", root.GetComponent<PopupAnimator>());
-            Engine.SetField(dialog, "_skipButton", skip);
+            Text line = Text("Line", root.transform), speaker = Text("Name", root.transform);
+            Image icon = Node("Icon", root.transform, typeof(Image)).GetComponent<Image>();
+            var dialog = Wire(root.AddComponent<DialogTextDisplayer>(), "_panel", root.GetComponent<PopupAnimator>(), "_skipButton", skip,
+                "_textHolder", line, "_nameHolder", speaker, "_iconHolder", icon, "_anonymousIcon", Sprite.Blank("anonim"));
             root.SetActive(true);
             Assert.False(dialog.IsOpen);
             PlayerInteractionHandler.Instance.enabled = false;  // the player waits while a line shows
-            root.GetComponent<PopupAnimator>().Open();
+            dialog.Show("Ali", Sprite.Blank("ali"), "Assalamualaikum");    // 10 letters a second
             int next = 0;
             dialog.SetSkipButtonAction(() => next++);
             dialog.SetSkipButtonAction(() => next += 10);       // a new line replaces the action
+            Assert.True(dialog.IsOpen);
+            Assert.Equal(("Ali", "ali"), (speaker.text, icon.sprite.name));
+            Engine.RunFor(0.5f);
+            Assert.StartsWith(line.text, "Assalamualaikum");
+            Assert.InRange(line.text.Length, 4, 5);
+            dialog.Skip();
+            Assert.Equal("Assalamualaikum", line.text);
+            Engine.Frame();
+            Assert.True(dialog.IsDone);
             EventSystem.Click(skip.gameObject);
             Assert.Equal(10, next);
             Engine.RunFor(4f);
             Assert.Equal(10, next);                            // auto dialog off: the line waits
+
             GameData.Instance.AutoDialog = true;
-            dialog.SetSkipButtonAction(() => { next++; dialog.SetSkipButtonAction(() => next += 100); });
+            dialog.Show("Muza", null, "Halo", AudioClip.Blank("halo"));     // its voice lasts 1 s
+            Assert.Equal(("Muza", "anonim"), (speaker.text, icon.sprite.name));
+            dialog.SetSkipButtonAction(() => { next++; dialog.Show("Ali", null, "Ya"); dialog.SetSkipButtonAction(() => next += 100); });
+            Engine.RunFor(0.6f);
+            Assert.Equal("Halo", line.text);
+            Assert.False(dialog.IsDone);                       // typed, the voice still speaks
+            Engine.RunFor(3.2f);
+            Assert.Equal(10, next);                            // auto dialog counts 3 s from the end of the line...
+            Engine.RunFor(0.5f);
+            Assert.Equal(11, next);
+            Assert.Equal("Ali", speaker.text);                 // ...on to the next line
             Engine.RunFor(3.5f);
-            Assert.Equal(11, next);                            // auto dialog advances after 3 s...
-            Engine.RunFor(3.5f);
-            Assert.Equal(111, next);                           // ...and the next line counts again
+            Assert.Equal(111, next);                           // ...and counts again
             dialog.Close();
             Assert.False(dialog.IsOpen);
             Assert.True(PlayerInteractionHandler.Instance.enabled);
