@@ -155,7 +155,7 @@ namespace GARRETRA.Tests
             scanner.arCamera = cameras.GetComponent<Camera>();
             scanner.secondCamera = second.GetComponent<Camera>();
             Scenes.Wire(scanner, "_objectCamera", cameras.GetComponent<Camera>(), "_slideInputHandler", scan.GetComponent<SlideInputHandler>(),
-                "_capturedImageHolder", Scenes.Node("Captured", manager.transform, typeof(RawImage)).GetComponent<RawImage>(), "_onObjectApperSFX", new AudioDetail());
+                "_capturedImageHolder", Scenes.Node("Captured", manager.transform, typeof(RawImage)).GetComponent<RawImage>());
 
             // The printed page (named as its target data), 5 units wide and 3.5 high, tilted on the screen.
             GameObject page = Scenes.Node("Masjid", null, typeof(ImageTargetBehaviour), typeof(GARRETRA.ColoringAR.TrackableEventHandler));

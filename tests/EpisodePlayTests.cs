@@ -297,7 +297,7 @@ namespace GARRETRA.Tests
             var islamic = Add<UIIslamicEncyclopedia>("Islamic", t, "_name", Text("Name", t), "_explanation", Text("Explanation", t), "_scroll", scroll);
             var popup = root.AddComponent<UIEnsiklopedia>();
             foreach (var f in new (string, object)[] { ("_character", character), ("_kartuKebaikan", kartu), ("_trivium", trivium), ("_islamicEncyclopedia", islamic),
-                ("_closePanelButton", Button("Close", t)), ("_splashHijau", Make("Splash", t).AddComponent<ParticleSystem>()), ("_openSFX", new AudioDetail()) })
+                ("_closePanelButton", Button("Close", t)), ("_splashHijau", Make("Splash", t).AddComponent<ParticleSystem>()) })
                 Engine.SetField(popup, f.Item1, f.Item2);
             root.SetActive(true);
             return popup;

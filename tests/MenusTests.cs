@@ -418,7 +418,7 @@ namespace GARRETRA.Tests
             Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
 
             go = Node("Select Mini Game", null);
-            Wire(go.AddComponent<SelectMiniGameManager>(), "_buttonList", new Button[0]);
+            go.AddComponent<SelectMiniGameManager>();
             Screen.orientation = ScreenOrientation.Portrait;
             go.SetActive(true);
             Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);

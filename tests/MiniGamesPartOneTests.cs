@@ -63,7 +63,6 @@ namespace GARRETRA.Tests
         /// </summary>
         private static T Frame<T>(GameObject go, bool tutorialOpen = false) where T : BaseGameManager
         {
-            GameData.Instance.TempProgress = new GameData.TemporaryProgress();
             GameData.Instance.CurrentMiniGame = new MiniGameData { MongoId = "mg1" };
             GameData.Instance.CurrentMiniGameGrindingProgress = new Data.PlayerProgress.MiniGameGrindingProgress("mg1", 10, 2, DateTime.Now);
             GameData.Instance.NextSceneLoaded = Start.Scenes.MainMenu;
@@ -418,7 +417,7 @@ namespace GARRETRA.Tests
             GameObject player = Root("Player", false);
             player.tag = "Player";
             player.AddComponent<CircleCollider2D>();
-            Add<MiniGame.AntarBarang.PlayerController>(player, "minigameCamera", camera, "swipeFX", Fx(), "jetAnimators", new Animator[0], "jetParticles", new ParticleSystem[0]);
+            Add<MiniGame.AntarBarang.PlayerController>(player, "minigameCamera", camera, "swipeFX", Fx());
             Add<MiniGame.Maze.Tracker>(player, "_targetTag", "Goal", "_trackerObject", Prefab(tracker));
 
             GameObject go = Root("Antar Barang");
@@ -431,7 +430,7 @@ namespace GARRETRA.Tests
                 "_progressBar", Add<MiniGame.Maze.ProgressBar>(progress.gameObject, "_fill", progress), "_buffSlotActive", buff,
                 "_buffSlotInactive", Img(go.transform), "_speedUpActiveSprite", speedUp, "_onGoalPickup", popup, "_onGoalParticleEffect", Part<ParticleSystem>("FX", go.transform));
             Transform spawnPoint = Make("Spawn Point", go.transform, false).transform;
-            Add<MiniGame.AntarBarang.SpawnManager>(go, "_boundarySpawnPoints", new Transform[0], "_spawnPoints", new[] { spawnPoint },
+            Add<MiniGame.AntarBarang.SpawnManager>(go, "_spawnPoints", new[] { spawnPoint },
                 "_speedUpSpawnInterval", 100f, "_speedDownSpawnInterval", 100f);
             Frame<MiniGame.AntarBarang.GameManager>(go);
             player.SetActive(true);                                      // the scene's player: no other is spawned

@@ -40,7 +40,7 @@ namespace GARRETRA.Tests
             Wire(countDown.AddComponent<UICountDown>(), "_countText", Text("Number", countDown.transform), "_count", 1);
             Engine.RegisterPrefab(ResourcePaths.UICountDownPath, countDown);
             GameObject result = Make("Result");
-            Wire(result.AddComponent<UIStarScoreResult>(), "_scoreText", Text("Score", result.transform), "_stars", new GameObject[0]);
+            Wire(result.AddComponent<UIStarScoreResult>(), "_scoreText", Text("Score", result.transform));
             Engine.RegisterPrefab(ResourcePaths.UIResultPath, result);
 
             canvas = Canvas();
@@ -188,7 +188,7 @@ namespace GARRETRA.Tests
                 "_goalPanel", Node("Goals", canvas.transform, typeof(HorizontalLayoutGroup)).GetComponent<HorizontalLayoutGroup>(),
                 "_foodPrefab", food, "_goalPrefab", Holder<FoodIngredientGoal>("Goal", "_foodIngredient", typeof(FoodIngredient), "_quantity", Text("Amount", null)),
                 "_optionPrefab", Holder<FoodIngredientOption>("Option", "_foodIngredientItem", typeof(FoodItem)), "_timerText", Text("Timer", canvas.transform),
-                "StarTracker", Wire(Node("Stars", canvas.transform).AddComponent<UIStarTracker>(), "_slider", Node("Slider", canvas.transform, typeof(Slider)).GetComponent<Slider>(), "_stars", new GameObject[0]),
+                "StarTracker", Wire(Node("Stars", canvas.transform).AddComponent<UIStarTracker>(), "_slider", Node("Slider", canvas.transform, typeof(Slider)).GetComponent<Slider>()),
                 "_setCompletedParticleFX", Engine.RegisterPrefab("FX/Done", Make("Done", null, false)).AddComponent<ParticleSystem>(),
                 "_gambarMeja", Node("Meja", canvas.transform, typeof(Image)).GetComponent<Image>(), "_backgroundOptionPanel", options.gameObject.AddComponent<Image>());
             canvas.SetActive(true);

@@ -83,10 +83,8 @@ namespace GARRETRA.Tests
         {
             PlayerDataManager.Instance.CreateOfflineData();
             PlayerDataManager.Instance.Parent.SetPlayingChild(0);
-            var progress = new GameData.TemporaryProgress();
-            progress.BGMData = new GameData.BGMTemporaryData();
+            GameData.TemporaryProgress progress = GameData.Instance.TempProgress;
             progress.ArcProgress = new ArcProgress("arc_01", false, true, default(DateTime));
-            GameData.Instance.TempProgress = progress;
             return progress;
         }
 
@@ -133,6 +131,7 @@ namespace GARRETRA.Tests
         public void TempProgress_CommitWithoutAnEpisode_ThrowsBeforeTheFlush()
         {
             GameData.TemporaryProgress progress = NewTempProgress();
+            progress.ClearProgress();
             progress.RecordCharacterData("Ali", "Room01", Vector3.one, false);
             Assert.Throws<NullReferenceException>(() => progress.Commit());
             Assert.Null(progress.GetCharacterData("Ali", "Room01"));

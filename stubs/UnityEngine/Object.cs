@@ -146,6 +146,7 @@ namespace UnityEngine
             }
             var c = (Component)Activator.CreateInstance(type, true);
             c.Attach(this);
+            Engine.CreateSerializedFields(c);
             components.Add(c);
             if (activeInHierarchy && IsLive) Engine.Activate(c);
             return c;
