@@ -3,16 +3,20 @@ using System.IO;
 using GARRETRA.AssetBundleSystem;
 using GARRETRA.Data;
 using GARRETRA.Data.PlayerProgress;
+using GARRETRA.MiniGame;
 using GARRETRA.PAC;
 using GARRETRA.Start;
+using LansaRen.PHPServerConn.HttpRequest.User;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace GARRETRA.Tests
 {
     /// <summary>Player progress: the user and child, unlocks, the temporary progress, saved files; and the asset bundles.</summary>
-    public class ProgressTests : EngineTest
+    public class ProgressTests : ServerFixture
     {
         private static ContentDataManager LoadContent()
         {
@@ -77,6 +81,59 @@ namespace GARRETRA.Tests
             Assert.Equal(2, queue.Count);
             Assert.Equal("Ep01", queue[1].GetField("next_episode_id").str);
             Assert.Equal((int)PlayerDataManager.ProgressType.EpisodeCompleted, queue[1].GetField("type").iVal);
+        }
+
+        /// <summary>The start's main menu with the first child chosen; the playing child.</summary>
+        private static PlayerData OpenMainMenu()
+        {
+            Scenes.RegisterAll();
+            SceneManager.LoadScene(Scenes.MainMenu);
+            Assert.True(MainMenuScene.RunUntilShown());
+            return PlayerDataManager.Instance.Parent.PlayingChild;
+        }
+
+        [Fact]
+        public void Progress_SavedIsStored_ComesBackAfterARestart_AndReachesTheServerWithAnAccount()
+        {
+            PlayerData child = OpenMainMenu();
+            PlayerDataManager players = PlayerDataManager.Instance;
+            // A mini-game as the mini-game menu opens it; Continue on its result panel.
+            GameData.Instance.CurrentMiniGame = ContentDataManager.Instance.GetMiniGame("mg_02");
+            GameData.Instance.CurrentMiniGameGrindingProgress = child.GetMiniGameGrindingProgress("mg_02");
+            GameData.Instance.NextSceneLoaded = Scenes.MainMenu;
+            GameObject panel = Scenes.Node("Result", null);
+            var result = Scenes.Wire(panel.AddComponent<UIStarScoreResult>(), "_scoreText", Scenes.Text("Score", panel.transform), "_continueBtn", Scenes.Button("Continue", panel.transform));
+            panel.SetActive(true);
+            result.Open(90, 3);
+            EventSystem.Click(Engine.GetField<Button>(result, "_continueBtn").gameObject);
+            // The episode's end: its book trophy, and the episode completed (the last of arc 1).
+            var done = new DateTime(2024, 3, 5, 10, 0, 0);
+            players.SaveBookTrophyCompleted("arc_01", "Ep01");
+            players.SaveEpisodeCompleted("arc_01", "Ep02", 600, done, "arc_02", "Ep01");
+            Assert.True(players.IsSync);
+            players.Save(true);
+            Assert.False(players.IsSync);
+
+            // Offline (no account), the server refuses the first entry: all stay queued, in order.
+            Assert.Null(Restart());
+            child = OpenMainMenu();
+            players = PlayerDataManager.Instance;
+            Assert.Equal(53, child.GetMiniGameGrindingProgress("mg_02").GrindingStar);
+            Assert.Equal(done, Engine.GetField<DateTime>(child.GetArcProgress("arc_01"), "_completedDate"));
+            Assert.True(Engine.RunUntil(() => !players.IsBusy));
+            JSONObject queue = new JSONObject(PlayerPrefs.GetString("LocalDataProgress"));
+            Assert.Equal(new[] { 9, 0, 10 }, queue.list.ConvertAll(e => e.GetField("type").iVal));
+
+            // With the account's parent and child, the queue reaches the server and empties.
+            string childId = LogIn();
+            Engine.GetField<GetUserDataRequest>(players, "_getUserData").SendRequest();
+            Assert.True(Engine.RunUntil(() => players.Parent.Childs[0].Id == childId));
+            players.LoadChild(0);
+            Assert.True(Engine.RunUntil(() => players.IsSync));
+            Assert.Equal(1, players.Parent.PlayingChild.GetMiniGameGrindingProgress("mg_02").GrindingCounter);
+            var data = Answer<ChildDataActionResult>(d => { var q = new GetChildDataRequest(); q.OnChildDataActionCompleted = d; q.SendRequest(childId); }).ChildData;
+            Assert.True(data.Arcs[0].Episodes[0].BookTrophyCompleted);
+            Assert.False(data.Arcs[1].Episodes[0].IsLock);
         }
 
         private static GameData.TemporaryProgress NewTempProgress()

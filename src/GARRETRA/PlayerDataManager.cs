@@ -1707,14 +1707,94 @@ namespace GARRETRA
         }
         #endregion
 
+        /// <summary>
+        /// Moves the in-memory queue onto the end of the stored one.
+        /// </summary>
         public void SaveCacheToStorage(bool isDirectSave)
         {
+            for (int i = 0; i < _cache.Count; i++)
+            {
+                SaveDataToStorage(_cache[i], false);
+            }
+            _cache = new JSONObject(JSONObject.Type.ARRAY);
+            if (isDirectSave)
+                PlayerPrefs.Save();
         }
         public void SaveDataToStorage(JSONObject data,bool isDirectSave){
-
+            JSONObject cache = new JSONObject(PlayerPrefs.GetString("LocalDataProgress", "[]"), -2, false, false);
+            cache.Add(data);
+            PlayerPrefs.SetString("LocalDataProgress", cache.ToString());
+            if (isDirectSave)
+                PlayerPrefs.Save();
         }
+
+        /// <summary>
+        /// Applies the stored entries to the playing child, then sends them to the server in order.
+        /// </summary>
         public void SyncLocalProgress()
         {
+            JSONObject cache = new JSONObject(PlayerPrefs.GetString("LocalDataProgress", "[]"), -2, false, false);
+            foreach (JSONObject data in cache.list)
+            {
+                switch ((ProgressType)data.GetField("type").iVal)
+                {
+                    case ProgressType.BookTrophy:
+                        ProcessBookTrophyCompleted(data);
+                        break;
+                    case ProgressType.MiniGameTrophy:
+                        ProcessMiniGameTrophy(data);
+                        break;
+                    case ProgressType.AdditionalTrophy:
+                        ProcessAdditionalTrophy(data);
+                        break;
+                    case ProgressType.QuizAdditionalTrophy:
+                        ProcessQuizAdditionalTrophyStar(data);
+                        break;
+                    case ProgressType.EnergiKebaikan:
+                        ProcessEnergiKebaikan(data);
+                        break;
+                    case ProgressType.FoundCharacter:
+                        ProcessFoundCharacter(data);
+                        break;
+                    case ProgressType.KartuKebaikan:
+                        ProcessKartuKebaikan(data);
+                        break;
+                    case ProgressType.Trivium:
+                        ProcessTrivium(data);
+                        break;
+                    case ProgressType.IslamicEncyclopedia:
+                        ProcessIslamicEncyclopedia(data);
+                        break;
+                    case ProgressType.MiniGameGrinding:
+                        ProcessMiniGameGrinding(data);
+                        break;
+                    case ProgressType.EpisodeCompleted:
+                        ProcessEpisodeCompleted(data);
+                        break;
+                    case ProgressType.UnlockComic:
+                        ProcessComicUnlocked(data);
+                        break;
+                }
+            }
+            StartCoroutine(DoSendLocalProgress());
+        }
+
+        /// <summary>
+        /// Sends the head entry until the queue is empty or an entry stays (its request failed), which
+        /// then waits for the next sync.
+        /// </summary>
+        private IEnumerator DoSendLocalProgress()
+        {
+            string sent = null;
+            while (PlayerPrefs.HasKey("LocalDataProgress") && PlayerPrefs.GetString("LocalDataProgress") != sent)
+            {
+                sent = PlayerPrefs.GetString("LocalDataProgress");
+                SendLocalProgressToServer();
+                while (_isBusy)
+                {
+                    yield return null;
+                }
+            }
         }
 
         public void Save(bool isDirectSave)
