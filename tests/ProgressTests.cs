@@ -163,6 +163,7 @@ namespace GARRETRA.Tests
             progress.Commit();
             Assert.Null(progress.GetCharacterData("Ali", "Room01"));
 
+            Engine.Reset();
             PlayerPrefs.Reload();
             Assert.Equal(1f, PlayerPrefs.GetFloat(PlayerPrefsKey.CharacterPositionX("Ali", "Room01")));
             Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKey.CharacterFaceDirectionRight("Room01", "Ali")));
@@ -176,12 +177,13 @@ namespace GARRETRA.Tests
             Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKey.EquipCount("Ali")));
             Assert.Equal("tas", PlayerPrefs.GetString(PlayerPrefsKey.EquipItemSprite("Ali", 0)));
 
-            var child = new PlayerData("1", "Anak Sholeh");
-            child.Load();
+            // Loading the child reads back its energy and evaluation answers.
+            LoadContent();
+            PlayerDataManager.Instance.LoadUser();
+            PlayerDataManager.Instance.LoadChild(0);
+            PlayerData child = PlayerDataManager.Instance.Parent.PlayingChild;
             Assert.Equal(7, child.EnergiKebaikan);
-            var arc = new ArcProgress("arc_01", false, true, default(DateTime));
-            arc.Load();
-            Assert.True(arc.Answers[0].Correct);
+            Assert.True(child.GetArcProgress("arc_01").Answers[0].Correct);
         }
 
         [Fact]

@@ -425,6 +425,13 @@ namespace GARRETRA
                 _loadedChildIndex
                 , processChildDataFromServer(Parent.PlayingChild));
 
+            // The energy and the evaluation answers that GameData's commit saved.
+            Parent.PlayingChild.Load();
+            foreach (ArcProgress arcProgress in Parent.PlayingChild.ArcsDict.Values)
+            {
+                arcProgress.Load();
+            }
+
             SyncLocalProgress();
 
             if (OnLoadChildSuccess != null)
