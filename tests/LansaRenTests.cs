@@ -23,21 +23,6 @@ namespace GARRETRA.Tests
     {
         private const string Email = "ibu@contoh.id";
 
-        /// <summary>Calls the AuthManager and runs frames until it is no longer busy.</summary>
-        private static void Run(Action call)
-        {
-            call();
-            Assert.True(Engine.RunUntil(() => !Engine.GetField<bool>(AuthManager.Instance, "_isBusy")), "AuthManager stays busy");
-        }
-
-        private void LogInWithAuthManager()
-        {
-            Assert.Null(InitServerManager());
-            Run(() => AuthManager.Instance.RegisterEmail(Email, "rahasia1", "Ibu"));
-            Run(() => AuthManager.Instance.LoginEmail(Email, "rahasia1"));
-            Assert.True(AuthManager.Instance.IsLoggedIn);
-        }
-
         [Fact]
         public void AuthManager_RegistersLogsInBindsGuestsAndLogsOut()
         {

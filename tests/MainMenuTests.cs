@@ -99,6 +99,24 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
+        public void BackKey_ClosesTheTopPanel_DoesNothingWhenNoneIsOpen()
+        {
+            PlayerPrefs.SetInt("ChildIndex", 0);
+            MainMenuManager menu = OpenMainMenu();
+            PopupAnimator announcements = Object.FindObjectOfType<StoryBook.UIAnnouncementCenterPopup>().GetComponent<PopupAnimator>();
+            UIGeneral.Instance.Achievement.OpenPanel();
+            System.Action back = () => { Input.PressKey(KeyCode.Escape); Engine.Frame(); Input.ReleaseKey(KeyCode.Escape); Engine.Frame(); };
+            back();
+            Assert.False(UIGeneral.Instance.Achievement.IsOpen);
+            Assert.True(announcements.IsOpen);
+            back();
+            Assert.False(announcements.IsOpen);
+            back();
+            Assert.True(menu.EnabledAction && Field<GameObject>(menu, "_mainMenuPanel").activeSelf);
+            Assert.False(Logged("NullReferenceException"));
+        }
+
+        [Fact]
         public void ParentalGate_OpensAndReportsTheRightAnswer()
         {
             Scenes.RegisterAll();

@@ -29,7 +29,7 @@ namespace GARRETRA.Tests
 
         private static string Message<T>(string field) where T : Object { return Field<Text>(Find<T>(), field).text; }
 
-        /// <summary>The main menu shown for the first child; the download panel and a holder for the menus in the scene.</summary>
+        /// <summary>The start's main menu shown for the first child, and a holder for the menus.</summary>
         private void OpenMainMenu()
         {
             PlayerPrefs.SetInt("ChildIndex", 0);
@@ -43,10 +43,6 @@ namespace GARRETRA.Tests
             foreach (TriviaData t in content.Trivia.Where(t => t.ArcMongoId == null)) t.Bonus = true;
             foreach (IslamicEncyclopediaData e in content.IslamicEncyclopedias.Where(e => e.ArcMongoId == null)) e.Bonus = true;
             content.FoundCharacters.RemoveAll(c => c.ArcMongoId == null);
-            GameObject download = Node("UI Download Content", null);
-            Wire(download.AddComponent<UIDownloadContent>(), "_panel", Node("Panel", download.transform), "_message", Text("Message", download.transform),
-                "_progress", Text("Progress", download.transform), "_loadingIcon", Node("Icon", download.transform), "_backBtn", Button("Back", download.transform));
-            download.SetActive(true);
             _holder = (RectTransform)Node("Holder", null, typeof(Canvas)).transform;
             _holder.gameObject.SetActive(true);
         }

@@ -33,13 +33,6 @@ namespace GARRETRA.Tests
 
         private static InputField Input(string name, Transform parent) { return Node(name, parent, typeof(InputField)).GetComponent<InputField>(); }
 
-        /// <summary>Makes a built object a prefab asset (it leaves the scene).</summary>
-        private static T Prefab<T>(T component) where T : Component
-        {
-            Engine.RegisterPrefab("Parent Area/" + component.name, component.gameObject);
-            return component;
-        }
-
         /// <summary>Puts a wired object into the scene under the parent and activates it.</summary>
         private static T Place<T>(T component, Transform parent) where T : Component
         {
@@ -48,85 +41,19 @@ namespace GARRETRA.Tests
             return component;
         }
 
-        /// <summary>
-        /// What the main menu scene holds for the parent area: the parent app button and its popups, the
-        /// inbox, the announcement centre, the error popup and the download panel.
-        /// </summary>
-        private static void BuildParentArea()
+        /// <summary>The account's parent and children, as PlayerDataManager's own user-data request builds them.</summary>
+        private static void LoadAccount()
         {
-            MainMenuManager menu = Find<MainMenuManager>();
-            RectTransform holder = (RectTransform)Node("Parent Area", menu.transform).transform;
-
-            GameObject error = Popup("UI Error Message", null);
-            Place(Wire(error.AddComponent<UIErrorMessage>(), "_messageHolder", Text("Message", error.transform), "_closeBtn", Button("Close", error.transform)), holder);
-            GameObject download = Node("UI Download Content", null);
-            Place(Wire(download.AddComponent<UIDownloadContent>(), "_panel", Node("Panel", download.transform), "_message", Text("Message", download.transform),
-                "_progress", Text("Progress", download.transform), "_loadingIcon", Node("Icon", download.transform), "_backBtn", Button("Back", download.transform)), holder);
-
-            GameObject app = Popup("UI Parent App", null);
-            var tabs = Enumerable.Range(0, 3).Select(i => Wire(new UIParentApp.Tab(), "_tabButton", Button("Tab " + i, app.transform), "_content", Node("Tab Content " + i, app.transform))).ToArray();
-            var appFields = new List<object> { "_tabs", tabs, "_childName", Text("Child", app.transform), "_email", Text("Email", app.transform) };
-            foreach (string button in new[] { "_closeButton", "_pengumumanBtn", "_downloadPASBtn", "_logoutBtn", "_petunjukInstalasiBtn", "_pengaduanEmailBtn",
-                "_pengaduanWABtn", "_inputVoucherBtn", "_infoPenjualanBtn", "_IAPOneBtn" })
-                appFields.AddRange(new object[] { button, Button(button, app.transform) });
-            Wire(app.AddComponent<UIParentApp>(), appFields.ToArray());
-            Engine.RegisterPrefab("UI/UI Parent App", app);
-            GameObject guide = Popup("UI Petunjuk Instalasi", null);
-            Wire(guide.AddComponent<UIPopup>(), "_closeButton", Button("Close", guide.transform));
-            Engine.RegisterPrefab("UI/UI Petunjuk Instalasi", guide);
-            GameObject voucher = Popup("UI Input Voucher", null);
-            Wire(voucher.AddComponent<UIInputVoucher>(), "_voucher", Input("Voucher", voucher.transform), "_submitBtn", Button("Submit", voucher.transform),
-                "_closeButton", Button("Close", voucher.transform));
-            Engine.RegisterPrefab("UI/UI Input Voucher", voucher);
-            Place(Wire(Node("Parent Menu", null).AddComponent<ParentMenuManager>(), "_parentAppBtn", Button("Parent App", holder), "_UIPopupHolder", holder,
-                "_mainMenuManager", menu), holder);
-
-            GameObject announcement = Popup("UI Announcement Center", null);
-            Button[] tabButtons = Enumerable.Range(0, 3).Select(i => Button("Tab " + i, announcement.transform)).ToArray();
-            foreach (Button b in tabButtons) Text("Title", b.transform);
-            ScrollRect scroll = Node("Scroll", announcement.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
-            Prefab(Wire(announcement.AddComponent<UIAnnouncementCenterPopup>(), "_tabButtons", tabButtons,
-                "_announcementImages", Enumerable.Range(0, 3).Select(i => Node("Image " + i, announcement.transform, typeof(Image)).GetComponent<Image>()).ToArray(),
-                "_pengumumanImage", Node("Pengumuman", scroll.transform, typeof(RawImage)).GetComponent<RawImage>(),
-                "_pengumumanLoadingHolder", (RectTransform)Node("Loading", scroll.transform).transform, "_scrollRect", scroll,
-                "_tampilkanPopupAgainToggle", Node("Jangan Tampilkan", announcement.transform, typeof(Toggle)).GetComponent<Toggle>(),
-                "_closeButton", Button("Close", announcement.transform)));
-            // The inspector lists the tabs out of order; each one's Order puts it in its place.
-            string[] titles = { "Al Battani", "Pengumuman", "Al Shifa" };
-            int[] orders = { 1, 0, 2 };
-            Place(Wire(Node("Announcement Center", null).AddComponent<AnnouncementCenterManager>(),
-                "_UIAnnouncementCenterPopupPrefab", announcement.GetComponent<UIAnnouncementCenterPopup>(),
-                "_tabOnSprite", Sprite.Blank("tab on"), "_tabOffSprite", Sprite.Blank("tab off"),
-                "_titleTabOnTextColor", Color.white, "_titleTabOffTextColor", Color.gray, "_UIHolder", holder,
-                "_tabs", Enumerable.Range(0, 3).Select(i => Wire(new AnnouncementCenterManager.Tab(), "_title", titles[i], "_order", orders[i])).ToArray()), holder);
-
-            GameObject inbox = Popup("UI Parent Message", null);
-            ScrollRect list = Node("List", inbox.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
-            Prefab(Wire(inbox.AddComponent<UIParentMessage>(), "_scrollRect", list, "_itemHolder", (RectTransform)Node("Content", list.transform).transform,
-                "_closeButton", Button("Close", inbox.transform)));
-            UIParentMessageItem[] items = new[] { "Semangat Item", "Misi Item" }.Select(name =>
-            {
-                GameObject item = Node(name, null);
-                return Prefab(Wire(item.AddComponent<UIParentMessageItem>(), "_date", Text("Date", item.transform), "_message", Text("Message", item.transform),
-                    "_button", Button("Button", item.transform)));
-            }).ToArray();
-            GameObject detail = Popup("UI Parent Message Detail", null);
-            Prefab(Wire(detail.AddComponent<UIParentMessageDetail>(), "_icon", Node("Icon", detail.transform, typeof(RawImage)).GetComponent<RawImage>(),
-                "_date", Text("Date", detail.transform), "_message", Text("Message", detail.transform),
-                "_deleteBtn", Button("Delete", detail.transform), "_closeButton", Button("Close", detail.transform)));
-            RectTransform badge = (RectTransform)Node("New Messages", holder).transform;
-            Text("Count", badge);
-            GameObject messages = Node("Parent Message", null, typeof(Timer));
-            Place(Wire(messages.AddComponent<ParentMessageManager>(), "_UIPrefab", inbox.GetComponent<UIParentMessage>(), "_UIHolder", holder,
-                "_totalNewParentMessageHolder", badge, "_parentMessageButton", Button("Inbox", holder), "_itemPrefabs", items,
-                "_itemSemangat", detail.GetComponent<UIParentMessageDetail>()), holder);
+            bool loaded = false;
+            PlayerDataManager.Instance.OnLoadUserSuccess = () => loaded = true;
+            Field<GetUserDataRequest>(PlayerDataManager.Instance, "_getUserData").SendRequest();
+            Assert.True(Engine.RunUntil(() => loaded));
         }
 
-        /// <summary>The start's main menu scene with the parent area; the first child was chosen before. Runs until the menu shows.</summary>
+        /// <summary>The start's main menu scene; the first child was chosen before. Runs until the menu shows.</summary>
         private static MainMenuManager OpenMainMenu()
         {
             RegisterAll();
-            SceneManager.RegisterScene(MainMenu, () => { MainMenuScene.Build(); BuildParentArea(); });
             PlayerPrefs.SetInt("ChildIndex", 0);
             SceneManager.LoadScene(MainMenu);
             Assert.True(Engine.RunUntil(() => MainMenuManager.Instance.EnabledAction));
@@ -142,12 +69,16 @@ namespace GARRETRA.Tests
         #endregion
 
         [Fact]
-        public void ParentApp_TabsGuideLinksAnnouncementsAndLogout()
+        public void LoginAndLogout_TheParentAppShowsTheAccount_LogoutEndsTheLoginForTheNextStart()
         {
-            LoginManager.Instance.Email = "ibu@contoh.id";
+            LogInWithAuthManager();
+            LoadAccount();
             OpenMainMenu();
+            Back();   // the announcements, open by themselves
+            Engine.RunFor(0.5f);
             UIParentApp app = OpenParentApp();
-            Assert.Equal("Anak Sholeh", Field<Text>(app, "_childName").text);
+            Assert.Equal("Ibu", Field<Text>(app, "_childName").text);
+            Assert.Equal("ibu@contoh.id", Field<Text>(app, "_email").text);
             Assert.Equal(new[] { true, false, false }, app.Tabs.Select(t => t.Content.activeSelf));
             Click(app.Tabs[2].TabButton);
             Assert.Equal(new[] { false, false, true }, app.Tabs.Select(t => t.Content.activeSelf));
@@ -169,8 +100,16 @@ namespace GARRETRA.Tests
             Assert.True(GameData.Instance.LogoutMode);
             Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu"));
             Assert.Null(PlayerDataManager.Instance.Parent);
-            Assert.Equal(string.Empty, LoginManager.Instance.Email);
             Assert.False(PlayerPrefs.HasKey("ChildIndex"));
+            Assert.False(AuthManager.Instance.IsLoggedIn);
+            Assert.Equal(string.Empty, LoginManager.Instance.Email);
+
+            Assert.Null(Restart());
+            Assert.False(AuthManager.Instance.IsLoggedIn);
+            int refused = 0;
+            AuthManager.Instance.OnLoginFailed = code => refused = code;
+            Run(() => AuthManager.Instance.LoginEmail("ibu@contoh.id", "salah"));
+            Assert.Equal(5, refused);
         }
 
         [Fact]
@@ -207,31 +146,25 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void ParentMessages_OpenMarksThemReadOnTheServer_DetailDeletes()
+        public void ParentMessages_ShowOnTheBadge_TheInboxListsThemAndMarksThemRead_DetailDeletes_ANewOneShowsAgain()
         {
             string childId = LogIn();
             Server.AddParentNews(childId, 0, "Semangat", "Semangat belajar, Nak!");
             Server.AddParentNews(childId, 1, "Misi", "Misi khusus minggu ini");
+            LoadAccount();
             MainMenuManager menu = OpenMainMenu();
-            // The account's parent and child as PlayerDataManager's own user-data request builds them,
-            // and the child's inbox as the manager's sync fetches it.
-            PlayerDataManager data = PlayerDataManager.Instance;
-            bool loaded = false;
-            data.OnLoadUserSuccess = () => loaded = true;
-            Field<GetUserDataRequest>(data, "_getUserData").SendRequest();
-            Assert.True(Engine.RunUntil(() => loaded));
-            data.LoadChild(0);
-            Find<ParentMessageManager>().StartSync();
-            Assert.True(Engine.RunUntil(() => data.Parent.PlayingChild.ParentNews.Count == 2));
-            Assert.True(Field<RectTransform>(Find<ParentMessageManager>(), "_totalNewParentMessageHolder").gameObject.activeSelf);
+            ParentMessageManager messages = Find<ParentMessageManager>();
+            RectTransform badge = Field<RectTransform>(messages, "_totalNewParentMessageHolder");
+            Assert.True(Engine.RunUntil(() => badge.gameObject.activeSelf));
+            Assert.Equal("2", badge.GetComponentInChildren<Text>().text);
             Func<ParentNewsResult> serverNews = () => Answer<ParentNewsResult>(d => { var q = new GetParentNewsRequest(); q.OnCompleted = d; q.SendRequest(childId); });
 
-            Click(Field<Button>(Find<ParentMessageManager>(), "_parentMessageButton"));
+            Click(Field<Button>(messages, "_parentMessageButton"));
             UIParentMessage inbox = Find<UIParentMessage>();
             UIParentMessageItem[] items = Field<RectTransform>(inbox, "_itemHolder").GetComponentsInChildren<UIParentMessageItem>();
             Assert.Equal(new[] { "Misi khusus minggu ini", "Semangat belajar, Nak!" }, items.Select(i => Field<Text>(i, "_message").text));
             Assert.False(Field<GameObject>(menu, "_mainMenuPanel").activeSelf);
-            Assert.Equal(0, data.Parent.PlayingChild.TotalNewMessages);
+            Assert.False(badge.gameObject.activeSelf);
             Engine.RunFor(0.5f);
             Assert.Equal(0, serverNews().TotalNewMessages);
 
@@ -242,26 +175,21 @@ namespace GARRETRA.Tests
             Click(Field<Button>(detail, "_deleteBtn"));
             Engine.RunFor(0.5f);
             Assert.True(detail == null && items[1] == null);
-            Assert.Single(data.Parent.PlayingChild.ParentNews);
             Assert.Equal("Misi khusus minggu ini", serverNews().NewsList.Single().Message);
 
+            Server.AddParentNews(childId, 1, "Misi", "Misi baru");
             Back();
             Assert.True(Field<GameObject>(menu, "_mainMenuPanel").activeSelf);
+            Assert.True(Engine.RunUntil(() => badge.gameObject.activeSelf));
+            Assert.Equal("1", badge.GetComponentInChildren<Text>().text);
         }
 
         [Fact]
-        public void Announcements_TabsInTheirOrder_DontShowAgainTodayIsKeptPerChild()
+        public void Announcements_OpenByThemselvesWithTheTabsInOrder_NotAgainOnceDismissedForThatChild()
         {
             OpenMainMenu();
-            PlayerDataManager.Instance.CreateParent("ibu");
-            PlayerDataManager.Instance.LoadChild(0);
-            AnnouncementCenterManager center = AnnouncementCenterManager.Instance;
-            center.Init();
-            Assert.True(center.IsShowAnnouncementAgain);
-
-            bool closed = false;
-            center.OpenUIAnnouncementCenterPopup(null, () => closed = true);
             UIAnnouncementCenterPopup popup = Find<UIAnnouncementCenterPopup>();
+            Assert.True(popup.GetComponent<PopupAnimator>().IsOpen);
             Assert.Equal(new[] { "Pengumuman", "Al Battani", "Al Shifa" }, popup.TabButtons.Select(b => b.GetComponentInChildren<Text>().text));
             Assert.Equal(new[] { true, false, false }, popup.AnnouncementImages.Select(i => i.gameObject.activeSelf));
             Click(popup.TabButtons[2]);
@@ -271,13 +199,10 @@ namespace GARRETRA.Tests
             Assert.False(dontShow.isOn);
             Click(dontShow);
             Back();
-            Assert.True(closed);
 
-            center.Init();
-            Assert.False(center.IsShowAnnouncementAgain);
-            PlayerDataManager.Instance.LoadChild(1);
-            center.Init();
-            Assert.True(center.IsShowAnnouncementAgain);
+            SceneManager.LoadScene(MainMenu);
+            Assert.True(Engine.RunUntil(() => MainMenuManager.Instance.EnabledAction));
+            Assert.Null(Find<UIAnnouncementCenterPopup>());
         }
 
         [Fact]

@@ -67,6 +67,22 @@ namespace GARRETRA.Tests
             return InitServerManager();
         }
 
+        /// <summary>Calls the AuthManager and runs frames until it is no longer busy.</summary>
+        protected static void Run(Action call)
+        {
+            call();
+            Assert.True(Engine.RunUntil(() => !Engine.GetField<bool>(AuthManager.Instance, "_isBusy")), "AuthManager stays busy");
+        }
+
+        /// <summary>The start's server init, then an account registered and logged in through the AuthManager.</summary>
+        protected static void LogInWithAuthManager(string email = "ibu@contoh.id")
+        {
+            Assert.Null(InitServerManager());
+            Run(() => AuthManager.Instance.RegisterEmail(email, "rahasia1", "Ibu"));
+            Run(() => AuthManager.Instance.LoginEmail(email, "rahasia1"));
+            Assert.True(AuthManager.Instance.IsLoggedIn);
+        }
+
         /// <summary>A registered device and an account logged in through the request classes; returns its first child's id.</summary>
         protected string LogIn(string email = "ibu@contoh.id")
         {

@@ -3,6 +3,7 @@ using System.Linq;
 using GARRETRA.Data;
 using GARRETRA.Experimental;
 using GARRETRA.MarketingTool;
+using GARRETRA.StoryBook;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -12,8 +13,9 @@ namespace GARRETRA.Start
 {
     /// <summary>
     /// The main menu scene (MainMenuARStandalone) and what it needs from Resources: the content
-    /// catalogue asset that ships in the app and the parental gate. The catalogue asset is built from
-    /// the game server's catalogue file, so its ids are the server's.
+    /// catalogue asset that ships in the app, the parental gate and the parent app's popups (parent app,
+    /// voucher, installation guide). The catalogue asset is built from the game server's catalogue
+    /// file, so its ids are the server's.
     /// </summary>
     public static class MainMenuScene
     {
@@ -21,20 +23,32 @@ namespace GARRETRA.Start
         {
             Resources.Register(ResourcePaths.AssetMarketingContentPath, BuildContent(DataFile("catalogue.json")));
             Engine.RegisterPrefab("UI/UI Parental Gate", BuildParentalGate());
+            Engine.RegisterPrefab("UI/UI Parent App", BuildParentApp());
+            GameObject guide = Popup("UI Petunjuk Instalasi", null);
+            Wire(guide.AddComponent<UIPopup>(), "_closeButton", Button("Close", guide.transform));
+            Engine.RegisterPrefab("UI/UI Petunjuk Instalasi", guide);
+            GameObject voucher = Popup("UI Input Voucher", null);
+            Wire(voucher.AddComponent<UIInputVoucher>(), "_voucher", Node("Voucher", voucher.transform, typeof(InputField)).GetComponent<InputField>(),
+                "_submitBtn", Button("Submit", voucher.transform), "_closeButton", Button("Close", voucher.transform));
+            Engine.RegisterPrefab("UI/UI Input Voucher", voucher);
             UnityEngine.SceneManagement.SceneManager.RegisterScene(MainMenu, Build);
         }
 
-        /// <summary>The scene: event system, and the main menu with its panel, play button, popup holder and prefabs.</summary>
+        /// <summary>
+        /// The scene: event system, the main menu with its panel, play button, popup holder and prefabs,
+        /// and the parent area (parent menu, inbox with its badge, announcements, error popup, download panel).
+        /// </summary>
         public static void Build()
         {
             Node("EventSystem", null, typeof(EventSystem), typeof(StandaloneInputModule)).SetActive(true);
 
             GameObject menu = Node("Main Menu", null, typeof(Canvas));
             GameObject panel = Node("Main Menu Panel", menu.transform);
-            Wire(menu.AddComponent<MainMenuManager>(),
+            RectTransform holder = (RectTransform)Node("UI Holder", menu.transform).transform;
+            MainMenuManager manager = Wire(menu.AddComponent<MainMenuManager>(),
                 "_mainMenuPanel", panel,
                 "_playBtn", Button("Play", panel.transform),
-                "_UIHolder", (RectTransform)Node("UI Holder", menu.transform).transform,
+                "_UIHolder", holder,
                 "_selectChildPrefab", Prefab("UI Select Child", BuildSelectChild()).GetComponent<UISelectChild>(),
                 "_selectSeasonPrefab", Prefab("UI Select Season", BuildSelectSeason()).GetComponent<UISelectSeason>(),
                 "_seasonItemPrefab", Prefab("UI Season Item", BuildSeasonItem()).GetComponent<UISeasonItem>(),
@@ -42,6 +56,7 @@ namespace GARRETRA.Start
                 "_seasonTitleBackground", Sprite.Blank("season title"),
                 "_seasonNumberBackground", Sprite.Blank("season number"),
                 "_trophySprite", Sprite.Blank("trophy"));
+            BuildParentArea(manager, panel.transform, holder);
             menu.SetActive(true);
         }
 
@@ -142,6 +157,72 @@ namespace GARRETRA.Start
             Wire(root.AddComponent<UIEpisodeWorld>(),
                 "_closeUIBtn", Button("Close", root.transform), "_nextSeasonBtn", Button("Next Season", root.transform),
                 "_UIEpisodeItems", items, "_linesHolder", (RectTransform)Node("Lines", root.transform).transform, "_tilesHolder", tiles);
+            return root;
+        }
+
+        private static void BuildParentArea(MainMenuManager menu, Transform panel, RectTransform holder)
+        {
+            GameObject error = Popup("UI Error Message", holder);
+            Wire(error.AddComponent<UIErrorMessage>(), "_messageHolder", Text("Message", error.transform), "_closeBtn", Button("Close", error.transform));
+            GameObject download = Node("UI Download Content", holder);
+            Wire(download.AddComponent<UIDownloadContent>(), "_panel", Node("Panel", download.transform), "_message", Text("Message", download.transform),
+                "_progress", Text("Progress", download.transform), "_loadingIcon", Node("Icon", download.transform), "_backBtn", Button("Back", download.transform));
+            Wire(Node("Parent Menu", holder).AddComponent<ParentMenuManager>(), "_parentAppBtn", Button("Parent App", panel), "_UIPopupHolder", holder,
+                "_mainMenuManager", menu);
+
+            GameObject announcement = Popup("UI Announcement Center", null);
+            Button[] tabButtons = Enumerable.Range(0, 3).Select(i => Button("Tab " + i, announcement.transform)).ToArray();
+            foreach (Button b in tabButtons) Text("Title", b.transform);
+            ScrollRect scroll = Node("Scroll", announcement.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+            Wire(announcement.AddComponent<UIAnnouncementCenterPopup>(), "_tabButtons", tabButtons,
+                "_announcementImages", Enumerable.Range(0, 3).Select(i => Node("Image " + i, announcement.transform, typeof(Image)).GetComponent<Image>()).ToArray(),
+                "_pengumumanImage", Node("Pengumuman", scroll.transform, typeof(RawImage)).GetComponent<RawImage>(),
+                "_pengumumanLoadingHolder", (RectTransform)Node("Loading", scroll.transform).transform, "_scrollRect", scroll,
+                "_tampilkanPopupAgainToggle", Node("Jangan Tampilkan", announcement.transform, typeof(Toggle)).GetComponent<Toggle>(),
+                "_closeButton", Button("Close", announcement.transform));
+            // The inspector lists the tabs out of order; each one's Order puts it in its place.
+            string[] titles = { "Al Battani", "Pengumuman", "Al Shifa" };
+            int[] orders = { 1, 0, 2 };
+            Wire(Node("Announcement Center", holder).AddComponent<AnnouncementCenterManager>(),
+                "_UIAnnouncementCenterPopupPrefab", Prefab("UI Announcement Center", announcement).GetComponent<UIAnnouncementCenterPopup>(),
+                "_tabOnSprite", Sprite.Blank("tab on"), "_tabOffSprite", Sprite.Blank("tab off"),
+                "_titleTabOnTextColor", Color.white, "_titleTabOffTextColor", Color.gray, "_UIHolder", holder,
+                "_tabs", Enumerable.Range(0, 3).Select(i => Wire(new AnnouncementCenterManager.Tab(), "_title", titles[i], "_order", orders[i])).ToArray());
+
+            GameObject inbox = Popup("UI Parent Message", null);
+            ScrollRect list = Node("List", inbox.transform, typeof(ScrollRect)).GetComponent<ScrollRect>();
+            Wire(inbox.AddComponent<UIParentMessage>(), "_scrollRect", list, "_itemHolder", (RectTransform)Node("Content", list.transform).transform,
+                "_closeButton", Button("Close", inbox.transform));
+            UIParentMessageItem[] items = new[] { "Semangat Item", "Misi Item" }.Select(name =>
+            {
+                GameObject item = Node(name, null);
+                return Wire(Prefab(name, item).AddComponent<UIParentMessageItem>(), "_date", Text("Date", item.transform), "_message", Text("Message", item.transform),
+                    "_button", Button("Button", item.transform));
+            }).ToArray();
+            GameObject detail = Popup("UI Parent Message Detail", null);
+            Wire(detail.AddComponent<UIParentMessageDetail>(), "_icon", Node("Icon", detail.transform, typeof(RawImage)).GetComponent<RawImage>(),
+                "_date", Text("Date", detail.transform), "_message", Text("Message", detail.transform),
+                "_deleteBtn", Button("Delete", detail.transform), "_closeButton", Button("Close", detail.transform));
+            Button inboxButton = Button("Inbox", panel);
+            RectTransform badge = (RectTransform)Node("New Messages", inboxButton.transform).transform;
+            Text("Count", badge);
+            badge.gameObject.SetActive(false);
+            Wire(Node("Parent Message", holder, typeof(Timer)).AddComponent<ParentMessageManager>(),
+                "_UIPrefab", Prefab("UI Parent Message", inbox).GetComponent<UIParentMessage>(), "_UIHolder", holder,
+                "_totalNewParentMessageHolder", badge, "_parentMessageButton", inboxButton, "_itemPrefabs", items,
+                "_itemSemangat", Prefab("UI Parent Message Detail", detail).GetComponent<UIParentMessageDetail>());
+        }
+
+        /// <summary>The parent app: three tabs, the child's name and the parent's email, its buttons.</summary>
+        private static GameObject BuildParentApp()
+        {
+            GameObject root = Popup("UI Parent App", null);
+            var tabs = Enumerable.Range(0, 3).Select(i => Wire(new UIParentApp.Tab(), "_tabButton", Button("Tab " + i, root.transform), "_content", Node("Tab Content " + i, root.transform))).ToArray();
+            var fields = new List<object> { "_tabs", tabs, "_childName", Text("Child", root.transform), "_email", Text("Email", root.transform) };
+            foreach (string button in new[] { "_closeButton", "_pengumumanBtn", "_downloadPASBtn", "_logoutBtn", "_petunjukInstalasiBtn", "_pengaduanEmailBtn",
+                "_pengaduanWABtn", "_inputVoucherBtn", "_infoPenjualanBtn", "_IAPOneBtn" })
+                fields.AddRange(new object[] { button, Button(button, root.transform) });
+            Wire(root.AddComponent<UIParentApp>(), fields.ToArray());
             return root;
         }
 

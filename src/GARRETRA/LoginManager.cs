@@ -1,31 +1,23 @@
 using UnityEngine;
 using com.kleberswf.lib.core;
-using LansaRen.PHPServerConn.Base;
+using LansaRen.Core.Util;
+using LansaRen.PHPServerConn.Manager;
 
 namespace GARRETRA
 {
     /// <summary>
-    /// Keeps the parent's login on the device: the email that logged in, cleared again on logout.
+    /// Keeps the parent's login on the device: the email that logged in (saved by the login), cleared again on logout.
     /// </summary>
     public class LoginManager : Singleton<LoginManager>
     {
-        private const string EmailKey = "LoginEmail";
-
         public string Email
         {
-            get { return PlayerPrefs.GetString(EmailKey, string.Empty); }
-            set
-            {
-                PlayerPrefs.SetString(EmailKey, value);
-                PlayerPrefs.Save();
-            }
+            get { return SaveData.GetString(Constant.DataKeyLoginEmail, string.Empty); }
         }
 
         public void ClearLoginData()
         {
-            PlayerPrefs.DeleteKey(EmailKey);
-            PlayerPrefs.Save();
-            AuthBaseRequest.ClearSession();
+            AuthManager.Instance.Logout();
         }
     }
 }

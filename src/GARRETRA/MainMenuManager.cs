@@ -5,6 +5,7 @@ using GARRETRA.Data.PlayerProgress;
 using GARRETRA.Experimental;
 using GARRETRA.Utility;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace GARRETRA
@@ -12,8 +13,10 @@ namespace GARRETRA
     /// <summary>
     /// The main menu scene's script. When the scene opens it loads the content catalogue, then the
     /// user, then the child (the child picker asks which child plays when none is chosen yet), and
-    /// closes the loading panel. The play button opens the season list, and a season opens its
-    /// episode world. The other menus ask EnabledAction before they react to a tap.
+    /// closes the loading panel, starts the parent messages' sync and opens the announcements when
+    /// they are due. The back key runs the top back action. The play button opens the season list,
+    /// and a season opens its episode world. The other menus ask EnabledAction before they react
+    /// to a tap.
     /// </summary>
     public class MainMenuManager : Singleton<MainMenuManager>
     {
@@ -59,6 +62,20 @@ namespace GARRETRA
             ContentDataManager.Instance.OnLoadArcsCompleted += OnContentLoaded;
             ContentDataManager.Instance.OnLoadArcsFailed += OnContentFailed;
             ContentDataManager.Instance.LoadArcs();
+        }
+
+        /// <summary>
+        /// A back press runs the action on top of the back button stack (the top panel closes);
+        /// ignored while a scene is loading.
+        /// </summary>
+        private void Update()
+        {
+            if (Singleton<UIGeneral>.Instance.Loading.IsLoading) return;
+            if (Input.GetKeyUp(KeyCode.Escape))
+            {
+                UnityAction action = HardButtonManager.Instance.PeekLastAction();
+                if (action != null) action.Invoke();
+            }
         }
 
         protected override void OnDestroy()
@@ -142,6 +159,10 @@ namespace GARRETRA
             ShowMainMenu();
             _enabledAction = true;
             CheckUnlockedSeasonInfo();
+            ParentMessageManager.Instance.StartSync();
+            AnnouncementCenterManager.Instance.Init();
+            if (AnnouncementCenterManager.Instance.IsShowAnnouncementAgain)
+                AnnouncementCenterManager.Instance.OpenUIAnnouncementCenterPopup(null, null);
         }
 
         private void OnLoadFailed(string error)

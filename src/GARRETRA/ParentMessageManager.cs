@@ -269,7 +269,7 @@ namespace GARRETRA {
           }
           PlayerDataManager.Instance.Parent.PlayingChild.UpdateParentNews(response, result.TotalNewMessages);
           if(PlayerDataManager.Instance.Parent.PlayingChild.TotalNewMessages > 0) {
-            _totalNewParentMessageHolder.GetComponentInChildren<Text>().text = PlayerDataManager.Instance.Parent.PlayingChild.TotalNewMessages.ToString();
+            _totalNewParentMessageHolder.GetComponentInChildren<Text>(true).text = PlayerDataManager.Instance.Parent.PlayingChild.TotalNewMessages.ToString();
             _totalNewParentMessageHolder.gameObject.SetActive(true);
           }
           else {
