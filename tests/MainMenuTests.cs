@@ -151,7 +151,6 @@ namespace GARRETRA.Tests
             Assert.Equal(1, content.GetMiniGame("mg_01").ArcNumber);
             Assert.Equal(new[] { 2, 1 }, new[] { content.GetKartuKebaikan("kartu_02").EpisodeNumber, content.GetKartuKebaikan("kartu_02").ArcNumber });
             Assert.Equal(3, content.GetTrivium("trivia_02").EpisodeNumber);
-            Assert.Equal(IslamicEncyclopediaData.ExplanationType.Ayat, content.GetIslamicEncyclopedia("ency_03").Type);
             Assert.Equal("arc_01_Ep01", content.GetCharacter("char_02").EpisodeId);
             Assert.Equal(new[] { "Adik", "Kucing", "Guru" }, content.GetComic("comic_01").QuizQuestions[0].Answers);
         }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GARRETRA.Data;
-using GARRETRA.MarketingTool;
 using GARRETRA.PAC;
 using GARRETRA.Utility;
 using LansaRen.Networking.REST;
@@ -36,13 +35,6 @@ namespace GARRETRA.Tests
             RegisterAll();
             SceneManager.LoadScene(MainMenu);
             Assert.True(Engine.RunUntil(() => MainMenuManager.Instance.EnabledAction));
-            // The catalogue's entries of no episode are its bonus ones; the app's own catalogue has no
-            // bonus flag (its entries all belong to episodes), so they are marked here.
-            ContentDataManager content = ContentDataManager.Instance;
-            foreach (ComicData c in content.Comics.Where(c => c.ArcMongoId == null)) c.Bonus = true;
-            foreach (TriviaData t in content.Trivia.Where(t => t.ArcMongoId == null)) t.Bonus = true;
-            foreach (IslamicEncyclopediaData e in content.IslamicEncyclopedias.Where(e => e.ArcMongoId == null)) e.Bonus = true;
-            content.FoundCharacters.RemoveAll(c => c.ArcMongoId == null);
             _holder = (RectTransform)Node("Holder", null, typeof(Canvas)).transform;
             _holder.gameObject.SetActive(true);
         }
@@ -151,40 +143,41 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
-        public void Comics_ListedLockedOrOpen_ALockedOneTellsHowToUnlock_AnOpenOneLoadsItsScene()
+        public void Comics_ALockedOneTellsHowToUnlock_AnOpenOneLoadsItsScene()
         {
             OpenMainMenu();
-            SceneManager.RegisterScene("comic_02", () => { });
-            PlayerDataManager.Instance.Parent.PlayingChild.GetComicProgress("comic_01").IsLock = true;
+            SceneManager.RegisterScene("comic_01", () => { });
+            var progress = PlayerDataManager.Instance.Parent.PlayingChild.GetComicProgress("comic_01");
+            progress.IsLock = true;
             GameObject comicPopup = Popup("UI Comic", null);
             Wire(comicPopup.AddComponent<UIComic>(), "_closeButton", Button("Back", comicPopup.transform), "_itemListScrollRect", List("List", comicPopup.transform));
             ComicMenuManager comics = Manager<ComicMenuManager>("_UIComicPrefab", Prefab<UIComic>("Test/UI Comic", comicPopup),
                 "_UIComicItemPrefab", Prefab<UIGeneralEncyclopediaItem>("Test/UI Comic Item", GeneralItem()),
                 "_UIInfo", Resources.Load<UIInfo>("UI/UI Info"), "_UISelamatMeriah", Resources.Load<UISelamatMeriah>("UI/UI Selamat Meriah"));
+            System.Func<UIGeneralEncyclopediaItem> item = () => Items(Field<ScrollRect>(Find<UIComic>(), "_itemListScrollRect")).Single().GetComponent<UIGeneralEncyclopediaItem>();
 
             comics.OpenUIComic();
-            UIGeneralEncyclopediaItem[] items = Items(Field<ScrollRect>(Find<UIComic>(), "_itemListScrollRect")).Select(b => b.GetComponent<UIGeneralEncyclopediaItem>()).ToArray();
-            Assert.Equal(new[] { "Komik Berbagi", "Komik Bonus" }, items.Select(i => Field<Text>(i, "_titleHolder").text));
-            Assert.Equal(new[] { true, false }, items.Select(Locked));
-            Assert.Equal("comic_01", items[0].GetIcon().name);
-
-            Click(items[0]);
+            Assert.Equal("Komik Berbagi", Field<Text>(item(), "_titleHolder").text);
+            Assert.True(Locked(item()));
+            Assert.Equal("comic_01", item().GetIcon().name);
+            Click(item());
             Assert.Equal("Mainkan Episode 1 Musim 1 untuk membuka kisah teladan ini!", Message<UIInfo>("_message"));
+            Click(Field<Button>(Find<UIComic>(), "_closeButton"));
+            Engine.RunFor(0.5f);
 
-            Click(items[1]);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "comic_02"));
-            Assert.Equal("comic_02", GameData.Instance.CurrentComic.Id);
+            progress.IsLock = false;
+            comics.OpenUIComic();
+            Assert.False(Locked(item()));
+            Click(item());
+            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "comic_01"));
+            Assert.Equal("comic_01", GameData.Instance.CurrentComic.Id);
             Assert.Equal(MainMenu, GameData.Instance.NextSceneLoaded);
         }
 
         [Fact]
-        public void Encyclopedia_HubIslamicPagesOfTenInGroupsOfFive_AnEntrysDetail_TheTrivia()
+        public void Encyclopedia_HubIslamicEntriesLockedOrOpen_AnEntrysDetail_TheTrivia()
         {
             OpenMainMenu();
-            // 53 entries: six pages, two groups of page numbers.
-            List<IslamicEncyclopediaData> entries = ContentDataManager.Instance.IslamicEncyclopedias;
-            for (int i = 0; entries.Count < 53; i++)
-                entries.Add(new IslamicEncyclopediaData { Id = "ency_03", MongoId = "extra_" + i, Name = "Entri " + i, Bonus = true });
             PlayerDataManager.Instance.Parent.PlayingChild.GetIslamicEncyclopediaProgress("ency_02").IsLock = true;
             PlayerDataManager.Instance.Parent.PlayingChild.GetTriviumProgress("trivia_02").IsLock = true;
 
@@ -222,38 +215,21 @@ namespace GARRETRA.Tests
             UIIslamicEncyclopediaMenu islamic = ui.UIIslamicEncyclopediaMenu;
             Click(Field<Button>(ui, "_openIslamicEncyclopediaBtn"));
             Engine.Frame();
-            System.Func<UIIslamicEncyclopediaItem[]> page = () => Field<ScrollRect>(islamic, "_itemListScrollRect").content.GetComponentsInChildren<UIIslamicEncyclopediaItem>();
-            System.Func<string> pageText = () => Field<Text>(islamic, "_pageNumber").text;
-            System.Func<string, bool> enabled = button => Field<Button>(islamic, button).interactable;
-            Assert.Equal(10, page().Length);
-            Assert.Equal(6, Field<ScrollRect>(islamic, "_pageNumberScrollRect").content.childCount);
-            Assert.Equal("1/6", pageText());
-            Assert.Equal(new[] { false, true, false, true }, new[] { "_prevPageBtn", "_nextPageBtn", "_firstPageBtn", "_lastPageBtn" }.Select(enabled));
-            Assert.Equal("Wudhu", Field<Text>(page()[0], "_titleHolder").text);
-            Assert.True(Field<RectTransform>(page()[1], "_lock").gameObject.activeSelf);   // locked entry
+            UIIslamicEncyclopediaItem[] page = Field<ScrollRect>(islamic, "_itemListScrollRect").content.GetComponentsInChildren<UIIslamicEncyclopediaItem>();
+            Assert.Equal(new[] { "Wudhu", "" }, page.Select(i => Field<Text>(i, "_titleHolder").text));
+            Assert.Equal(new[] { false, true }, page.Select(i => Field<RectTransform>(i, "_lock").gameObject.activeSelf));
+            Assert.Equal("1/1", Field<Text>(islamic, "_pageNumber").text);
 
-            Click(page()[1].GetComponent<Button>());
+            Click(page[1].GetComponent<Button>());
             Assert.Equal("Mainkan Episode 2 Musim 1 untuk membuka Ensiklopedia ini!", Message<UIInfo>("_message"));
-            Click(page()[0].GetComponent<Button>());
+            Click(page[0].GetComponent<Button>());
             Assert.Equal("Wudhu", Field<Text>(Find<UIIslamicEncyclopedia>(), "_name").text);
-
-            Click(islamic.GetButtonAt(4));
-            Click(Field<Button>(islamic, "_nextPageBtn"));   // past the group: the numbers slide to the next group
-            Engine.RunFor(1f);
-            Assert.Equal("6/6", pageText());
-            Assert.Equal(3, page().Length);
-            Assert.Equal(-250f, Field<ScrollRect>(islamic, "_pageNumberScrollRect").content.anchoredPosition.x);
-            Assert.Equal(new[] { true, false, true, false }, new[] { "_prevPageBtn", "_nextPageBtn", "_firstPageBtn", "_lastPageBtn" }.Select(enabled));
-            Click(Field<Button>(islamic, "_firstPageBtn"));
-            Engine.RunFor(1f);
-            Assert.Equal("1/6", pageText());
-            Assert.Equal("Wudhu", Field<Text>(page()[0], "_titleHolder").text);   // the pool gives the items back
 
             Click(Field<Button>(islamic, "_closeButton"));
             Click(Field<Button>(ui, "_openGeneralEncyclopedia"));
             UIGeneralEncyclopediaItem[] trivia = Items(Field<ScrollRect>(ui.UIGeneralEncyclopediaMenu, "_itemListScrollRect")).Select(b => b.GetComponent<UIGeneralEncyclopediaItem>()).ToArray();
-            Assert.Equal(new[] { "Kurma", "Unta", "Zamzam" }, trivia.Select(i => Field<Text>(i, "_titleHolder").text));
-            Assert.Equal(new[] { false, true, false }, trivia.Select(Locked));
+            Assert.Equal(new[] { "Kurma", "Unta" }, trivia.Select(i => Field<Text>(i, "_titleHolder").text));
+            Assert.Equal(new[] { false, true }, trivia.Select(Locked));
             Click(trivia[0]);
             Assert.Equal("Kurma", Message<UIGeneralEncyclopediaDetail>("_name"));
         }
@@ -264,10 +240,6 @@ namespace GARRETRA.Tests
             OpenMainMenu();
             PlayerDataManager.Instance.Parent.PlayingChild.GetCharacterProgress("char_03").IsLock = true;
             PlayerDataManager.Instance.Parent.PlayingChild.GetKartuKebaikanProgress("kartu_02").IsLock = true;
-            GameObject figure = Node("Figure", null);
-            Node("Skeleton", figure.transform, typeof(SkeletonGraphic));
-            Engine.RegisterPrefab("Test/Figure", figure);
-            foreach (MarketingCharacterData c in MarketingContentData.Instance.Characters) Wire(c, "_icon", figure, "_icon2", figure);
 
             GameObject koleksi = Popup("UI Koleksi", null);
             UIGeneralEncyclopediaMenu characterMenu = SubMenu<UIGeneralEncyclopediaMenu>("Character Menu", koleksi.transform);

@@ -244,7 +244,10 @@ namespace GARRETRA.Start
         /// <summary>
         /// The app's content catalogue from the server's catalogue file. Entries get the server ids
         /// (_id); the file's references by client id are turned into server ids. Episodes keep their
-        /// client ids, as the server keys them. Texts and art are blank placeholders.
+        /// client ids, as the server keys them. As in the app, it holds only the mini-games, comics,
+        /// trivia, cards, characters and encyclopedia entries that an episode names (the catalogue's
+        /// bonus entries are the server's). Texts and art are blank placeholders; a character's
+        /// figure is a skeleton prefab.
         /// </summary>
         public static MarketingContentData BuildContent(string catalogueJson)
         {
@@ -273,24 +276,38 @@ namespace GARRETRA.Start
                         "_characterIds", idList("characters", e, "found_characters"))).ToArray(),
                     "_evaluations", Entries(a, "evaluation_questions").Select(q => Wire(new MarketingEvaluationData(),
                         "_id", Str(q, "client_id"), "_question", Str(q, "question"), "_answers", Strs(q, "answers"), "_answer", Int(q, "answer"))).ToArray())).ToArray(),
-                "_miniGames", Entries(root, "mini_games").Select(m => Wire(new MarketingMiniGameData(),
+                "_miniGames", Named(root, "mini_games", "mini_games").Select(m => Wire(new MarketingMiniGameData(),
                     "_id", Str(m, "_id"), "_name", Str(m, "name"), "_sceneName", Str(m, "scene_name"), "_categories", Strs(m, "categories"),
                     "_icon", Sprite.Blank(Str(m, "_id")))).ToArray(),
-                "_comics", Entries(root, "comics").Select(c => Wire(new MarketingComicData(),
+                "_comics", Named(root, "comics", "comic").Select(c => Wire(new MarketingComicData(),
                     "_id", Str(c, "_id"), "_name", Str(c, "name"), "_icon", Sprite.Blank(Str(c, "_id")),
                     "_quizQuestions", Entries(c, "quiz_questions").Select(q => Wire(new MarketingQuizData(),
                         "_id", Str(q, "client_id"), "_question", Str(q, "question"), "_answers", Strs(q, "answers"), "_answer", Int(q, "answer"),
                         "_icon", Sprite.Blank(Str(q, "client_id")))).ToArray())).ToArray(),
-                "_kartuKebaikans", Entries(root, "kartu_kebaikans").Select(k => Wire(new MarketingKartuKebaikanData(),
+                "_kartuKebaikans", Named(root, "kartu_kebaikans", "kartu_kebaikan").Select(k => Wire(new MarketingKartuKebaikanData(),
                     "_id", Str(k, "_id"), "_name", Str(k, "name"), "_explanation", Blank(), "_icon", Sprite.Blank(Str(k, "_id")))).ToArray(),
-                "_trivia", Entries(root, "trivia").Select(t => Wire(new MarketingTriviumData(),
+                "_trivia", Named(root, "trivia", "trivium").Select(t => Wire(new MarketingTriviumData(),
                     "_id", Str(t, "_id"), "_name", Str(t, "name"), "_explanation", Blank(), "_icon", Sprite.Blank(Str(t, "_id")))).ToArray(),
-                "_characters", Entries(root, "characters").Select(c => Wire(new MarketingCharacterData(),
-                    "_id", Str(c, "_id"), "_name", Str(c, "name"), "_explanation", Blank())).ToArray(),
-                "_islamicEncyclopedias", Entries(root, "islamic_encyclopedias").Select(i => Wire(new MarketingIslamicEncyclopediaData(),
+                "_characters", Named(root, "characters", "found_characters").Select(c => Wire(new MarketingCharacterData(),
+                    "_id", Str(c, "_id"), "_name", Str(c, "name"), "_explanation", Blank(), "_icon", Figure(Str(c, "_id")), "_icon2", Figure(Str(c, "_id") + " 2"))).ToArray(),
+                "_islamicEncyclopedias", Named(root, "islamic_encyclopedias", "islamic_encyclopedias").Select(i => Wire(new MarketingIslamicEncyclopediaData(),
                     "_id", Str(i, "_id"), "_name", Str(i, "name"),
                     "_type", (IslamicEncyclopediaData.ExplanationType)Int(i, "content_type"), "_explanation", Blank())).ToArray());
             return content;
+        }
+
+        /// <summary>The list's entries that an episode names in the field (one client id or a list of them).</summary>
+        private static IEnumerable<JSONObject> Named(JSONObject root, string list, string field)
+        {
+            JSONObject[] episodes = Entries(root, "arcs").SelectMany(a => Entries(a, "episodes")).ToArray();
+            return Entries(root, list).Where(x => episodes.Any(e => Str(e, field) == Str(x, "client_id") || Strs(e, field).Contains(Str(x, "client_id"))));
+        }
+
+        private static GameObject Figure(string name)
+        {
+            GameObject figure = Node(name, null);
+            Node("Skeleton", figure.transform, typeof(Spine.Unity.SkeletonGraphic));
+            return Engine.RegisterPrefab("Characters/" + name, figure);
         }
 
         private static IEnumerable<JSONObject> Entries(JSONObject o, string name) { JSONObject l = o.GetField(name); return l == null ? new JSONObject[0] : l.list; }
