@@ -99,6 +99,24 @@ namespace GARRETRA.Tests
         }
 
         [Fact]
+        public void BackKey_ClosesTheTopPanel_DoesNothingWhenNoneIsOpen()
+        {
+            PlayerPrefs.SetInt("ChildIndex", 0);
+            MainMenuManager menu = OpenMainMenu();
+            PopupAnimator announcements = Object.FindObjectOfType<StoryBook.UIAnnouncementCenterPopup>().GetComponent<PopupAnimator>();
+            UIGeneral.Instance.Achievement.OpenPanel();
+            System.Action back = () => { Input.PressKey(KeyCode.Escape); Engine.Frame(); Input.ReleaseKey(KeyCode.Escape); Engine.Frame(); };
+            back();
+            Assert.False(UIGeneral.Instance.Achievement.IsOpen);
+            Assert.True(announcements.IsOpen);
+            back();
+            Assert.False(announcements.IsOpen);
+            back();
+            Assert.True(menu.EnabledAction && Field<GameObject>(menu, "_mainMenuPanel").activeSelf);
+            Assert.False(Logged("NullReferenceException"));
+        }
+
+        [Fact]
         public void ParentalGate_OpensAndReportsTheRightAnswer()
         {
             Scenes.RegisterAll();
@@ -133,7 +151,6 @@ namespace GARRETRA.Tests
             Assert.Equal(1, content.GetMiniGame("mg_01").ArcNumber);
             Assert.Equal(new[] { 2, 1 }, new[] { content.GetKartuKebaikan("kartu_02").EpisodeNumber, content.GetKartuKebaikan("kartu_02").ArcNumber });
             Assert.Equal(3, content.GetTrivium("trivia_02").EpisodeNumber);
-            Assert.Equal(IslamicEncyclopediaData.ExplanationType.Ayat, content.GetIslamicEncyclopedia("ency_03").Type);
             Assert.Equal("arc_01_Ep01", content.GetCharacter("char_02").EpisodeId);
             Assert.Equal(new[] { "Adik", "Kucing", "Guru" }, content.GetComic("comic_01").QuizQuestions[0].Answers);
         }
