@@ -370,7 +370,7 @@ namespace GARRETRA.Tests
         [Fact]
         public void SelectLevelAndSelectMiniGame_TurnTheScreen_AndGoBackToTheMainMenu()
         {
-            SceneManager.RegisterScene("MainMenu", () => { });
+            RegisterAll();
             SceneManager.RegisterScene("MainMenu2", () => { });
             GameObject fade = Node("Fade Screen", null);
             Wire(fade.AddComponent<FadeScreen>(), "_image", Image("Image", fade.transform));
@@ -383,7 +383,7 @@ namespace GARRETRA.Tests
             Engine.Frame();
             Assert.Equal(ScreenOrientation.LandscapeLeft, Screen.orientation);
             level.Back();
-            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.NotNull(Find<MainMenuManager>());
 
             go = Node("Select Mini Game", null);
             go.AddComponent<SelectMiniGameManager>();

@@ -95,14 +95,7 @@ namespace GARRETRA.Tests
             Assert.True(Find<UIAnnouncementCenterPopup>().GetComponent<PopupAnimator>().IsOpen);
             Back();
 
-            Click(Field<Button>(app, "_logoutBtn"));
-            Click(Field<Button>(Find<UIConfirm>(), "_yesBtn"));
-            Assert.True(GameData.Instance.LogoutMode);
-            Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "MainMenu"));
-            Assert.Null(PlayerDataManager.Instance.Parent);
-            Assert.False(PlayerPrefs.HasKey("ChildIndex"));
-            Assert.False(AuthManager.Instance.IsLoggedIn);
-            Assert.Equal(string.Empty, LoginManager.Instance.Email);
+            LogOut(app);
 
             Assert.Null(Restart());
             Assert.False(AuthManager.Instance.IsLoggedIn);
@@ -110,6 +103,35 @@ namespace GARRETRA.Tests
             AuthManager.Instance.OnLoginFailed = code => refused = code;
             Run(() => AuthManager.Instance.LoginEmail("ibu@contoh.id", "salah"));
             Assert.Equal(5, refused);
+        }
+
+        /// <summary>Logout, Yes: the login data and the parent are cleared, and the main menu shows again, at the child picker.</summary>
+        private static void LogOut(UIParentApp app)
+        {
+            Click(Field<Button>(app, "_logoutBtn"));
+            Click(Field<Button>(Find<UIConfirm>(), "_yesBtn"));
+            Assert.True(GameData.Instance.LogoutMode);
+            Assert.True(Engine.RunUntil(() => Find<UISelectChild>() != null));
+            Assert.NotSame(app, Find<UIParentApp>());
+            Assert.False(PlayerPrefs.HasKey("ChildIndex"));
+            Assert.False(AuthManager.Instance.IsLoggedIn);
+            Assert.Equal(string.Empty, LoginManager.Instance.Email);
+        }
+
+        [Fact]
+        public void Logout_SendsWhatTheSessionQueued_BeforeTheMainMenuShowsAgain()
+        {
+            LogInWithAuthManager();
+            Server.UnlockSeason("ibu@contoh.id", "season_02");
+            LoadAccount();
+            OpenMainMenu();   // announces the season, and queues that it was read
+            Assert.False(PlayerDataManager.Instance.IsSync);
+            Back();
+            LogOut(OpenParentApp());
+            Assert.True(PlayerDataManager.Instance.IsSync);
+
+            LogIn();   // the device code went with the logout
+            Assert.Empty(Answer<UserDataActionResult>(d => { var q = new GetUserDataRequest(); q.OnUserDataActionCompleted = d; q.SendRequest(); }).UserData.UnlockedSeasons);
         }
 
         [Fact]

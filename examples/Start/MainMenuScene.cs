@@ -32,6 +32,8 @@ namespace GARRETRA.Start
                 "_submitBtn", Button("Submit", voucher.transform), "_closeButton", Button("Close", voucher.transform));
             Engine.RegisterPrefab("UI/UI Input Voucher", voucher);
             UnityEngine.SceneManagement.SceneManager.RegisterScene(MainMenu, Build);
+            // The parent menu, the level select and the cloud handler load the main menu as "MainMenu".
+            UnityEngine.SceneManagement.SceneManager.RegisterScene("MainMenu", Build);
         }
 
         /// <summary>

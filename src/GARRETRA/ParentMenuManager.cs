@@ -94,6 +94,7 @@ namespace GARRETRA {
       GameData.Instance.LogoutMode = true;
 
       UIDownloadContent.Instance.Open("Mengirim Data", false, true);
+      PlayerDataManager.Instance.SendLocalProgress();
       DownloadCoroutine = WaitingSync(force);
       StartCoroutine(DownloadCoroutine);
     }

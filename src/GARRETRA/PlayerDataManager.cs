@@ -1783,6 +1783,12 @@ namespace GARRETRA
                         break;
                 }
             }
+            SendLocalProgress();
+        }
+
+        /// <summary>Starts sending the stored entries to the server, in order.</summary>
+        public void SendLocalProgress()
+        {
             StartCoroutine(DoSendLocalProgress());
         }
 
