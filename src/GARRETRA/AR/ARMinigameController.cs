@@ -568,7 +568,7 @@ namespace GARRETRA.AR
             WrongIndicator.gameObject.SetActive(false);
             GenerateNextQuestion();
             AnswerText.text = string.Empty;
-            allowScan = true;
+            allowScan = currentQuestionNumber <= 5;
 
         }
 
@@ -600,7 +600,7 @@ namespace GARRETRA.AR
             }
 
             AnswerText.text = string.Empty;
-            allowScan = true;
+            allowScan = currentQuestionNumber <= 5;
             SkipQuestionButton.gameObject.SetActive(true);
             SkipAnimationButton.gameObject.SetActive(false);
             ScanIndicator.SetActive(true);
@@ -612,6 +612,7 @@ namespace GARRETRA.AR
         /// </summary>
         public void StopMinigame(bool saveFirst = false)
         {
+            StopAllCoroutines();
             var handler = GetComponent<ObjectAppearanceHandler>();
             handler.SetNormalExitButton();
 
