@@ -376,7 +376,8 @@ namespace GARRETRA
 			AssetBundle assetBundle 	= AssetBundleManager.Instance.GetAssetBundle(data.AssetBundleNameForUI.Name);
 			// Each UI bundle is expected to hold a sprite asset named "icon".
 			Sprite icon 				= assetBundle.LoadAsset<Sprite>("icon");
-			UIGeneralEncyclopediaItem item 		= _UIDict[data.MongoId];
+			UIGeneralEncyclopediaItem item;
+			if(!_UIDict.TryGetValue(data.MongoId, out item)) return;
 			item.SetIcon(icon);
 
 			_currentDownloadedUI.Remove(data.AssetBundleNameForUI.Name);
