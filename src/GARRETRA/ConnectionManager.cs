@@ -29,6 +29,7 @@ namespace GARRETRA
             // _isOpen is forced true so that Close() runs in full and hides the panel at startup;
             // with false, Close would return early.
             _isOpen = true;
+            _closeBtn.gameObject.SetActive(false);
             Close();
             _retryBtn.onClick.AddListener(()=>Retry());
             UIUtility.SetButtonAction(_closeBtn, Close);
