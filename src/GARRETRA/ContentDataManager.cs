@@ -471,6 +471,7 @@ namespace GARRETRA
 
             // This stops every coroutine this component started, including resource unloading.
             StopAllCoroutines();
+            _isUnloadingResources = false;
         }
 
         #region Load Mini Games
