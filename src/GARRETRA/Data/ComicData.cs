@@ -68,10 +68,10 @@ namespace GARRETRA.Data
 		/// </summary>
 		public AssetBundleData AssetBundleNameForUI { get { if(string.IsNullOrEmpty(_assetBundleNameForUI.Name)) { _assetBundleNameForUI = new AssetBundleData(FormatNaming.ComicsUI(MainIdentifier), UIAssetBundleVersion); } return _assetBundleNameForUI; } set { _assetBundleNameForUI = value; } }
 		/// <summary>
-		/// The lazy default uses ConfigurationAssetBundleVersion, whereas the bundleInfo
-		/// constructor uses MainAssetBundleVersion for this same bundle.
+		/// The lazy default uses MainAssetBundleVersion, as the bundleInfo
+		/// constructor does for this same bundle.
 		/// </summary>
-		public AssetBundleData AssetBundleNamesForComic { get { if(string.IsNullOrEmpty(_assetBundleNamesForComic.Name)) { _assetBundleNamesForComic = new AssetBundleData(FormatNaming.Comics(MainIdentifier), ConfigurationAssetBundleVersion); } return _assetBundleNamesForComic; } set { _assetBundleNamesForComic = value; } }
+		public AssetBundleData AssetBundleNamesForComic { get { if(string.IsNullOrEmpty(_assetBundleNamesForComic.Name)) { _assetBundleNamesForComic = new AssetBundleData(FormatNaming.Comics(MainIdentifier), MainAssetBundleVersion); } return _assetBundleNamesForComic; } set { _assetBundleNamesForComic = value; } }
 		public AssetBundleData AssetBundleNameForScenes { get { if(string.IsNullOrEmpty(_assetBundleNameForScenes.Name)) { _assetBundleNameForScenes = new AssetBundleData(FormatNaming.ComicsScenes(MainIdentifier), SceneAssetBundleVersion); } return _assetBundleNameForScenes; } set { _assetBundleNameForScenes = value; } }
 		/// <summary>
 		/// Lazy default pairs the quiz icon bundle name with ConfigurationAssetBundleVersion; like
