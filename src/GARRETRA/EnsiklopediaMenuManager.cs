@@ -643,10 +643,13 @@ namespace GARRETRA
         private void OnLoadTriviumContentSuccess(TriviaData data)
         {
             Sprite triviumIcon = Singleton<ContentDataManager>.Instance.GetTriviumIcon(data);
-            // Unlike the religious path, the item is looked up without a presence check, so this
-            // relies on the trivia map still holding the entry when the bundle finishes.
-            UIGeneralEncyclopediaItem uIGeneralEncyclopediaItem = _triviumItemDict[data.MongoId];
-            uIGeneralEncyclopediaItem.SetIcon(triviumIcon);
+            // As on the religious path, the item is only filled if the trivia map still holds the
+            // entry when the bundle finishes.
+            if (_triviumItemDict.ContainsKey(data.MongoId))
+            {
+                UIGeneralEncyclopediaItem uIGeneralEncyclopediaItem = _triviumItemDict[data.MongoId];
+                uIGeneralEncyclopediaItem.SetIcon(triviumIcon);
+            }
             LoadTriviumContent();
         }
 
