@@ -31,6 +31,8 @@ namespace GARRETRA.Experimental {
         [SerializeField] List<int> requiredSequence;
         [SerializeField] List<int> inputtedSequence;
 
+        List<int> consumedSequence = new List<int>();
+
         public float _neededResult;
 
         void OnDestroy() {
@@ -137,6 +139,7 @@ namespace GARRETRA.Experimental {
         void GenerateQuestion() {
             requiredSequence = new List<int>();
             inputtedSequence = new List<int>();
+            consumedSequence = new List<int>();
 
             _neededResult = 0;
 
@@ -201,6 +204,7 @@ namespace GARRETRA.Experimental {
                 _neededResult++;
             }
 
+            consumedSequence.Add( requiredSequence[0] );
             requiredSequence.RemoveAt( 0 );
             inputtedSequence.Add( value );
 
@@ -221,18 +225,22 @@ namespace GARRETRA.Experimental {
         }
 
         /// <summary>
-        /// Undo puts the last entered value back at the front of the required list. The correct
-        /// counter drops even if that press was wrong, so it can undercount after wrong presses.
+        /// Undo puts the last required digit back at the front of the required list. The correct
+        /// counter drops only if the undone press was correct.
         /// </summary>
         void CorrectLastInput() {
             if ( inputtedSequence == null || inputtedSequence.Count == 0 ) {
                 return;
             }
 
-            requiredSequence.Insert( 0, inputtedSequence[inputtedSequence.Count - 1] );
+            int lastRequired = consumedSequence[consumedSequence.Count - 1];
+            consumedSequence.RemoveAt( consumedSequence.Count - 1 );
+            bool wasCorrect = inputtedSequence[inputtedSequence.Count - 1] == lastRequired;
+
+            requiredSequence.Insert( 0, lastRequired );
             inputtedSequence.RemoveAt( inputtedSequence.Count - 1 );
 
-            if ( _neededResult > 0 ) {
+            if ( wasCorrect && _neededResult > 0 ) {
                 _neededResult--;
             }
 
