@@ -190,7 +190,7 @@ namespace GARRETRA
 
             // Stored even after a failure so that UnloadCharacterContent can still destroy the
             // items already created.
-            _characters = characters;
+            if (!_isCollectionInited) _characters = characters;
             if (!_ignoreResultRequest)
             {
                 if (isSuccess)
@@ -492,8 +492,13 @@ namespace GARRETRA
 
         private void OnLoadKartuKebaikanContentSuccess(KartuKebaikanData data)
         {
+            UIKartuKebaikanItem kartuKebaikanItem;
+            if (!_kartuKebaikanItemDict.TryGetValue(data.MongoId, out kartuKebaikanItem))
+            {
+                AssetBundleManager.Instance.UnloadAssetBundle(data.AssetBundle, true);
+                return;
+            }
             Sprite icon = ContentDataManager.Instance.GetKartuKebaikanIcon(data);
-            UIKartuKebaikanItem kartuKebaikanItem = _kartuKebaikanItemDict[data.MongoId];
             kartuKebaikanItem.SetIcon(icon);
 
             LoadKartuKebaikanContent();
