@@ -282,7 +282,7 @@ namespace GARRETRA
             _currentSelectedItem++;
             _currentSelectedItem %= this._buttons.Length;
 
-            int itemToSpawn = (_currentSelectedItem + Mathf.Max(this._buttons.Length - 1, 2)) % this._buttons.Length;
+            int itemToSpawn = (_currentSelectedItem + this._viewSlots.Length - 1 - _itemOnLeft) % this._buttons.Length;
             var rBtnTemp = SpawnButtonAt(itemToSpawn);
 
             var lastslot = this._viewSlots[_viewSlots.Length - 1];
@@ -399,6 +399,13 @@ namespace GARRETRA
 
         public void JumpTo(int jumpCount, float duration)
         {
+            if (this._isDrag)
+                return;
+
+            // A running slide is completed first so only one tween moves the holder.
+            if (this._slideTween != null)
+                this._slideTween.Kill(true);
+
             // Item changes crossed during the jump are not reported until the tween completes.
             this._ignoredItemChanged = true;
 
