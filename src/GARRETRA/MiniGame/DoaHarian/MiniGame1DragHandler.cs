@@ -87,8 +87,8 @@ namespace GARRETRA.MiniGame.DoaHarian
                 {
                     var tempPosY = transform.parent.parent;
 
-                    transform.SetParent(_myCanvas);
-                    transform.SetParent(tempPosY);
+                    transform.parent.SetParent(_myCanvas);
+                    transform.parent.SetParent(tempPosY);
                 }
                 else
                 {
