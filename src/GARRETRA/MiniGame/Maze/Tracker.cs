@@ -116,8 +116,9 @@ namespace GARRETRA.MiniGame.Maze
 		{			
 			_nearestDist = float.MaxValue;
 			
-			// When no active goals exist, _target keeps its old value and the arrow is not
+			// When no active goals exist, _target is cleared and the arrow is not
 			// re-enabled.
+			_target = null;
 			if (_targetLocations.Count > 0)
 			{
 				for (int i = 0; i < _targetLocations.Count; i++)
