@@ -306,9 +306,9 @@ namespace GARRETRA.MiniGame.Memory
             var maxHeight = maxScreenSize.y - _topMargin - _bottomMargin;
             var maxWidth = maxScreenSize.x - _leftMargin - _rightMargin;
 
-            // Scale factor that fits the grid in the margins. Precedence makes the multiplier 2
-            // whenever maxRow + totalNoise is nonzero, else 0.
-            var position_calc_x = maxWidth / ((_cardSize.x + _cardMargin) * (maxRow + totalNoise != 0 ? 2 : 0)); //Horizontal
+            // Scale factor that fits the grid in the margins. The side columns add two cells
+            // across whenever there are leftover cards.
+            var position_calc_x = maxWidth / ((_cardSize.x + _cardMargin) * (maxRow + (totalNoise != 0 ? 2 : 0))); //Horizontal
             var position_calc_y = maxHeight / ((_cardSize.y + _cardMargin) * maxColumn); //Vertical
             var position_calc = Mathf.Min(position_calc_x, position_calc_y);
 
