@@ -225,11 +225,11 @@ public class PilihMakanGameManager : BaseGameManager {
         if(LevelConfiguration.IsAssociative)
         {
             _goalCountList = new List<int>();
-            // Reads the keys 0..Count-1, so this assumes every character index from 0 up has an
-            // entry in the association map.
-            for(int i = 0; i < _characterFoodAssoc.Count; i++)
+            // One entry per character index; a character without an entry in the association map
+            // counts the configured goal count.
+            for(int i = 0; i < PilihMakanCharacter.Instance.CountCharacter(); i++)
             {
-                _goalCountList.Add(_characterFoodAssoc[i].Count);
+                _goalCountList.Add(_characterFoodAssoc.ContainsKey(i) ? _characterFoodAssoc[i].Count : _maxGoalCount);
             }
         }
 
@@ -281,7 +281,7 @@ public class PilihMakanGameManager : BaseGameManager {
 
         int _characterIndex = PilihMakanCharacter.Instance.CurrentIndex;
 
-        if(LevelConfiguration.IsAssociative)
+        if(LevelConfiguration.IsAssociative && _characterFoodAssoc.ContainsKey(_characterIndex))
         {
             _assocChoices = new List<int>();
             foreach(int index in _characterFoodAssoc[_characterIndex])
