@@ -74,6 +74,9 @@ public class Food : DragHandler {
     {
         base.OnEndDrag(eventData);
 
+        // A food whose drag was ignored in OnBeginDrag has no placeholder and leaves the drag state alone.
+        if (_temporary == null) return;
+
         // A drop onto nothing or onto anything other than the plate sends the food back. On the
         // plate, a correct food stays and stops taking raycasts.
         if(eventData.pointerEnter == null)
