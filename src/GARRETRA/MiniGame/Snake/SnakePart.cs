@@ -56,6 +56,10 @@ namespace GARRETRA.MiniGame.Snake
         void BodyMovement()
         {
             bool itIsTrue = true;
+            if (_ThisTurnListPos.First == null)
+            {
+                _IsPassedAllRoute = true;
+            }
             // Follows the route of the part ahead. On reaching each point it rotates to the stored
             // angle and records the same point and angle in its own lists for the part behind.
             if(_ThisTurnListPos.First != null || (!_IsPassedAllRoute))
