@@ -271,7 +271,7 @@ namespace GARRETRA.MiniGame.TebakHuruf {
 
             // Decoys are compared by HurufName, so two assets with the same name never appear
             // together. If fewer distinct letters exist than buttons, the trailing slots stay null
-            // and the index search below fails on them.
+            // and their buttons are left empty and non-interactable.
             for (int index = 0, currentSlot = 1; index < tempShuffled.Length && currentSlot < _answerList.Length; index++) {
                 bool isDuplicate = false;
                 Huruf itemCandidate = tempShuffled[index];
@@ -295,7 +295,7 @@ namespace GARRETRA.MiniGame.TebakHuruf {
 
             // Get index of correct answer
             for (int i = 0; i < _answerList.Length; i++) {
-                if (_answerList[i].HurufName == correctAnswer.HurufName) {
+                if (_answerList[i] != null && _answerList[i].HurufName == correctAnswer.HurufName) {
                     _currentAnswerIndex = i;
                     break;
                 }
@@ -304,9 +304,9 @@ namespace GARRETRA.MiniGame.TebakHuruf {
             // Assumes one button per answer slot, which holds because _answerList is sized from
             // _answerButtonList.
             for (int i = 0; i < _answerList.Length; i++) {
-                _answerButtonList[i].Image.sprite = _answerList[i].HurufSprite;
+                _answerButtonList[i].Image.sprite = _answerList[i] != null ? _answerList[i].HurufSprite : null;
 
-                _answerButtonList[i].Button.interactable = true;
+                _answerButtonList[i].Button.interactable = _answerList[i] != null;
                 _answerButtonList[i].Button.GetComponent<Animator>().SetBool("Reset", false);
             }
 
