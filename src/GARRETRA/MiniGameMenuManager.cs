@@ -188,8 +188,9 @@ namespace GARRETRA
                     {
                         // Locked arcs get the purchase hint, while unlocked arcs whose game is
                         // still inaccessible get the "play the season" hint.
-                        ArcProgress arcProgress = UIDataDict[item.Value];
-                        if (arcProgress.IsLock)
+                        ArcProgress arcProgress;
+                        UIDataDict.TryGetValue(item.Value, out arcProgress);
+                        if (arcProgress != null && arcProgress.IsLock)
                         {
                             item.Value.SetInfoButtonAction(GenerateHowToUnlockMiniGamePopup(miniGameData.SeasonTitle));
                         }
@@ -461,9 +462,10 @@ namespace GARRETRA
 
         private void UnloadMiniGameUI()
         {
-            // Stops only the most recently started icon download; _currentDownloadedMiniGameUI is
-            // left as it is.
+            // Stops only the most recently started icon download and clears the in-flight marks,
+            // so a later open can request those bundles again.
             if (DownloadUICoroutine != null) StopCoroutine(DownloadUICoroutine);
+            _currentDownloadedMiniGameUI.Clear();
             _loadedAssetBundleMiniGameList.Clear();
         }
 
