@@ -301,7 +301,8 @@ namespace GARRETRA.PAC
             {
                 // The saved name is looked up by GameObject.Find; the target is the found object's
                 // own transform.
-                SetTarget(GameObject.Find(targetName).transform);
+                GameObject found = GameObject.Find(targetName);
+                SetTarget(found != null ? found.transform : null);
             }
             else
             {
@@ -318,7 +319,7 @@ namespace GARRETRA.PAC
             // When the target's parent has a SpineCharacterController, the parent's name is saved
             // instead of the target's.
             string targetName = _target != null
-                ? (_target.parent.GetComponent<SpineCharacterController>() != null
+                ? (_target.parent != null && _target.parent.GetComponent<SpineCharacterController>() != null
                     ? _target.parent.gameObject.name
                     : _target.GetComponent<Transform>().gameObject.name)
                 : string.Empty;
