@@ -255,6 +255,7 @@ namespace GARRETRA {
     private void OnGetParentNewsCompleted(ParentNewsResult result) {
       // Results that arrive after sync was stopped are dropped, and the timer is left untouched.
       // The badge shows only when the new-message count is above 0.
+      _getParentNews = null;
       if (_sync) {
         if(result.ErrorCode == 0) {
           ParentNewsData[] response = new ParentNewsData[result.NewsList.Length];
