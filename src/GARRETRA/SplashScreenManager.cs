@@ -155,8 +155,8 @@ namespace GARRETRA
                     break;
 
                 case VersionManager.VersionErrorType.MaintenanceMode:
-                    Singleton<UIGeneral>.Instance.Loading.LoadScene("MainMenuARStandalone", true);
                     _outDatedPanel.SetActive(false);
+                    _maintenancePanel.SetActive(true);
                     break;
 
                 default:
