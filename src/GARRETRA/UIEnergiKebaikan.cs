@@ -21,6 +21,7 @@ namespace GARRETRA
         private MiniGame.DefaultScoreView _score;
 
         private bool _initialized = false;
+        private bool _backActionPushed = false;
         private PopupAnimator _anim;
         private AnimationEventBroadcaster _animatorEventBroadcaster;
 
@@ -99,6 +100,7 @@ namespace GARRETRA
             // Pushed before opening so the hardware back button closes this pop-up. Close pops it
             // again, so each Open needs a matching Close.
             HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
+            _backActionPushed = true;
             _energiKebaikanText.text = string.Format("{0} Energi Kebaikan!", energiKebaikan);
 
             _anim.Open();
@@ -109,9 +111,13 @@ namespace GARRETRA
             if (!_initialized)
                 Init();
 
-            // Nothing guards against a double Close here, so a second call pops another screen's
-            // back action.
-            HardButtonManager.Instance.PopLastAction();
+            // Pops the back action only once for each Open, so a repeated Close leaves other
+            // screens' back actions in place.
+            if (_backActionPushed)
+            {
+                HardButtonManager.Instance.PopLastAction();
+                _backActionPushed = false;
+            }
             _anim.Close();
 
             if (OnClosed != null)
