@@ -22,6 +22,7 @@ namespace GARRETRA
         public UnityAction OnClosed;
         public UnityAction OnHardBackButtonPressed;
         private bool _initilized = false;
+        private bool _closing = false;
 
         void Awake()
         {
@@ -75,16 +76,21 @@ namespace GARRETRA
             if (!_initilized)
                 Init();
 
+            _closing = false;
             HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
             _message.text = message;
             _anim.Open();
         }
 
         /// <summary>
-        /// Nothing guards a repeated Close, so a second call pops another screen's back action.
+        /// A repeated Close before the next Open is ignored.
         /// </summary>
         public void Close()
         {
+            if (_closing)
+                return;
+            _closing = true;
+
             if (!_initilized)
                 Init();
 
