@@ -26,6 +26,7 @@ namespace GARRETRA
         public UnityAction OnHardBackButtonCreditPanelPressed;
 
         private bool _initialized;
+        private int _pushedCount;
         private PopupAnimator _anim;
         private AnimationEventBroadcaster _animatorEventBroadcaster;
 
@@ -79,6 +80,7 @@ namespace GARRETRA
             // Unlike the other popups, Open has no IsOpen guard. Calling it twice pushes two
             // back-button entries, and each Close pops only one.
             HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
+            _pushedCount++;
 
             _icon.sprite = icon;
             _message.text = message;
@@ -90,9 +92,13 @@ namespace GARRETRA
             if (!_initialized)
                 Init();
 
-            // Pops without checking whether this popup pushed, so a Close without a matching Open
-            // removes another screen's entry.
-            HardButtonManager.Instance.PopLastAction();
+            // Pops only while this popup still has an entry pushed, so a Close without a matching Open
+            // leaves other screens' entries in place.
+            if (_pushedCount > 0)
+            {
+                _pushedCount--;
+                HardButtonManager.Instance.PopLastAction();
+            }
 
             _anim.Close();
             if (OnClosed != null)
