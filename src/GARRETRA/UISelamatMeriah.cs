@@ -28,6 +28,7 @@ namespace GARRETRA
         public UnityAction OnHardBackButtonPressed;
 
         private bool _initialized;
+        private int _pushedActions;
         private PopupAnimator _anim;
         private AnimationEventBroadcaster _animatorEventBroadcaster;
 
@@ -82,6 +83,7 @@ namespace GARRETRA
             // No IsOpen guard here, so each Open pushes an entry and needs its own Close to pop
             // it.
             HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
+            _pushedActions++;
             _messageHolder.text = message;
 
             _anim.Open();
@@ -92,9 +94,13 @@ namespace GARRETRA
             if(!_initialized)
                 Init();
 
-            // Pops unconditionally. Each Close must follow exactly one Open, or the back-button
-            // stack goes out of step.
-            HardButtonManager.Instance.PopLastAction();
+            // Pops only the entries this popup pushed, so extra Close calls leave the back-button
+            // stack in step.
+            if (_pushedActions > 0)
+            {
+                _pushedActions--;
+                HardButtonManager.Instance.PopLastAction();
+            }
 
             _anim.Close();
             if (OnClosed != null)
