@@ -244,7 +244,7 @@ namespace LansaRen.PHPServerConn.Base {
                         break;
                     case JSONObject.Type.ARRAY:
                         Hashtable arrayOutput = new Hashtable();
-                        this.ParseArrayData(arrayData, arrayContent.keys[i], arrayOutput);
+                        this.ParseArrayData(arrayData, arrayName, arrayOutput);
 
                         result.Add(arrayOutput);
                         break;
