@@ -2,6 +2,7 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Security.Cryptography;
+using System.Globalization;
 using LansaRen.PHPServerConn.Setting;
 using LansaRen.Core.Util;
 
@@ -26,7 +27,7 @@ namespace LansaRen.PHPServerConn.Base {
         public static void SetSession(string sessionId, string expiredTimeText) {
             DateTime expiredTime;
 
-            if (DateTime.TryParse(expiredTimeText, out expiredTime)) {
+            if (DateTime.TryParse(expiredTimeText, null, DateTimeStyles.AdjustToUniversal, out expiredTime)) {
                 SetSession(sessionId, expiredTime);
             } else {
                 SetSession(sessionId, 0);
