@@ -73,6 +73,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.Event
 				leaderboardDataList[index] = new LeaderboardData(itemRank, itemUserName, itemScore, itemLastChara, 0, itemFbId);
 				++index;
 			}
+			Array.Resize(ref leaderboardDataList, index);
 			
 			if (OnLeaderBoardRequestComplete != null) {
 				OnLeaderBoardRequestComplete(new LeaderboardActionResult(myLeaderboardData, leaderboardDataList));
