@@ -83,6 +83,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.Event
 				leaderboardDataList[index] = new LeaderboardData(itemRank, itemUserName, itemScore, itemLastChara, itemDiamondReward, itemFbId);
 				++index;
 			}
+			Array.Resize(ref leaderboardDataList, index);
 			
 			if (OnLeaderBoardFBRequestComplete != null) {
 				OnLeaderBoardFBRequestComplete(new LeaderboardActionResult(myLeaderboardData, leaderboardDataList));
