@@ -79,12 +79,12 @@ namespace LansaRen.PHPServerConn.Manager
         {
             if (isForced || !_isInitialized)
             {
-                // Init always clears the stored registration code, so the version check below
-                // always leads to a new device registration.
+                // Init reloads the stored registration code, so the version check below
+                // registers the device only when no code is stored.
                 _isInitialized = false;
 
-                // Reset registration
-                RegisterBaseRequest.RegCode = string.Empty;
+                // Restore registration
+                RegisterBaseRequest.RegCode = SaveData.GetSecureString(Constant.DataKeyManagerRegCode, string.Empty);
                 SaveData.SetSecureString(Constant.DataKeyManagerRegCode, RegisterBaseRequest.RegCode); // Save to phone
 
                 // Check for version
