@@ -62,6 +62,8 @@ namespace Renvetra.Network
 
         private void OnDestroy()
         {
+            if (Instance != this) return;
+            
             Shutdown();
         }
 
