@@ -137,6 +137,9 @@ namespace Renvetra.Network
 
             NetworkTransport.SetBroadcastCredentials(_hostId, _broadcastKey, _broadcastVersion, _broadcastSubVersion, out var error);
 
+            if (_msgInBuffer == null) _msgInBuffer = new byte[k_MaxBroadcastMsgSize];
+            if (_broadcastsReceived == null) _broadcastsReceived = new Dictionary<string, BroadcastMessage>();
+
             _running = true;
             _isClient = true;
             
