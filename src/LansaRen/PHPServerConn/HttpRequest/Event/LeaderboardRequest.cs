@@ -71,14 +71,15 @@ namespace LansaRen.PHPServerConn.HttpRequest.Event
 				int itemLastChara = int.Parse(item["last_chara"].ToString());
 				int itemDiamondReward = int.Parse(item["leaderboard_reward"].ToString());
 				
-				// Entries with a score of zero or less are skipped and the unused slots at the end
-				// remain null.
+				// Entries with a score of zero or less are skipped, and the list is cut to those
+				// kept.
 				if (long.Parse(itemScore) <= 0) {
 					continue;
 				}
 				leaderboardDataList[index] = new LeaderboardData(itemRank, itemUserName, itemScore, itemLastChara, itemDiamondReward, itemFbId);
 				++index;
 			}
+			Array.Resize(ref leaderboardDataList, index);
 			
 			if (OnLeaderBoardRequestComplete != null) {
 				OnLeaderBoardRequestComplete(new LeaderboardActionResult(myLeaderboardData, leaderboardDataList));
