@@ -149,6 +149,12 @@ namespace GARRETRA.Tests
             string message = Engine.GetField<Text>(Object.FindObjectOfType<UISelamatMeriah>(), "_messageHolder").text;
             Assert.Contains("menjawab 4 soal", message);
             Assert.Contains("Bersuci", message);
+
+            // After the end a card scanned (the skipped first question's) is ignored: no sixth question, the popup stays.
+            Target(game.QuestionSets[0].AnswerIds[0]).ReportFound();
+            Engine.RunFor(2.1f);
+            Assert.False(game.CorrectIndicator.gameObject.activeSelf || game.WrongIndicator.gameObject.activeSelf);
+            Assert.Single(Object.FindObjectsOfType<UISelamatMeriah>());
         }
 
         [Fact]
