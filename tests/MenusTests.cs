@@ -292,6 +292,17 @@ namespace GARRETRA.Tests
                 Engine.RunFor(0.5f);
                 Click(Field<Button>(ui.UIKartuKebaikanMenu, "_backBtn"));
             }
+
+            // The character menu opened again in the same visit: the slider still shows the characters,
+            // and closing the collection then releases the character items at once.
+            Click(Field<Button>(ui, "_openKarakterMenuBtn"));
+            Engine.Frame();
+            Assert.Equal(Color.black, Centre(slider).GetComponentInChildren<SkeletonGraphic>().color);
+            Click(Field<Button>(ui.UIKarakterMenu, "_backBtn"));
+            Assert.NotEqual(0, ui.ObjectPool.childCount);
+            Click(Field<Button>(ui, "_closeButton"));
+            Engine.Frame();
+            Assert.Equal(0, ui.ObjectPool.childCount);   // before the popup's own close animation ends
         }
 
         [Fact]
