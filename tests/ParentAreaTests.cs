@@ -172,11 +172,19 @@ namespace GARRETRA.Tests
         {
             string childId = LogIn();
             Server.AddParentNews(childId, 0, "Semangat", "Semangat belajar, Nak!");
-            Server.AddParentNews(childId, 1, "Misi", "Misi khusus minggu ini");
             LoadAccount();
             MainMenuManager menu = OpenMainMenu();
             ParentMessageManager messages = Find<ParentMessageManager>();
             RectTransform badge = Field<RectTransform>(messages, "_totalNewParentMessageHolder");
+            // The inbox opened while the first fetch is still out drops its answer; once it closes, the fetches go on
+            // and a message added meanwhile shows on the badge.
+            Engine.Frame();
+            Assert.False(badge.gameObject.activeSelf);
+            Click(Field<Button>(messages, "_parentMessageButton"));
+            Engine.RunFor(0.5f);
+            Server.AddParentNews(childId, 1, "Misi", "Misi khusus minggu ini");
+            Back();
+            Engine.RunFor(0.5f);
             Assert.True(Engine.RunUntil(() => badge.gameObject.activeSelf));
             Assert.Equal("2", badge.GetComponentInChildren<Text>().text);
             Func<ParentNewsResult> serverNews = () => Answer<ParentNewsResult>(d => { var q = new GetParentNewsRequest(); q.OnCompleted = d; q.SendRequest(childId); });
@@ -321,7 +329,12 @@ namespace GARRETRA.Tests
             Assert.False(correct);
             Assert.Equal("----", answer.text);
 
-            foreach (int d in digits()) Click(dials[d]);
+            // A wrong press taken back with the 0 key is forgotten: the four digits read out then pass.
+            int[] next = digits();
+            Click(dials[next[0] % 9 + 1]);
+            Click(dials[0]);
+            Assert.Equal("----", answer.text);
+            foreach (int d in next) Click(dials[d]);
             Assert.True(correct);
             Engine.RunFor(0.5f);
             Assert.True(gate == null);
