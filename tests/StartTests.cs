@@ -62,6 +62,15 @@ namespace GARRETRA.Tests
             Assert.Equal(VersionManager.VersionErrorType.NeedUpdate, CheckVersion());
             Server.SetMaintenance(true);
             Assert.Equal(VersionManager.VersionErrorType.MaintenanceMode, CheckVersion());
+
+            // In maintenance the splash shows its maintenance panel and stays: no main menu is loaded.
+            Scenes.RegisterAll();
+            SceneManager.LoadScene("SplashScreen");
+            GameObject maintenancePanel = Engine.GetField<GameObject>(UnityEngine.Object.FindObjectOfType<SplashScreenManager>(), "_maintenancePanel");
+            Assert.True(Engine.RunUntil(() => maintenancePanel.activeSelf || UIGeneral.Instance.Loading.IsLoading));
+            Engine.RunFor(5f);
+            Assert.True(maintenancePanel.activeSelf);
+            Assert.False(UIGeneral.Instance.Loading.IsLoading || MainMenuLoaded());
         }
 
         [Fact]
