@@ -297,6 +297,13 @@ namespace GARRETRA.Tests
             Assert.True(Answer<BaseActionResult>(d => { board.OnGetLeaderboardDataComplete = d; board.UpdateLeaderboard(0); }).IsSuccess);
             Assert.Equal("Ibu", board.LeaderboardList[0].UserName);
             Assert.Equal("500", board.LeaderboardList[0].Score);
+
+            // A second player who scored 0 is on the server's board; the list handed on leaves that entry out, with no empty slot.
+            LogIn("ayah@contoh.id");
+            Assert.True(Answer<BaseActionResult>(d => { board.OnSubmitScoreComplete = d; board.SubmitScore(0); }).IsSuccess);
+            Assert.Equal("2", board.MyRank);
+            Assert.True(Answer<BaseActionResult>(d => { board.OnGetLeaderboardDataComplete = d; board.UpdateLeaderboard(0); }).IsSuccess);
+            Assert.Equal("500", Assert.Single(board.LeaderboardList).Score);
         }
 
         [Fact]
