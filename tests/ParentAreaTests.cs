@@ -18,7 +18,7 @@ using Object = UnityEngine.Object;
 
 namespace GARRETRA.Tests
 {
-    /// <summary>Issue 5: the parent area, announcements, the play reminder, the account forms, the parental gate and the general popups.</summary>
+    /// <summary>The parent area, announcements, the play reminder, the account forms, the parental gate and the general popups.</summary>
     public class ParentAreaTests : ServerFixture
     {
         #region Scene objects
