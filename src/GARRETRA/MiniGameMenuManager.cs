@@ -156,14 +156,14 @@ namespace GARRETRA
                             bool isArcLock = item.Value.IsLock || item.Value.GetEpisodeProgress(0).IsLock;
 
                             MiniGameGrindingProgress miniGameGrindingProgress = PlayerDataManager.Instance.Parent.PlayingChild.MiniGameGrindingDict[episode.Value.MiniGames[i].MongoId];
-                            UIMiniGameItem UIMiniGameProgress = _UIMiniGames[episode.Value.MiniGames[i].MongoId];
-                            UIMiniGameProgress.SetAccessibleState(!isArcLock);
-                            SetMiniGameStar(UIMiniGameProgress, miniGameGrindingProgress.StarState);
-                            UIMiniGameProgress.SetStar(miniGameGrindingProgress.GrindingStar, false);
+                            UIMiniGameItem UIMiniGame = _UIMiniGames[episode.Value.MiniGames[i].MongoId];
+                            UIMiniGame.SetAccessibleState(!isArcLock);
+                            SetMiniGameStar(UIMiniGame, miniGameGrindingProgress.StarState);
+                            UIMiniGame.SetStar(miniGameGrindingProgress.GrindingStar, false);
                             if (!isArcLock)
                             {
                                 currentMiniGameActive.Add(episode.Value.MiniGames[i].MongoId);
-                                _UIMiniGameMenu.AddItem(UIMiniGameProgress.transform as RectTransform);
+                                _UIMiniGameMenu.AddItem(UIMiniGame.transform as RectTransform);
                                 Debug.LogFormat("Unlock {0}", episode.Value.MiniGames[i].MongoId);
                             }
                         }

@@ -894,7 +894,7 @@ namespace GARRETRA
         private IEnumerator DoLoadPublishedArcs(UnityAction<HttpRequest.PublishedArcsResult> OnLoadSuccess,UnityAction<string> OnLoadFail)
         {
             string errorMessage = string.Empty;
-            bool isLoginProcessCompleted = false;
+            bool isRequestCompleted = false;
             HttpRequest.PublishedArcsResult publishedResult = null;
             UnityAction<HttpRequest.PublishedArcsResult> OnPublisedArcsResultCompleted = (Result) =>
             {
@@ -906,7 +906,7 @@ namespace GARRETRA
                 {
                     errorMessage = Result.ErrorMessage;
                 }
-                isLoginProcessCompleted = true;
+                isRequestCompleted = true;
             };
 
             // The handler is detached after completion so repeated calls do not stack callbacks on
@@ -914,7 +914,7 @@ namespace GARRETRA
             _publishedArcsRequest.OnRequestCompleted+= OnPublisedArcsResultCompleted;
             _publishedArcsRequest.SendRequest();
 
-            while (!isLoginProcessCompleted)
+            while (!isRequestCompleted)
             {
                 yield return null;
             }
@@ -1849,8 +1849,8 @@ namespace GARRETRA
             }
             // mini_game_index is a position in the episode's MiniGames array. An index outside it
             // throws.
-            MiniGameProgress grindingProgress = episodeProgress.MiniGames[data.GetField("mini_game_index").iVal];
-            grindingProgress.EpisodeStar = data.GetField("star").iVal;
+            MiniGameProgress miniGameProgress = episodeProgress.MiniGames[data.GetField("mini_game_index").iVal];
+            miniGameProgress.EpisodeStar = data.GetField("star").iVal;
         }
 
         private void ProcessAdditionalTrophy(JSONObject data)

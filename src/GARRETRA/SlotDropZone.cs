@@ -7,22 +7,22 @@ namespace GARRETRA
     {
         public override void OnDrop(PointerEventData eventData)
         {
-            DragHandler d = eventData.pointerDrag.GetComponent<DragHandler>();
-            if (d != null && d.enabled)
+            DragHandler dragHandler = eventData.pointerDrag.GetComponent<DragHandler>();
+            if (dragHandler != null && dragHandler.enabled)
             {
-                DragHandler dro = gameObject.GetComponentInChildren<DragHandler>();
-                if (dro != null)
+                DragHandler occupant = gameObject.GetComponentInChildren<DragHandler>();
+                if (occupant != null)
                 {
-                    if(d.MyOldParent.gameObject.GetComponent<FreeDropZone>() != null)
+                    if(dragHandler.MyOldParent.gameObject.GetComponent<FreeDropZone>() != null)
                     {
-                        dro.GetComponent<CanvasGroup>().blocksRaycasts = true;
+                        occupant.GetComponent<CanvasGroup>().blocksRaycasts = true;
                     }
-                    dro.transform.SetParent(d.MyOldParent, false);
-                    ResetRectTransform(dro.gameObject);
+                    occupant.transform.SetParent(dragHandler.MyOldParent, false);
+                    ResetRectTransform(occupant.gameObject);
 
                 }
-                d.MyOldParent = transform;
-                d.transform.SetParent(transform, false);
+                dragHandler.MyOldParent = transform;
+                dragHandler.transform.SetParent(transform, false);
                 ResetRectTransform(eventData.pointerDrag);
             }
         }

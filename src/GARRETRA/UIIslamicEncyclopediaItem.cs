@@ -108,12 +108,11 @@ namespace GARRETRA
 
         public void SetExplanation(string explanation)
         {
-            // This is a character limit despite its name. Longer text is cut to this many and then
-            // given three dots.
-            int MAX_SENTENCE_COUNT = 40;
-            if(explanation.Length > MAX_SENTENCE_COUNT)
+            // Longer text is cut to this many characters and then given three dots.
+            int maxCharacterCount = 40;
+            if(explanation.Length > maxCharacterCount)
             {
-                explanation = StringExtend.ShortenSentence(explanation, MAX_SENTENCE_COUNT);
+                explanation = StringExtend.ShortenSentence(explanation, maxCharacterCount);
                 // Adds exactly three dots after the shortened text, whatever its new length is.
                 explanation = explanation.PadRight(explanation.Length + 3, '.');
             }
