@@ -266,7 +266,7 @@ namespace GARRETRA
             for (int i = 0; i < miniGames.Length; i++)
             {
                 MiniGameData miniGame = miniGames[i];
-                GameObject UIMiniGameItemInstance = GameObject.Instantiate(UIMiniGameItemPrefab) as GameObject;
+                GameObject UIMiniGameItemInstance = GameObject.Instantiate(UIMiniGameItemPrefab);
                 UIMiniGameItem UIMiniGame = UIMiniGameItemInstance.GetComponent<UIMiniGameItem>();
 
                 _needLoadedMiniGameUI.Enqueue(miniGame);
