@@ -23,10 +23,9 @@ namespace GARRETRA
                 // Direction is previous minus current, so it points opposite to the finger
                 // movement.
                 Vector3 direction = _lastPosition - currentPosition;
-                float magnitude = direction.sqrMagnitude;
                 // A stationary finger gives a zero vector and is not reported, which also avoids
                 // normalising zero.
-                bool isDrag = magnitude > 0;
+                bool isDrag = direction.sqrMagnitude > 0;
                 if (isDrag && OnRotate != null)
                 {
                     OnRotate(direction.normalized);
