@@ -47,16 +47,16 @@ namespace GARRETRA.ColoringAR
             targetPoints.Add(new Vector2(0, 0));
             // Maps target coordinates to source coordinates, the inverse direction, as the
             // per-pixel loop needs.
-            double[,] matrixes = Quad.MapQuadToQuad(targetPoints, surroundingPoints);
+            double[,] matrix = Quad.MapQuadToQuad(targetPoints, surroundingPoints);
             Texture2D result = new Texture2D(targetWidth, targetHeight, TextureFormat.RGBA32, false);
             for (int ii = 0; ii < targetHeight; ii++)
                 for (int jj = 0; jj < targetWidth; jj++)
                 {
                     // Projective division; a zero denominator would give infinity or NaN, which
                     // fails the bounds test below and leaves that pixel unset.
-                    var denominator = matrixes[2, 0] * jj + matrixes[2, 1] * ii + matrixes[2, 2];
-                    var newX = (float)((matrixes[0, 0] * jj + matrixes[0, 1] * ii + matrixes[0, 2]) / denominator);
-                    var newY = (float)((matrixes[1, 0] * jj + matrixes[1, 1] * ii + matrixes[1, 2]) / denominator);
+                    var denominator = matrix[2, 0] * jj + matrix[2, 1] * ii + matrix[2, 2];
+                    var newX = (float)((matrix[0, 0] * jj + matrix[0, 1] * ii + matrix[0, 2]) / denominator);
+                    var newY = (float)((matrix[1, 0] * jj + matrix[1, 1] * ii + matrix[1, 2]) / denominator);
                     // Pixels that map outside the source keep the new texture's default contents.
                     if (newX >= 0 && newY >= 0 && newX < width && newY < height)
                     {

@@ -60,8 +60,8 @@ namespace GARRETRA.ColoringAR
                 targetModel = GameObject.FindGameObjectsWithTag("Decoration");
                 foreach (var obj in targetModel)
                 {
-                    var render = obj.GetComponentsInChildren<Renderer>(true);
-                    foreach (var rend in render)
+                    var renderers = obj.GetComponentsInChildren<Renderer>(true);
+                    foreach (var rend in renderers)
                     {
                         // Writing the shared material affects every renderer that uses it, not
                         // just these.

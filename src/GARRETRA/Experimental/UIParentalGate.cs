@@ -74,12 +74,12 @@ namespace GARRETRA.Experimental {
                 else {
                     // Copied per iteration so each listener keeps its own digit instead of the
                     // loop's final value.
-                    int capturedCount = i;
+                    int digit = i;
                     DialButtons[i].onClick.AddListener( () => {
-                        CheckAnswer( capturedCount );
+                        CheckAnswer( digit );
                     } );
 
-                    Debug.Log( "Set " + DialButtons[i].name + " value " + capturedCount );
+                    Debug.Log( "Set " + DialButtons[i].name + " value " + digit );
                 }
             }
 
