@@ -65,7 +65,7 @@ namespace GARRETRA.ColoringAR
                     {
                         // Writing the shared material affects every renderer that uses it, not
                         // just these.
-                        rend.sharedMaterial.mainTexture = texture as Texture;
+                        rend.sharedMaterial.mainTexture = texture;
                     }
                 }
             }
