@@ -166,8 +166,7 @@ namespace GARRETRA.ColoringAR
 
         public void GoToLink(string link)
         {
-            UIParentalGate gate = null;
-            gate = MainMenuManager.ShowParentalGate(parentalGuideParent);
+            UIParentalGate gate = MainMenuManager.ShowParentalGate(parentalGuideParent);
             // The link opens only after the parental gate is answered correctly. Each call shows a
             // new gate with its own handler.
             gate.OnCorrectAnswer += () =>

@@ -83,8 +83,7 @@ namespace GARRETRA.ColoringAR
                 ObjectTracker tracker = TrackerManager.Instance.GetTracker<ObjectTracker>();
                 // Tracking is enabled on a copy built from the template game object; the returned
                 // behaviour is stored for later use.
-                ImageTargetBehaviour imageTargetBehaviour = (ImageTargetBehaviour)tracker.TargetFinder.EnableTracking(targetSearchResult, _imageTargetTemplate.gameObject);
-                ImageTarget = imageTargetBehaviour;
+                ImageTarget = (ImageTargetBehaviour)tracker.TargetFinder.EnableTracking(targetSearchResult, _imageTargetTemplate.gameObject);
 
             }
         }

@@ -84,8 +84,7 @@ namespace GARRETRA.PAC
                 // frame it is still 0 and this check does nothing.
                 if (_halfCameraViewWidth * 2 > cameraBoundSizeX)
                 {
-                    float widthOrthographic = cameraBoundSizeX / 2 / _camera.aspect;
-                    newOrtographSize = widthOrthographic;
+                    newOrtographSize = cameraBoundSizeX / 2 / _camera.aspect;
                 }
 
                 _camera.orthographicSize = newOrtographSize;

@@ -33,8 +33,7 @@ namespace GARRETRA.PAC
                 (_zoomSetting.ScaleSpeed*(_zoomSetting.ZoomThreshold - transform.position.y));
             currentRatio = Mathf.Clamp(currentRatio, _zoomSetting.ScaleRangeMultiplier.Min,
                 _zoomSetting.ScaleRangeMultiplier.Max);
-            Vector3 newScale = _defaultScale*currentRatio;
-            transform.localScale = newScale;
+            transform.localScale = _defaultScale*currentRatio;
         }
 
         void OnDestroy()

@@ -227,8 +227,7 @@ namespace GARRETRA.PAC
             var currentScene = SceneManager.GetActiveScene();
             PlayerPrefs.SetInt(PlayerPrefsKey.TwoWayInteractionObjectActive(currentScene.name, this.gameObject.name), _active ? 1 : 0);
 
-            var currentScene2 = SceneManager.GetActiveScene();
-            PlayerPrefs.SetInt(PlayerPrefsKey.TwoWayInteractionObjectActionIndex(currentScene2.name, this.gameObject.name), _currentIndex);
+            PlayerPrefs.SetInt(PlayerPrefsKey.TwoWayInteractionObjectActionIndex(currentScene.name, this.gameObject.name), _currentIndex);
 
             PlayerPrefs.SetInt(PlayerPrefsKey.TwoWayInteractionObjectActionType(SceneManager.GetActiveScene().name, this.gameObject.name), (int)_attachedActionType);
 
