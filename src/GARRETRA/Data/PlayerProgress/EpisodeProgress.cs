@@ -94,7 +94,7 @@ namespace GARRETRA.Data.PlayerProgress
 
                 for (int i = 0; i < _miniGames.Length; i++)
                 {
-                    if (_miniGames[i].EpisodeStar >= 3)
+                    if (_miniGames[i].EpisodeStar >= Constants.MaxStarMiniGame)
                     {
                         total++;
                     }
