@@ -207,49 +207,49 @@ namespace GARRETRA.MiniGame.CariBeda
                 // under the game image, so both sides share the same ids.
                 leftObjects[i] = Instantiate(hidenObjects[i]);
             }
-            GameObject gameHolder = Instantiate(new GameObject());
-            gameHolder.transform.SetParent(_targetImageHolder.gameObject.transform, true);
-            gameHolder.transform.localPosition = Vector3.zero;
-            gameHolder.transform.localScale = Vector3.one;
+            GameObject targetHolder = Instantiate(new GameObject());
+            targetHolder.transform.SetParent(_targetImageHolder.gameObject.transform, true);
+            targetHolder.transform.localPosition = Vector3.zero;
+            targetHolder.transform.localScale = Vector3.one;
             for (int i = 0; i < leftObjects.Length; i++)
             {
-                leftObjects[i].transform.parent = gameHolder.transform;
+                leftObjects[i].transform.parent = targetHolder.transform;
                 leftObjects[i].transform.localScale = Vector3.one;
             }
 
-            Debug.Log(gameHolder.transform.childCount);
-            for (int i = 0; i < gameHolder.transform.childCount; i++)
+            Debug.Log(targetHolder.transform.childCount);
+            for (int i = 0; i < targetHolder.transform.childCount; i++)
             {
                 for (int j = 0; j < _objectPositions.Count; j++)
                 {
                     // Reparenting with localScale reset does not restore the authored layout, so
                     // each child is placed again at the local position saved for its id.
-                    if (gameHolder.transform.GetChild(i).GetComponent<HiddenObject>().Id == _objectPositions[j].Id)
+                    if (targetHolder.transform.GetChild(i).GetComponent<HiddenObject>().Id == _objectPositions[j].Id)
                     {
-                        gameHolder.transform.GetChild(i).localPosition = _objectPositions[j].Position;
+                        targetHolder.transform.GetChild(i).localPosition = _objectPositions[j].Position;
 
                         break;
                     }
                 }
             }
 
-            GameObject gameHolder1 = Instantiate(new GameObject());
-            gameHolder1.transform.SetParent(_gameImageHolder.gameObject.transform, true);
-            gameHolder1.transform.localPosition = Vector3.zero;
-            gameHolder1.transform.localScale = Vector3.one;
+            GameObject gameHolder = Instantiate(new GameObject());
+            gameHolder.transform.SetParent(_gameImageHolder.gameObject.transform, true);
+            gameHolder.transform.localPosition = Vector3.zero;
+            gameHolder.transform.localScale = Vector3.one;
             for (int i = 0; i < leftObjects.Length; i++)
             {
-                hidenObjects[i].transform.parent = gameHolder1.transform;
+                hidenObjects[i].transform.parent = gameHolder.transform;
                 hidenObjects[i].transform.localScale = Vector3.one;
             }
 
-            for (int i = 0; i < gameHolder1.transform.childCount; i++)
+            for (int i = 0; i < gameHolder.transform.childCount; i++)
             {
                 for (int j = 0; j < _objectPositions.Count; j++)
                 {
-                    if (gameHolder1.transform.GetChild(i).GetComponent<HiddenObject>().Id == _objectPositions[j].Id)
+                    if (gameHolder.transform.GetChild(i).GetComponent<HiddenObject>().Id == _objectPositions[j].Id)
                     {
-                        gameHolder1.transform.GetChild(i).localPosition = _objectPositions[j].Position;
+                        gameHolder.transform.GetChild(i).localPosition = _objectPositions[j].Position;
 
                         break;
                     }

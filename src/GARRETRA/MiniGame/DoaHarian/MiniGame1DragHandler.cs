@@ -78,23 +78,23 @@ namespace GARRETRA.MiniGame.DoaHarian
                 if (transform.parent.GetComponent<MiniGame1SlotDropZone>() != null
                     || transform.parent.GetComponent<ForbidDropZone>())
                 {
-                    var tempPosY = transform.parent.parent;
+                    var grandParent = transform.parent.parent;
 
                     transform.parent.SetParent(_myCanvas);
-                    transform.parent.SetParent(tempPosY);
+                    transform.parent.SetParent(grandParent);
                 }
                 else if (transform.parent.parent.GetComponent<FreeDropZone>() != null)
                 {
-                    var tempPosY = transform.parent.parent;
+                    var grandParent = transform.parent.parent;
 
                     transform.parent.SetParent(_myCanvas);
-                    transform.parent.SetParent(tempPosY);
+                    transform.parent.SetParent(grandParent);
                 }
                 else
                 {
-                    var tempPos = transform.parent;
+                    var parent = transform.parent;
                     transform.SetParent(_myCanvas);
-                    transform.SetParent(tempPos);
+                    transform.SetParent(parent);
                 }
 
                 GameManager.Instance.ChangeDragStateTo(GameManager.DragState.PointerDown);

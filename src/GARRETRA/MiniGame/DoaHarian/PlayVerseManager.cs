@@ -20,7 +20,7 @@ namespace GARRETRA.MiniGame.DoaHarian
         /// </summary>
         private static bool _isPlaying = false;
 
-        private Tween _isPlayingAnim;
+        private Tween _pulseTween;
 
         public Image MyImage => _myImage;
 
@@ -31,7 +31,7 @@ namespace GARRETRA.MiniGame.DoaHarian
             if (_isPlaying) _isPlaying = false;
 
             // Made once and paused; the loop count of -1 repeats the punch until paused.
-            _isPlayingAnim = transform
+            _pulseTween = transform
                 .DOPunchScale(Vector3.one * .1F, 1F, 0, 0F).SetLoops(-1).Pause();
         }
 
@@ -41,7 +41,7 @@ namespace GARRETRA.MiniGame.DoaHarian
             _myImage = null;
             _rightAnswer = null;
             _wrongAnswer = null;
-            _isPlayingAnim = null;
+            _pulseTween = null;
         }
 
         public void InitVerse(AudioDetail audio) { _audioDetail = audio; }
@@ -74,9 +74,9 @@ namespace GARRETRA.MiniGame.DoaHarian
             }
             else
             {
-                _isPlayingAnim.Play();
+                _pulseTween.Play();
                 yield return StartCoroutine(PlayAudio());
-                _isPlayingAnim.Pause().Rewind();
+                _pulseTween.Pause().Rewind();
             }
 
             _isPlaying = false;

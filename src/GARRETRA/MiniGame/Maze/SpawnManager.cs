@@ -134,33 +134,33 @@ namespace GARRETRA.MiniGame.Maze
             );
 
             // End position
-            float xOffset = 0f;
-            float yOffset = 0f;
+            float endX = 0f;
+            float endY = 0f;
 
             // The start coordinates are never zero, so the final else branch only covers the case
             // where both x and y are negative.
             if (startPosition.x > 0 && startPosition.y > 0)
             {
-                xOffset = UnityEngine.Random.Range(-40, -30);
-                yOffset = UnityEngine.Random.Range(-40, -30);
+                endX = UnityEngine.Random.Range(-40, -30);
+                endY = UnityEngine.Random.Range(-40, -30);
             }
             else if (startPosition.x > 0 && startPosition.y < 0)
             {
-                xOffset = UnityEngine.Random.Range(-40, -30);
-                yOffset = UnityEngine.Random.Range(30, 40);
+                endX = UnityEngine.Random.Range(-40, -30);
+                endY = UnityEngine.Random.Range(30, 40);
             }
             else if (startPosition.x < 0 && startPosition.y > 0)
             {
-                xOffset = UnityEngine.Random.Range(30, 40);
-                yOffset = UnityEngine.Random.Range(-40, -30);
+                endX = UnityEngine.Random.Range(30, 40);
+                endY = UnityEngine.Random.Range(-40, -30);
             }
             else 
             {
-                xOffset = UnityEngine.Random.Range(30, 40);
-                yOffset = UnityEngine.Random.Range(30, 40);
+                endX = UnityEngine.Random.Range(30, 40);
+                endY = UnityEngine.Random.Range(30, 40);
             }
 
-            Vector3 endPosition = new Vector3(xOffset, yOffset);
+            Vector3 endPosition = new Vector3(endX, endY);
 
             GameObject asteroidObj = Instantiate(_movingObstacle.Item, startPosition, Quaternion.identity);
 

@@ -359,35 +359,35 @@ namespace GARRETRA.MiniGame.Snake
                 return;
             }
              
-             bool ItIsKeyA = Input.GetKeyDown(KeyCode.UpArrow);
-             bool ItIsKeyB = Input.GetKeyDown(KeyCode.DownArrow);
-             bool ItIsKeyC = Input.GetKeyDown(KeyCode.LeftArrow);
-             bool ItIsKeyD = Input.GetKeyDown(KeyCode.RightArrow);
+             bool isUp = Input.GetKeyDown(KeyCode.UpArrow);
+             bool isDown = Input.GetKeyDown(KeyCode.DownArrow);
+             bool isLeft = Input.GetKeyDown(KeyCode.LeftArrow);
+             bool isRight = Input.GetKeyDown(KeyCode.RightArrow);
 
             // Under confusion the up and down keys swap, and so do left and right. A vertical turn
             // needs X's next grid line because the head is moving horizontally at that moment.
-            if ((!IsConfusing ? ItIsKeyA : ItIsKeyB) && !_VerticalLock) 
+            if ((!IsConfusing ? isUp : isDown) && !_VerticalLock) 
             {
                 _tempPosPrediction = PosXCalculation();
                 _TurningKey = "up";
                 _InDelayTurn = true;
                 _IsAbleToTurn = false;
             }
-            if ((!IsConfusing ? ItIsKeyC : ItIsKeyD) && !_HorizontalLock) 
+            if ((!IsConfusing ? isLeft : isRight) && !_HorizontalLock) 
             {
                 _tempPosPrediction = PosYCalculation();
                 _TurningKey = "left";
                 _InDelayTurn = true;
                 _IsAbleToTurn = false;
             }
-            if ((!IsConfusing ? ItIsKeyD : ItIsKeyC) && !_HorizontalLock) 
+            if ((!IsConfusing ? isRight : isLeft) && !_HorizontalLock) 
             {
                 _tempPosPrediction = PosYCalculation();
                 _TurningKey = "right";
                 _InDelayTurn = true;
                 _IsAbleToTurn = false;
             }
-            if ((!IsConfusing ? ItIsKeyB : ItIsKeyA) && !_VerticalLock) 
+            if ((!IsConfusing ? isDown : isUp) && !_VerticalLock) 
             {
                 _tempPosPrediction = PosXCalculation();
                 _TurningKey = "down";
@@ -438,49 +438,49 @@ namespace GARRETRA.MiniGame.Snake
                     _currentSwipe = new Vector3(_secondPressPos.x - _firstPressPos.x, _secondPressPos.y - _firstPressPos.y);
                     _currentSwipe.Normalize();
 
-                    bool ItIsKeyA = false;
-                    bool ItIsKeyB = false;
-                    bool ItIsKeyC = false;
-                    bool ItIsKeyD = false;
+                    bool isUp = false;
+                    bool isDown = false;
+                    bool isLeft = false;
+                    bool isRight = false;
 
                     if ((_targetAngle == 0 || _targetAngle == 180 ) && !_HorizontalLock)
                     {
                          // After Normalize, y is strictly between -1 and 1 unless the swipe is
                          // purely vertical, so almost any swipe with horizontal movement counts
                          // here.
-                         ItIsKeyC = _currentSwipe.x < 0 && _currentSwipe.y > -1 && _currentSwipe.y < 1;
-                         ItIsKeyD = _currentSwipe.x > 0 && _currentSwipe.y > -1 && _currentSwipe.y < 1;
+                         isLeft = _currentSwipe.x < 0 && _currentSwipe.y > -1 && _currentSwipe.y < 1;
+                         isRight = _currentSwipe.x > 0 && _currentSwipe.y > -1 && _currentSwipe.y < 1;
                     }
 
                     if ((_targetAngle == 90 || _targetAngle == 270 ) && !_VerticalLock)
                     {
-                         ItIsKeyA = _currentSwipe.y > 0 && _currentSwipe.x > -1 && _currentSwipe.x < 1; 
-                         ItIsKeyB = _currentSwipe.y < 0 && _currentSwipe.x > -1 && _currentSwipe.x < 1;
+                         isUp = _currentSwipe.y > 0 && _currentSwipe.x > -1 && _currentSwipe.x < 1; 
+                         isDown = _currentSwipe.y < 0 && _currentSwipe.x > -1 && _currentSwipe.x < 1;
                     }
 
-                    if (IsConfusing && ItIsKeyA)
+                    if (IsConfusing && isUp)
                     {
-                        ItIsKeyA = false;
-                        ItIsKeyB = true;
+                        isUp = false;
+                        isDown = true;
                     }
-                    else if (IsConfusing && ItIsKeyB)
+                    else if (IsConfusing && isDown)
                     {
-                        ItIsKeyA = true;
-                        ItIsKeyB = false;
-                    }
-
-                    if (IsConfusing && ItIsKeyC)
-                    {
-                        ItIsKeyC = false;
-                        ItIsKeyD = true;
-                    }
-                    else if (IsConfusing && ItIsKeyD)
-                    {
-                        ItIsKeyC = true;
-                        ItIsKeyD = false;
+                        isUp = true;
+                        isDown = false;
                     }
 
-                    if (ItIsKeyA) 
+                    if (IsConfusing && isLeft)
+                    {
+                        isLeft = false;
+                        isRight = true;
+                    }
+                    else if (IsConfusing && isRight)
+                    {
+                        isLeft = true;
+                        isRight = false;
+                    }
+
+                    if (isUp) 
                     {
                         _tempPosPrediction = PosXCalculation();
                         _TurningKey = "up";
@@ -488,7 +488,7 @@ namespace GARRETRA.MiniGame.Snake
                         _IsAbleToTurn = false;
                         _firstPressPos = new Vector2(TempTouch.position.x, TempTouch.position.y + 0.5f);       
                     }
-                    if(ItIsKeyB)
+                    if(isDown)
                     {
                         _tempPosPrediction = PosXCalculation();
                         _TurningKey = "down";
@@ -496,7 +496,7 @@ namespace GARRETRA.MiniGame.Snake
                         _IsAbleToTurn = false;
                         _firstPressPos = new Vector2(TempTouch.position.x, TempTouch.position.y - 0.5f);   
                     }
-                    if (ItIsKeyC) 
+                    if (isLeft) 
                     {
                         _tempPosPrediction = PosYCalculation();
                         _TurningKey = "left";
@@ -504,7 +504,7 @@ namespace GARRETRA.MiniGame.Snake
                         _IsAbleToTurn = false;
                         _firstPressPos = new Vector2(TempTouch.position.x - 0.5f, TempTouch.position.y);   
                     }
-                    if (ItIsKeyD) 
+                    if (isRight) 
                     {
                         _tempPosPrediction = PosYCalculation();
                         _TurningKey = "right";
@@ -532,68 +532,68 @@ namespace GARRETRA.MiniGame.Snake
                     _currentSwipe = new Vector3(_secondPressPos.x - _firstPressPos.x, _secondPressPos.y - _firstPressPos.y);
                     _currentSwipe.Normalize();
 
-                    bool ItIsKeyA = false;
-                    bool ItIsKeyB = false;
-                    bool ItIsKeyC = false;
-                    bool ItIsKeyD = false;
+                    bool isUp = false;
+                    bool isDown = false;
+                    bool isLeft = false;
+                    bool isRight = false;
 
                     if ((_targetAngle == 0 || _targetAngle == 180 ) && !_HorizontalLock)
                     {
-                         ItIsKeyC = _currentSwipe.x < 0;
-                         ItIsKeyD = _currentSwipe.x > 0;
+                         isLeft = _currentSwipe.x < 0;
+                         isRight = _currentSwipe.x > 0;
                     }
 
                     if ((_targetAngle == 90 || _targetAngle == 270 ) && !_VerticalLock)
                     {
-                         ItIsKeyA = _currentSwipe.y > 0; 
-                         ItIsKeyB = _currentSwipe.y < 0;
+                         isUp = _currentSwipe.y > 0; 
+                         isDown = _currentSwipe.y < 0;
                     }
 
-                    if (IsConfusing && ItIsKeyA)
+                    if (IsConfusing && isUp)
                     {
-                        ItIsKeyA = false;
-                        ItIsKeyB = true;
+                        isUp = false;
+                        isDown = true;
                     }
-                    else if (IsConfusing && ItIsKeyB)
+                    else if (IsConfusing && isDown)
                     {
-                        ItIsKeyA = true;
-                        ItIsKeyB = false;
-                    }
-
-                    if (IsConfusing && ItIsKeyC)
-                    {
-                        ItIsKeyC = false;
-                        ItIsKeyD = true;
-                    }
-                    else if (IsConfusing && ItIsKeyD)
-                    {
-                        ItIsKeyC = true;
-                        ItIsKeyD = false;
+                        isUp = true;
+                        isDown = false;
                     }
 
+                    if (IsConfusing && isLeft)
+                    {
+                        isLeft = false;
+                        isRight = true;
+                    }
+                    else if (IsConfusing && isRight)
+                    {
+                        isLeft = true;
+                        isRight = false;
+                    }
 
-                    if (ItIsKeyA) 
+
+                    if (isUp) 
                     {
                         _tempPosPrediction = PosXCalculation();
                         _TurningKey = "up";
                         _InDelayTurn = true;
                         _IsAbleToTurn = false;
                     }
-                    if(ItIsKeyB)
+                    if(isDown)
                     {
                         _tempPosPrediction = PosXCalculation();
                         _TurningKey = "down";
                         _InDelayTurn = true;
                         _IsAbleToTurn = false;
                     }
-                    if (ItIsKeyC) 
+                    if (isLeft) 
                     {
                         _tempPosPrediction = PosYCalculation();
                         _TurningKey = "left";
                         _InDelayTurn = true;
                         _IsAbleToTurn = false;
                     }
-                    if (ItIsKeyD) 
+                    if (isRight) 
                     {
                         _tempPosPrediction = PosYCalculation();
                         _TurningKey = "right";
@@ -923,27 +923,27 @@ namespace GARRETRA.MiniGame.Snake
         /// are used. Each array needs at least three entries. The head sprite is set again for
         /// every part, with the same result.
         /// </summary>
-        void SpriteSetting(SnakePart snakeScript, bool ItIsLeg)
+        void SpriteSetting(SnakePart snakeScript, bool isTail)
         {
             if (!IsHot && !IsConfusing)
             {
                 TheHeadImage.sprite = HeadSprites[0];
-                snakeScript.ThisBodySeting(ItIsLeg ? TailSprites[0]: BodySprites[0], ItIsLeg);
+                snakeScript.ThisBodySeting(isTail ? TailSprites[0]: BodySprites[0], isTail);
             }
             if (IsHot && !IsConfusing)
             {
                 TheHeadImage.sprite = HeadSprites[1];
-                snakeScript.ThisBodySeting(ItIsLeg ? TailSprites[1]: BodySprites[1], ItIsLeg);
+                snakeScript.ThisBodySeting(isTail ? TailSprites[1]: BodySprites[1], isTail);
             }
             if (IsConfusing && !IsHot)
             {
                 TheHeadImage.sprite = HeadSprites[2];
-                snakeScript.ThisBodySeting(ItIsLeg ? TailSprites[2]: BodySprites[2], ItIsLeg);
+                snakeScript.ThisBodySeting(isTail ? TailSprites[2]: BodySprites[2], isTail);
             }
             if (IsHot && IsConfusing)
             {
                 TheHeadImage.sprite = HeadSprites[2];
-                snakeScript.ThisBodySeting(ItIsLeg ? TailSprites[2]: BodySprites[2], ItIsLeg);
+                snakeScript.ThisBodySeting(isTail ? TailSprites[2]: BodySprites[2], isTail);
             }
         }
 

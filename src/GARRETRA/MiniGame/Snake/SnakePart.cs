@@ -129,12 +129,12 @@ namespace GARRETRA.MiniGame.Snake
 
   
         /// <summary>
-        /// The leg is shown only on body parts; the tail, passed IsLeg true, hides it.
+        /// The leg is shown only on body parts; the tail, passed isTail true, hides it.
         /// </summary>
-        public void ThisBodySeting(Sprite BodyType, bool IsLeg)
+        public void ThisBodySeting(Sprite BodyType, bool isTail)
         {
             SpriteOfBodyPart.sprite = BodyType;
-            Theleg.SetActive(IsLeg ? false : true);
+            Theleg.SetActive(isTail ? false : true);
         }
 
 
