@@ -273,7 +273,7 @@ public class PilihMakanGameManager : BaseGameManager {
         // Resets to the configured goal count, since the previous stage may have lowered it.
         _maxGoalCount = _parentGoalIngredientCount;
         List<int> _tempDeleteCards;
-        _tempDeleteCards = _tempDeleteCards = new List<int>();
+        _tempDeleteCards = new List<int>();
 
         List<int> _assocChoices = null;
         int _candidateIndex = 0;
