@@ -174,9 +174,9 @@ namespace GARRETRA.MiniGame.Memory
             // so 10000/55 = 181 per unit. Integer division; zero total pairs with an empty list
             // divides by zero.
             var scorePerComboValue = maxScore / (5 * totalPair + 10 * _pairNumberPerStageList.Length + (totalPair - 1) * totalPair / 2);
-            _scorePerCombo = (int)scorePerComboValue;
-            _scorePerPair = 5 * (int)scorePerComboValue;
-            _scoreStageBonus = 10 * (int)scorePerComboValue;
+            _scorePerCombo = scorePerComboValue;
+            _scorePerPair = 5 * scorePerComboValue;
+            _scoreStageBonus = 10 * scorePerComboValue;
             // The maximum is recomputed from the truncated unit, so a perfect run reaches MaxScore
             // exactly (181*55 = 9955), not 10000.
             _scoringSystem.MaxScore = _scorePerCombo * (5 * totalPair + 10 * _pairNumberPerStageList.Length + (totalPair - 1) * totalPair / 2);

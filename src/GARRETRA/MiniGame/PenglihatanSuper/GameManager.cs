@@ -195,8 +195,8 @@ namespace GARRETRA.MiniGame.PenglihatanSuper
             randomPointX = UnityEngine.Random.Range(_bottomLeftPoint.position.x, _upperRightPoint.position.x);
             randomPointY = UnityEngine.Random.Range(_bottomLeftPoint.position.y, _upperRightPoint.position.y);
             // The target is placed first without an overlap check, so it always appears.
-            var defaultSpawn = (Instantiate(_targetItemPrefab, new Vector3(randomPointX, randomPointY),
-                Quaternion.identity) as TargetItem);
+            var defaultSpawn = Instantiate(_targetItemPrefab, new Vector3(randomPointX, randomPointY),
+                Quaternion.identity);
             defaultSpawn.SetTargetItem(_items[targetValue].Id, _items[targetValue].Sprite);
             _spawnedItems.Add(defaultSpawn);
             defaultSpawn.Anim.SetFloat("Multiplier",UnityEngine.Random.Range(0.5f,1.5f));
@@ -224,8 +224,8 @@ namespace GARRETRA.MiniGame.PenglihatanSuper
 
                     if (posIsClear)
                     {
-                        var go = (Instantiate(_targetItemPrefab, new Vector3(randomPointX, randomPointY),
-                            Quaternion.identity) as TargetItem);
+                        var go = Instantiate(_targetItemPrefab, new Vector3(randomPointX, randomPointY),
+                            Quaternion.identity);
                         go.SetTargetItem(_items[i].Id, _items[i].Sprite);
                         _spawnedItems.Add(go);
                         go.Anim.SetFloat("Multiplier",UnityEngine.Random.Range(0.5f,1.5f));

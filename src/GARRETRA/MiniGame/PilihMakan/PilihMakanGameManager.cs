@@ -458,7 +458,7 @@ public class PilihMakanGameManager : BaseGameManager {
         _timer.StopTimer();
         Singleton<AudioManager>.Instance.StopSFX(_timeUpSFX);
         int score = _scoringSystem.GetResultScore();
-        StarTracker.UpdateSlider((float)score / (float)_scoringSystem.MaxScore);
+        StarTracker.UpdateSlider((float)score / _scoringSystem.MaxScore);
         ShowResultPanel(score, _scoringSystem.GetStar());
     }    
 
@@ -646,7 +646,7 @@ public class PilihMakanGameManager : BaseGameManager {
         Singleton<AudioManager>.Instance.PlaySFX(_onSuccessSFX, false);
         _successCount ++;
         _scoringSystem.AddScore(_scoringSystem.FoodItemSuccessScore);
-        StarTracker.UpdateSlider((float)_scoringSystem.Score / (float)_scoringSystem.MaxScore);
+        StarTracker.UpdateSlider(_scoringSystem.Score / _scoringSystem.MaxScore);
     }
 }
 }
