@@ -224,8 +224,7 @@ namespace GARRETRA.MiniGame.Maze
 
             if (hits.Length < 1)
             {
-                var spawnedObj  = Instantiate(item, spawnPos, Quaternion.identity);
-                return spawnedObj;
+                return Instantiate(item, spawnPos, Quaternion.identity);
             }
 
             return null;

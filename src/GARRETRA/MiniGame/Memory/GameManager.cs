@@ -495,8 +495,7 @@ namespace GARRETRA.MiniGame.Memory
                 if (_remainingPair <= 0)
                 {
                     _currentStage++;
-                    var scoreAdd = _scoreStageBonus;
-                    _scoringSystem.AddScore(scoreAdd);
+                    _scoringSystem.AddScore(_scoreStageBonus);
                     _score.Score = _scoringSystem.Score;
                     _score.UpdateView();
                     _starTracker.UpdateSlider(_scoringSystem.Score / (float)_scoringSystem.MaxScore);

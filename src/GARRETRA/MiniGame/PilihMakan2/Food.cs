@@ -84,8 +84,7 @@ public class Food : DragHandler {
             ResetFoodPosition();
         } else if(eventData.pointerEnter.name == GameManager.Instance.PlateName)
         {
-            bool _result = GameManager.Instance.IsCorrect(this);
-            if(_result) {
+            if(GameManager.Instance.IsCorrect(this)) {
                 eventData.pointerEnter.GetComponent<FoodDropZone>().PlaceFoodOnPlate(this);
                 GetComponent<CanvasGroup>().blocksRaycasts = false;
             } else {

@@ -220,8 +220,7 @@ namespace GARRETRA.MiniGame.Snake
         /// </summary>
         void BodyDestroyer()
         {
-            LinkedListNode<Transform> DeleteTarget = BodyList.Last;
-            Destroy((DeleteTarget.Value).gameObject);
+            Destroy(BodyList.Last.Value.gameObject);
             BodyList.RemoveLast();
         }
 
