@@ -55,7 +55,6 @@ namespace GARRETRA.MiniGame.Snake
 
         void BodyMovement()
         {
-            bool itIsTrue = true;
             if (_ThisTurnListPos.First == null)
             {
                 _IsPassedAllRoute = true;
@@ -93,7 +92,7 @@ namespace GARRETRA.MiniGame.Snake
                 transform.position = Vector3.MoveTowards(transform.position, _TargetPosition, lessSpeed * Time.deltaTime);
             }
                  
-            if (_ThisTurnListPos.First == null && _IsPassedAllRoute == itIsTrue)
+            if (_ThisTurnListPos.First == null && _IsPassedAllRoute)
             {
                 if (_ThisTurnListPos.First != null)
                 {
