@@ -273,7 +273,7 @@ public class PilihMakanGameManager : BaseGameManager {
         // Resets to the configured goal count, since the previous stage may have lowered it.
         _maxGoalCount = _parentGoalIngredientCount;
         List<int> _tempDeleteCards;
-        _tempDeleteCards = _tempDeleteCards = new List<int>();
+        _tempDeleteCards = new List<int>();
 
         List<int> _assocChoices = null;
         int _candidateIndex = 0;
@@ -458,7 +458,7 @@ public class PilihMakanGameManager : BaseGameManager {
         _timer.StopTimer();
         Singleton<AudioManager>.Instance.StopSFX(_timeUpSFX);
         int score = _scoringSystem.GetResultScore();
-        StarTracker.UpdateSlider((float)score / (float)_scoringSystem.MaxScore);
+        StarTracker.UpdateSlider((float)score / _scoringSystem.MaxScore);
         ShowResultPanel(score, _scoringSystem.GetStar());
     }    
 
@@ -646,7 +646,7 @@ public class PilihMakanGameManager : BaseGameManager {
         Singleton<AudioManager>.Instance.PlaySFX(_onSuccessSFX, false);
         _successCount ++;
         _scoringSystem.AddScore(_scoringSystem.FoodItemSuccessScore);
-        StarTracker.UpdateSlider((float)_scoringSystem.Score / (float)_scoringSystem.MaxScore);
+        StarTracker.UpdateSlider(_scoringSystem.Score / _scoringSystem.MaxScore);
     }
 }
 }

@@ -55,7 +55,6 @@ namespace GARRETRA.MiniGame.Snake
 
         void BodyMovement()
         {
-            bool itIsTrue = true;
             if (_ThisTurnListPos.First == null)
             {
                 _IsPassedAllRoute = true;
@@ -93,7 +92,7 @@ namespace GARRETRA.MiniGame.Snake
                 transform.position = Vector3.MoveTowards(transform.position, _TargetPosition, lessSpeed * Time.deltaTime);
             }
                  
-            if (_ThisTurnListPos.First == null && _IsPassedAllRoute == itIsTrue)
+            if (_ThisTurnListPos.First == null && _IsPassedAllRoute)
             {
                 if (_ThisTurnListPos.First != null)
                 {
@@ -129,12 +128,12 @@ namespace GARRETRA.MiniGame.Snake
 
   
         /// <summary>
-        /// The leg is shown only on body parts; the tail, passed IsLeg true, hides it.
+        /// The leg is shown only on body parts; the tail, passed isTail true, hides it.
         /// </summary>
-        public void ThisBodySeting(Sprite BodyType, bool IsLeg)
+        public void ThisBodySeting(Sprite BodyType, bool isTail)
         {
             SpriteOfBodyPart.sprite = BodyType;
-            Theleg.SetActive(IsLeg ? false : true);
+            Theleg.SetActive(isTail ? false : true);
         }
 
 
