@@ -103,10 +103,10 @@ namespace GARRETRA
                         // scrolled back by that description's height, never below zero.
                         if (index == this._items.Length - 1)
                         {
-                            Vector2 recttransform = this._itemsHolder.anchoredPosition;
-                            recttransform.y -= this._items[index].DescriptionRect.rect.height;
-                            recttransform.y = Mathf.Max(0, recttransform.y);
-                            this._itemsHolder.anchoredPosition = recttransform;
+                            Vector2 holderPosition = this._itemsHolder.anchoredPosition;
+                            holderPosition.y -= this._items[index].DescriptionRect.rect.height;
+                            holderPosition.y = Mathf.Max(0, holderPosition.y);
+                            this._itemsHolder.anchoredPosition = holderPosition;
                         }
 
                         this._lastExpanded = -1;
@@ -119,10 +119,10 @@ namespace GARRETRA
                         // item up by that item's description height.
                         if (this._lastExpanded > -1 && this._lastExpanded < i)
                         {
-                            Vector2 recttransform = this._itemsHolder.anchoredPosition;
-                            recttransform.y -= this._items[this._lastExpanded].DescriptionRect.rect.height;
-                            recttransform.y = Mathf.Max(0, recttransform.y);
-                            this._itemsHolder.anchoredPosition = recttransform;
+                            Vector2 holderPosition = this._itemsHolder.anchoredPosition;
+                            holderPosition.y -= this._items[this._lastExpanded].DescriptionRect.rect.height;
+                            holderPosition.y = Mathf.Max(0, holderPosition.y);
+                            this._itemsHolder.anchoredPosition = holderPosition;
                         }
 
                         this._lastExpanded = i;
@@ -143,9 +143,9 @@ namespace GARRETRA
             }
 
             // Resets the scroll to the top, since every item is now folded.
-            Vector2 recttransform = this._itemsHolder.anchoredPosition;
-            recttransform.y = 0;
-            this._itemsHolder.anchoredPosition = recttransform;
+            Vector2 holderPosition = this._itemsHolder.anchoredPosition;
+            holderPosition.y = 0;
+            this._itemsHolder.anchoredPosition = holderPosition;
         }
 
         public void ClosePanel()

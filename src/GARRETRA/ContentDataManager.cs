@@ -1244,9 +1244,9 @@ namespace GARRETRA
                                 episode.SeasonTitle = season.Title;
                                 // The null check sits in the loop condition, so an episode with no
                                 // MiniGames array is skipped without an exception.
-                                for (int miniGameId = 0; episode.MiniGames != null && miniGameId < episode.MiniGames.Length; miniGameId++)
+                                for (int miniGameIndex = 0; episode.MiniGames != null && miniGameIndex < episode.MiniGames.Length; miniGameIndex++)
                                 {
-                                    var miniGame = GetMiniGame(episode.MiniGames[miniGameId]);
+                                    var miniGame = GetMiniGame(episode.MiniGames[miniGameIndex]);
                                     if (miniGame != null)
                                     {
                                         // ArcNumber of -1 means not yet assigned. A mini game
@@ -1262,13 +1262,13 @@ namespace GARRETRA
                                     }
                                     else
                                     {
-                                        Debug.LogErrorFormat("Failed Assigned Mini Game arc number : {0}, data not found", episode.MiniGames[miniGameId]);
+                                        Debug.LogErrorFormat("Failed Assigned Mini Game arc number : {0}, data not found", episode.MiniGames[miniGameIndex]);
                                     }
                                 }
 
-                                for (int miniGameId = 0; episode.IslamicEncyclopedias != null && miniGameId < episode.IslamicEncyclopedias.Length; miniGameId++)
+                                for (int islamicEncyclopediaIndex = 0; episode.IslamicEncyclopedias != null && islamicEncyclopediaIndex < episode.IslamicEncyclopedias.Length; islamicEncyclopediaIndex++)
                                 {
-                                    var islamicEncyclopedia = GetIslamicEncyclopedia(episode.IslamicEncyclopedias[miniGameId]);
+                                    var islamicEncyclopedia = GetIslamicEncyclopedia(episode.IslamicEncyclopedias[islamicEncyclopediaIndex]);
                                     if (islamicEncyclopedia != null)
                                     {
                                         islamicEncyclopedia.ArcMongoId = arc.MongoId;
@@ -1281,7 +1281,7 @@ namespace GARRETRA
                                     }
                                     else
                                     {
-                                        Debug.LogErrorFormat("Failed Assigned Islamic Encyclopedia arc and episode number : {0}, On Episode : {1}, data not found", episode.IslamicEncyclopedias[miniGameId], episode.Id);
+                                        Debug.LogErrorFormat("Failed Assigned Islamic Encyclopedia arc and episode number : {0}, On Episode : {1}, data not found", episode.IslamicEncyclopedias[islamicEncyclopediaIndex], episode.Id);
                                     }
                                 }
 

@@ -289,14 +289,14 @@ namespace GARRETRA
             _UIEnsiklopedia.UIIslamicEncyclopediaMenu.ClearList();
             // Entry indices for a page are [pageNumber * 10, pageNumber * 10 + 10), cut off at the
             // list length, so the last page may hold fewer than ten items.
-            int num = pageNumber * 10;
-            int num2 = num + 10;
+            int firstIndex = pageNumber * 10;
+            int endIndex = firstIndex + 10;
             int i;
             IslamicEncyclopediaData islamicEncyclopediaData;
             UIIslamicEncyclopediaItem uIIslamicEncyclopediaItem;
             IslamicEncyclopediapProgress islamicEncyclopediaProgress;
             ArcProgress arcProgress;
-            for (i = num; i < num2 && i < Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count; i++)
+            for (i = firstIndex; i < endIndex && i < Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count; i++)
             {
                 islamicEncyclopediaData = Singleton<ContentDataManager>.Instance.IslamicEncyclopedias[i];
                 uIIslamicEncyclopediaItem = ObjectPoolExtensions.Spawn(_UIIslamicEncyclopediaEvenItem);
@@ -338,9 +338,9 @@ namespace GARRETRA
                 _UIEnsiklopedia.UIIslamicEncyclopediaMenu.AddItem(uIIslamicEncyclopediaItem);
             }
             // The group index is worked out from the page itself, e.g. page 7 is in group 1.
-            int num3 = pageNumber / 5;
+            int groupPage = pageNumber / 5;
             _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPageNumber(pageNumber + 1, _totalPageNumber);
-            _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPagingButtonsEnable(pageNumber, _totalPageNumber, num3, _totalPageGroup);
+            _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPagingButtonsEnable(pageNumber, _totalPageNumber, groupPage, _totalPageGroup);
             Button buttonAt = _UIEnsiklopedia.UIIslamicEncyclopediaMenu.GetButtonAt(pageNumber);
             buttonAt.GetComponentInChildren<Text>().color = _selectedPageNumberTextColor;
             // The old page button's text is only reset when a page was selected before and differs
@@ -381,8 +381,8 @@ namespace GARRETRA
                 _isBusy = true;
                 // The strip slides 250 units per group moved, five buttons of 50 each, negative
                 // when moving forward; going from group 0 to group 2 gives x = -500.
-                int num = groupPage - _lastSelectedGroupPage;
-                float x = -1 * num * 5 * 50;
+                int groupsMoved = groupPage - _lastSelectedGroupPage;
+                float x = -1 * groupsMoved * 5 * 50;
                 _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SlidePageNumberScrollRect(x, slideDuration, delegate
                 {
                     OnIslamicEncyclopediaPageSlideScrollCompleted(groupPage, pageIndex);
@@ -542,14 +542,14 @@ namespace GARRETRA
             }
             else
             {
-                UIGeneralEncyclopediaItem uIGeneralEncyclopediaItem = Resources.Load<UIGeneralEncyclopediaItem>("UI/UI General Encyclopedia Item");
+                UIGeneralEncyclopediaItem itemPrefab = Resources.Load<UIGeneralEncyclopediaItem>("UI/UI General Encyclopedia Item");
                 for (int j = 0; j < Singleton<ContentDataManager>.Instance.Trivia.Count; j++)
                 {
                     TriviaData triviaData = Singleton<ContentDataManager>.Instance.Trivia[j];
-                    UIGeneralEncyclopediaItem uIGeneralEncyclopediaItem2 = Object.Instantiate(uIGeneralEncyclopediaItem);
+                    UIGeneralEncyclopediaItem generalEncyclopediaItem = Object.Instantiate(itemPrefab);
                     if (triviaData.Bonus)
                     {
-                        uIGeneralEncyclopediaItem2.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
+                        generalEncyclopediaItem.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
                     }
                     else
                     {
@@ -559,25 +559,25 @@ namespace GARRETRA
                         {
                             if (triviumProgress != null && !triviumProgress.IsLock)
                             {
-                                uIGeneralEncyclopediaItem2.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
+                                generalEncyclopediaItem.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
                             }
                             else
                             {
                                 // Locked trivia reuse the same unlock hint popups as the religious
                                 // entries.
-                                uIGeneralEncyclopediaItem2.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.EpisodeNumber, triviaData.SeasonTitle));
+                                generalEncyclopediaItem.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.EpisodeNumber, triviaData.SeasonTitle));
                             }
                         }
                         else
                         {
-                            uIGeneralEncyclopediaItem2.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.SeasonTitle));
+                            generalEncyclopediaItem.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.SeasonTitle));
                         }
                     }
                     // Trivia items are keyed by MongoId and are only removed when the whole
                     // encyclopedia closes, so a duplicate id in the trivia list throws here.
-                    _triviumItemDict.Add(triviaData.MongoId, uIGeneralEncyclopediaItem2);
+                    _triviumItemDict.Add(triviaData.MongoId, generalEncyclopediaItem);
                     _needLoadTriviumContent.Enqueue(triviaData);
-                    _UIEnsiklopedia.UIGeneralEncyclopediaMenu.AddItem(uIGeneralEncyclopediaItem2.transform);
+                    _UIEnsiklopedia.UIGeneralEncyclopediaMenu.AddItem(generalEncyclopediaItem.transform);
                 }
             }
             LoadTriviumContent();
@@ -587,11 +587,11 @@ namespace GARRETRA
         {
             return delegate
             {
-                ShowGeneralEncyclopediaIslam(index);
+                ShowGeneralEncyclopedia(index);
             };
         }
 
-        private void ShowGeneralEncyclopediaIslam(int index)
+        private void ShowGeneralEncyclopedia(int index)
         {
             TriviaData triviaData = Singleton<ContentDataManager>.Instance.Trivia[index];
             MarketingTriviumData marketingTriviumData = MarketingContentData.Instance.GetMarketingTriviumData(triviaData.Id);

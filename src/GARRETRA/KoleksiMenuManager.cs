@@ -210,11 +210,11 @@ namespace GARRETRA
         /// Passing index as a parameter gives each closure its own copy rather than a shared loop
         /// variable.
         /// </summary>
-        private UnityAction GenerateShowCharacterDetailAction(UnityAction<int> Actions, int index)
+        private UnityAction GenerateShowCharacterDetailAction(UnityAction<int> action, int index)
         {
             return () =>
             {
-                Actions(index);
+                action(index);
             };
         }
 

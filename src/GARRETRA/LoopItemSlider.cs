@@ -348,7 +348,7 @@ namespace GARRETRA
         {
             if (_snap)
             {
-                float oneTenth = _width / 2;
+                float halfWidth = _width / 2;
                 // Within one width of the last rebuild point, snap to the nearest whole item: past
                 // half a width goes to the neighbour. Example with width 300: offset +160 snaps to
                 // +300, and Update then runs MoveRight once.
