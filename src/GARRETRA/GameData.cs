@@ -367,7 +367,7 @@ namespace GARRETRA
                 newData.MissionId = missionId;
                 newData.ActionIndex = actionIndex;
                 newData.AttachedActionType = attachedActionType;
-                _twoWayInteractionObjectData.Add((TwoWayInteractionObjectTemporaryData)newData);
+                _twoWayInteractionObjectData.Add(newData);
             }
 
             /// <summary>
@@ -399,7 +399,7 @@ namespace GARRETRA
                 newData.Lock = lockState;
                 newData.ActionIndex = actionIndex;
                 newData.AttachedActionType = attachedActionType;
-                _twoWayInteractionObjectData.Add((TwoWayInteractionObjectTemporaryData)newData);
+                _twoWayInteractionObjectData.Add(newData);
             }
 
             public void RecordSavedObjectData(string name, string atScene, Vector3 position, bool active)
