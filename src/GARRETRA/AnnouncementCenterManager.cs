@@ -308,11 +308,10 @@ namespace GARRETRA
             Debug.LogFormat("tampilkan pengumuman lagi : {0}", _isShowAnnouncementAgain);
             System.DateTime currentDate = Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.CurrentDate;
             currentDate = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day, 0, 0, 0);
-            DateTime startTime = currentDate;
 
             // Saving the earliest possible date makes the popup show again next time; saving
             // today's midnight hides it until a later date.
-            DateTime newDateTime = _isShowAnnouncementAgain ? new DateTime() : startTime;
+            DateTime newDateTime = _isShowAnnouncementAgain ? new DateTime() : currentDate;
             PlayerPrefs.SetString(PlayerPrefsKey.TampilkanPengumuman(Singleton<PlayerDataManager>.Instance.Parent.PlayingChild.Id), newDateTime.ToString());
             PlayerPrefs.Save();
         }

@@ -2261,8 +2261,7 @@ namespace GARRETRA
         public Sprite GetArcTitleScreen(ArcData data)
         {
             var path = ResourcePaths.ArcTitleScreenPath("01-jagoansholeh");
-            var result = Resources.Load<Sprite>(path);
-            return result;
+            return Resources.Load<Sprite>(path);
         }
         #endregion
 
