@@ -238,7 +238,7 @@ namespace GARRETRA
                 _totalPageNumber = Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count / 10 + ((Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count % 10 <= 0) ? 0 : 1);
                 // Pages are grouped five to a strip of number buttons, rounded up the same way, so
                 // 11 pages give 2 + 1 = 3 groups.
-                _totalPageGroup = _totalPageNumber / 5 + ((_totalPageNumber % 5 <= 0) ? 0 : 1);
+                _totalPageGroup = _totalPageNumber / _pagePerGroupCount + ((_totalPageNumber % _pagePerGroupCount <= 0) ? 0 : 1);
                 for (int i = 0; i < _totalPageNumber; i++)
                 {
                     Button button = Object.Instantiate(_pageNumberBtnPrefab);
@@ -266,14 +266,14 @@ namespace GARRETRA
             // A page past the current group does not open directly; it slides to the next group
             // and opens that group's first page (index 0). From group 1 (pages 5 to 9), asking for
             // page 10 slides to group 2 and then opens page 10.
-            if (pageNumber >= _lastSelectedGroupPage * 5 + 5)
+            if (pageNumber >= _lastSelectedGroupPage * _pagePerGroupCount + _pagePerGroupCount)
             {
                 OpenIslamicEncyclopediaGroupPage(_lastSelectedGroupPage + 1, 0, _slidePageNumberDuration);
                 return;
             }
             // A page before the current group slides back one group and opens its last slot (index
             // 4), so "previous" from page 5 lands on page 4.
-            if (pageNumber < _lastSelectedGroupPage * 5)
+            if (pageNumber < _lastSelectedGroupPage * _pagePerGroupCount)
             {
                 OpenIslamicEncyclopediaGroupPage(_lastSelectedGroupPage - 1, 4, _slidePageNumberDuration);
                 return;
@@ -338,7 +338,7 @@ namespace GARRETRA
                 _UIEnsiklopedia.UIIslamicEncyclopediaMenu.AddItem(uIIslamicEncyclopediaItem);
             }
             // The group index is worked out from the page itself, e.g. page 7 is in group 1.
-            int groupPage = pageNumber / 5;
+            int groupPage = pageNumber / _pagePerGroupCount;
             _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPageNumber(pageNumber + 1, _totalPageNumber);
             _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPagingButtonsEnable(pageNumber, _totalPageNumber, groupPage, _totalPageGroup);
             Button buttonAt = _UIEnsiklopedia.UIIslamicEncyclopediaMenu.GetButtonAt(pageNumber);
@@ -382,7 +382,7 @@ namespace GARRETRA
                 // The strip slides 250 units per group moved, five buttons of 50 each, negative
                 // when moving forward; going from group 0 to group 2 gives x = -500.
                 int groupsMoved = groupPage - _lastSelectedGroupPage;
-                float x = -1 * groupsMoved * 5 * 50;
+                float x = -1 * groupsMoved * _pagePerGroupCount * 50;
                 _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SlidePageNumberScrollRect(x, slideDuration, delegate
                 {
                     OnIslamicEncyclopediaPageSlideScrollCompleted(groupPage, pageIndex);
@@ -398,7 +398,7 @@ namespace GARRETRA
             // The busy flag is cleared before the page opens, since OpenIslamicEncyclopediaPage
             // returns early while busy.
             _isBusy = false;
-            OpenIslamicEncyclopediaPage(groupPage * 5 + pageIndex);
+            OpenIslamicEncyclopediaPage(groupPage * _pagePerGroupCount + pageIndex);
         }
 
         private void ShowIslamicEncyclopediaIslam(int index)
