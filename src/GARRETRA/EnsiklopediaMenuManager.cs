@@ -238,7 +238,7 @@ namespace GARRETRA
                 _totalPageNumber = Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count / 10 + ((Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count % 10 <= 0) ? 0 : 1);
                 // Pages are grouped five to a strip of number buttons, rounded up the same way, so
                 // 11 pages give 2 + 1 = 3 groups.
-                _totalPageGroup = _totalPageNumber / 5 + ((_totalPageNumber % 5 <= 0) ? 0 : 1);
+                _totalPageGroup = _totalPageNumber / _pagePerGroupCount + ((_totalPageNumber % _pagePerGroupCount <= 0) ? 0 : 1);
                 for (int i = 0; i < _totalPageNumber; i++)
                 {
                     Button button = Object.Instantiate(_pageNumberBtnPrefab);
@@ -266,14 +266,14 @@ namespace GARRETRA
             // A page past the current group does not open directly; it slides to the next group
             // and opens that group's first page (index 0). From group 1 (pages 5 to 9), asking for
             // page 10 slides to group 2 and then opens page 10.
-            if (pageNumber >= _lastSelectedGroupPage * 5 + 5)
+            if (pageNumber >= _lastSelectedGroupPage * _pagePerGroupCount + _pagePerGroupCount)
             {
                 OpenIslamicEncyclopediaGroupPage(_lastSelectedGroupPage + 1, 0, _slidePageNumberDuration);
                 return;
             }
             // A page before the current group slides back one group and opens its last slot (index
             // 4), so "previous" from page 5 lands on page 4.
-            if (pageNumber < _lastSelectedGroupPage * 5)
+            if (pageNumber < _lastSelectedGroupPage * _pagePerGroupCount)
             {
                 OpenIslamicEncyclopediaGroupPage(_lastSelectedGroupPage - 1, 4, _slidePageNumberDuration);
                 return;
@@ -289,14 +289,14 @@ namespace GARRETRA
             _UIEnsiklopedia.UIIslamicEncyclopediaMenu.ClearList();
             // Entry indices for a page are [pageNumber * 10, pageNumber * 10 + 10), cut off at the
             // list length, so the last page may hold fewer than ten items.
-            int num = pageNumber * 10;
-            int num2 = num + 10;
+            int firstIndex = pageNumber * 10;
+            int endIndex = firstIndex + 10;
             int i;
             IslamicEncyclopediaData islamicEncyclopediaData;
             UIIslamicEncyclopediaItem uIIslamicEncyclopediaItem;
             IslamicEncyclopediapProgress islamicEncyclopediaProgress;
             ArcProgress arcProgress;
-            for (i = num; i < num2 && i < Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count; i++)
+            for (i = firstIndex; i < endIndex && i < Singleton<ContentDataManager>.Instance.IslamicEncyclopedias.Count; i++)
             {
                 islamicEncyclopediaData = Singleton<ContentDataManager>.Instance.IslamicEncyclopedias[i];
                 uIIslamicEncyclopediaItem = ObjectPoolExtensions.Spawn(_UIIslamicEncyclopediaEvenItem);
@@ -338,9 +338,9 @@ namespace GARRETRA
                 _UIEnsiklopedia.UIIslamicEncyclopediaMenu.AddItem(uIIslamicEncyclopediaItem);
             }
             // The group index is worked out from the page itself, e.g. page 7 is in group 1.
-            int num3 = pageNumber / 5;
+            int groupPage = pageNumber / _pagePerGroupCount;
             _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPageNumber(pageNumber + 1, _totalPageNumber);
-            _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPagingButtonsEnable(pageNumber, _totalPageNumber, num3, _totalPageGroup);
+            _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SetPagingButtonsEnable(pageNumber, _totalPageNumber, groupPage, _totalPageGroup);
             Button buttonAt = _UIEnsiklopedia.UIIslamicEncyclopediaMenu.GetButtonAt(pageNumber);
             buttonAt.GetComponentInChildren<Text>().color = _selectedPageNumberTextColor;
             // The old page button's text is only reset when a page was selected before and differs
@@ -381,8 +381,8 @@ namespace GARRETRA
                 _isBusy = true;
                 // The strip slides 250 units per group moved, five buttons of 50 each, negative
                 // when moving forward; going from group 0 to group 2 gives x = -500.
-                int num = groupPage - _lastSelectedGroupPage;
-                float x = -1 * num * 5 * 50;
+                int groupsMoved = groupPage - _lastSelectedGroupPage;
+                float x = -1 * groupsMoved * _pagePerGroupCount * 50;
                 _UIEnsiklopedia.UIIslamicEncyclopediaMenu.SlidePageNumberScrollRect(x, slideDuration, delegate
                 {
                     OnIslamicEncyclopediaPageSlideScrollCompleted(groupPage, pageIndex);
@@ -398,7 +398,7 @@ namespace GARRETRA
             // The busy flag is cleared before the page opens, since OpenIslamicEncyclopediaPage
             // returns early while busy.
             _isBusy = false;
-            OpenIslamicEncyclopediaPage(groupPage * 5 + pageIndex);
+            OpenIslamicEncyclopediaPage(groupPage * _pagePerGroupCount + pageIndex);
         }
 
         private void ShowIslamicEncyclopediaIslam(int index)
@@ -542,14 +542,14 @@ namespace GARRETRA
             }
             else
             {
-                UIGeneralEncyclopediaItem uIGeneralEncyclopediaItem = Resources.Load<UIGeneralEncyclopediaItem>("UI/UI General Encyclopedia Item");
+                UIGeneralEncyclopediaItem itemPrefab = Resources.Load<UIGeneralEncyclopediaItem>("UI/UI General Encyclopedia Item");
                 for (int j = 0; j < Singleton<ContentDataManager>.Instance.Trivia.Count; j++)
                 {
                     TriviaData triviaData = Singleton<ContentDataManager>.Instance.Trivia[j];
-                    UIGeneralEncyclopediaItem uIGeneralEncyclopediaItem2 = Object.Instantiate(uIGeneralEncyclopediaItem);
+                    UIGeneralEncyclopediaItem generalEncyclopediaItem = Object.Instantiate(itemPrefab);
                     if (triviaData.Bonus)
                     {
-                        uIGeneralEncyclopediaItem2.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
+                        generalEncyclopediaItem.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
                     }
                     else
                     {
@@ -559,25 +559,25 @@ namespace GARRETRA
                         {
                             if (triviumProgress != null && !triviumProgress.IsLock)
                             {
-                                uIGeneralEncyclopediaItem2.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
+                                generalEncyclopediaItem.Init(true, triviaData.Name, _magniferGeneralEncycOn, _titleBoxBackgroundGeneralEncycOn, _generalBgGeneralEncycOn, _textColorGeneralEncycOn, GeneretOpenGeneralEncyclopediaPopupDetail(j));
                             }
                             else
                             {
                                 // Locked trivia reuse the same unlock hint popups as the religious
                                 // entries.
-                                uIGeneralEncyclopediaItem2.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.EpisodeNumber, triviaData.SeasonTitle));
+                                generalEncyclopediaItem.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.EpisodeNumber, triviaData.SeasonTitle));
                             }
                         }
                         else
                         {
-                            uIGeneralEncyclopediaItem2.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.SeasonTitle));
+                            generalEncyclopediaItem.Init(false, triviaData.Name, _magniferGeneralEncycOff, _titleBoxBackgroundGeneralEncycOff, _generalBgGeneralEncycOff, _textColorGeneralEncycOff, GenerateShowHowToUnlockIslamicEncyclopediaPopup(triviaData.SeasonTitle));
                         }
                     }
                     // Trivia items are keyed by MongoId and are only removed when the whole
                     // encyclopedia closes, so a duplicate id in the trivia list throws here.
-                    _triviumItemDict.Add(triviaData.MongoId, uIGeneralEncyclopediaItem2);
+                    _triviumItemDict.Add(triviaData.MongoId, generalEncyclopediaItem);
                     _needLoadTriviumContent.Enqueue(triviaData);
-                    _UIEnsiklopedia.UIGeneralEncyclopediaMenu.AddItem(uIGeneralEncyclopediaItem2.transform);
+                    _UIEnsiklopedia.UIGeneralEncyclopediaMenu.AddItem(generalEncyclopediaItem.transform);
                 }
             }
             LoadTriviumContent();
@@ -587,11 +587,11 @@ namespace GARRETRA
         {
             return delegate
             {
-                ShowGeneralEncyclopediaIslam(index);
+                ShowGeneralEncyclopedia(index);
             };
         }
 
-        private void ShowGeneralEncyclopediaIslam(int index)
+        private void ShowGeneralEncyclopedia(int index)
         {
             TriviaData triviaData = Singleton<ContentDataManager>.Instance.Trivia[index];
             MarketingTriviumData marketingTriviumData = MarketingContentData.Instance.GetMarketingTriviumData(triviaData.Id);
