@@ -38,12 +38,11 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
             int kebaikanCount = int.Parse(Output["energi_kebaikan"].ToString());
             //parse last completing episode date
             JSONObject epsLastProgressDateJSON = (JSONObject) Output["last_completing_eps_dt"];
-            JSONObject epsLastProgressDateJSON2 = epsLastProgressDateJSON.GetField("sec");
+            JSONObject epsLastProgressSecJSON = epsLastProgressDateJSON.GetField("sec");
             DateTime dt = new System.DateTime(1970,1,1);
-            dt = dt.AddSeconds(epsLastProgressDateJSON2.iVal);
+            dt = dt.AddSeconds(epsLastProgressSecJSON.iVal);
            
-            // Despite its name, this value holds local time after ToLocalTime.
-            DateTime epsLastProgressDateUTC = dt.ToLocalTime();
+            DateTime epsLastProgressDateLocal = dt.ToLocalTime();
             
             // current_date and next_arc_dt are date strings parsed with the device culture, unlike
             // the epoch-second fields.
@@ -64,13 +63,13 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
             {
                 Hashtable arc = (Hashtable) arcs[i];
                 //get valid arc completed date
-                DateTime arcCompletedDateUTC = new DateTime();
+                DateTime arcCompletedDateLocal = new DateTime();
                 DateTime arcCompletedDate = new DateTime();
                 if (arc.ContainsKey("completed_date"))
                 {
                     arcCompletedDate = new System.DateTime(1970,1,1);
                     arcCompletedDate = arcCompletedDate.AddSeconds(((JSONObject) arc["completed_date"]).GetField("sec").iVal);
-                    arcCompletedDateUTC = arcCompletedDate.ToLocalTime() ;
+                    arcCompletedDateLocal = arcCompletedDate.ToLocalTime() ;
                 }
 
                 //get eps
@@ -82,7 +81,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
                     Hashtable eps = (Hashtable) episodes[j];
                     List<AnswerData> answerList = new List<AnswerData>();
                     
-                    DateTime epsCompletedDateUTC = new DateTime();
+                    DateTime epsCompletedDateLocal = new DateTime();
                     DateTime epsCompletedDate = new DateTime();
                     
                     // realLifeQuestProgress is never filled from the reply, so every episode gets
@@ -111,7 +110,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
                     {
                         epsCompletedDate = new System.DateTime(1970, 1, 1);
                         epsCompletedDate = epsCompletedDate.AddSeconds(((JSONObject) eps["completed_date"]).GetField("sec").iVal);
-                        epsCompletedDateUTC = epsCompletedDate.ToLocalTime();
+                        epsCompletedDateLocal = epsCompletedDate.ToLocalTime();
                     }
                     
                     if (eps.ContainsKey("comic"))
@@ -171,7 +170,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
                         (bool)eps["additional_trophy_completed"],
                         (!eps.ContainsKey("quiz_star")) ? 0 : int.Parse(eps["quiz_star"].ToString()),
                         (!eps.ContainsKey("play_duration"))?0: int.Parse(eps["play_duration"].ToString()),
-                        epsCompletedDateUTC,
+                        epsCompletedDateLocal,
                         realLifeQuestProgress,
                         miniGameProgressDataList.ToArray(),
                         foundCharactersProgressDataList.ToArray(),
@@ -183,7 +182,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
                 
                 // A missing has_played counts as false. The short-circuit && avoids a cast of
                 // null.
-                arcProgressDataList.Add(new ArcProgressData((string)arc["_id"], arcCompletedDateUTC, (bool)arc["is_lock"], epsProgressDataList.ToArray(), arc.ContainsKey("has_played") && (bool) arc["has_played"]));
+                arcProgressDataList.Add(new ArcProgressData((string)arc["_id"], arcCompletedDateLocal, (bool)arc["is_lock"], epsProgressDataList.ToArray(), arc.ContainsKey("has_played") && (bool) arc["has_played"]));
             }
 
             // The bonus lists are optional and read the key "id", not "_id" as the arc entries do.
@@ -242,7 +241,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
                 bonusIslamicEncyclopediaList.ToArray(), 
                 bonusComicList.ToArray(), 
                 miniGameGrindingProgressArr.ToArray(),
-                epsLastProgressDateUTC,
+                epsLastProgressDateLocal,
                 currentDate, 
                 Convert.ToDateTime((string) Output["next_arc_dt"])));
 
