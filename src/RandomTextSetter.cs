@@ -19,13 +19,13 @@ public class RandomTextSetter : MonoBehaviour
         StringBuilder sb = new StringBuilder();
 
         // 5 to 19 words, each 1 to 7 random letters.
-        int sCount = Random.Range(5, 20);
+        int wordCount = Random.Range(5, 20);
 
-        for (int i = 0; i < sCount; i++)
+        for (int i = 0; i < wordCount; i++)
         {
-            int wCount = Random.Range(1, 8);
+            int letterCount = Random.Range(1, 8);
 
-            for (int j = 0; j < wCount; j++)
+            for (int j = 0; j < letterCount; j++)
             {
                 sb.Append(rndStr[Random.Range(0, rndStr.Length)]);
             }

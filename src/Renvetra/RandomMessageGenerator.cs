@@ -53,15 +53,15 @@ namespace Renvetra
         private IEnumerator Start()
         {
             // When this object has no ChatList, the coroutine ends here.
-            ChatList rcv = GetComponent<ChatList>();
-            Debug.Log(rcv);
+            ChatList chatList = GetComponent<ChatList>();
+            Debug.Log(chatList);
             
-            if(rcv == null) yield break;
+            if(chatList == null) yield break;
 
             while(true)
             {
                 // Random.Range(0,1) with ints excludes 1, so the user id is always 0.
-                rcv.Insert(new Chat((byte)Random.Range(0,1), Next));
+                chatList.Insert(new Chat((byte)Random.Range(0,1), Next));
 
                 // The float overload includes both ends: waits 1 to 5 seconds between chats.
                 yield return new WaitForSeconds(Random.Range(1f,5f));

@@ -37,9 +37,9 @@ namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA{
 			ArrayList rlpList = (ArrayList)this.Output["real_life_progress_list"];
 			// The array is sized from the server list, so an empty list yields an empty array
 			// rather than null.
-			RealLifeQuestProgressData[] piList = new RealLifeQuestProgressData[rlpList.Count];
+			RealLifeQuestProgressData[] progressList = new RealLifeQuestProgressData[rlpList.Count];
 
-			for(int n=0; n<piList.Length; n++){
+			for(int n=0; n<progressList.Length; n++){
 				Hashtable data = (Hashtable)rlpList[n];
 
 				// Constructor argument order must match the data class: id, task, arc, episode,
@@ -52,7 +52,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA{
 					(int)data["status"]
 				);
 
-				piList[n] =  rlpData;
+				progressList[n] =  rlpData;
 			}
 
 			// Ids of completed quests the child has not yet seen; each element must already be a
@@ -69,7 +69,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA{
 					new GetRealLifeQuestProgressListResult(
 						(int)this.Output["unread_real_life_quest_start_index"],
 						(int)this.Output["unread_real_life_quest_length"],
-						piList,
+						progressList,
 						unreadCompletedRLQuestList
 					)
 				);

@@ -45,11 +45,11 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
             }
 
             // vip_status is a required flat array of booleans, kept in the server's order.
-            ArrayList vipStatusHT = (ArrayList) Output["vip_status"];
+            ArrayList vipStatusAL = (ArrayList) Output["vip_status"];
             List<bool> vipStatus = new List<bool>();
-            for (int i = 0; i < vipStatusHT.Count; i++)
+            for (int i = 0; i < vipStatusAL.Count; i++)
             {
-                vipStatus.Add((bool)vipStatusHT[i]);
+                vipStatus.Add((bool)vipStatusAL[i]);
             }
 
             List<string> unlockedSeasons = new List<string>();
@@ -58,10 +58,10 @@ namespace LansaRen.PHPServerConn.HttpRequest.User
             // rather than null.
             if (Output.ContainsKey("unlocked_seasons"))
             {
-                ArrayList unlockedSeasonsHT = (ArrayList)Output["unlocked_seasons"];
-                for (int i = 0; i < unlockedSeasonsHT.Count; i++)
+                ArrayList unlockedSeasonsAL = (ArrayList)Output["unlocked_seasons"];
+                for (int i = 0; i < unlockedSeasonsAL.Count; i++)
                 {
-                    unlockedSeasons.Add((string)unlockedSeasonsHT[i]);
+                    unlockedSeasons.Add((string)unlockedSeasonsAL[i]);
                 }
             }
 
