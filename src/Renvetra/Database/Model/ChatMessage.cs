@@ -11,11 +11,11 @@ namespace Renvetra.Database.Model
             Data = new Chat(userId, text);
         }
 
-        public static short Type => 102;
+        public static short Type => MsgConst.Chat;
         
         public Chat Data { get; private set; }
 
-        public short MsgType => 102;
+        public short MsgType => MsgConst.Chat;
         
         public override void Serialize(NetworkWriter writer)
         {

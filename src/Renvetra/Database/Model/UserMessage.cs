@@ -23,11 +23,11 @@ namespace Renvetra.Database.Model
             Data = user;
         }
 
-        public static short Type => 101;
+        public static short Type => MsgConst.User;
         
         public User Data { get; private set; }
 
-        public short MsgType => 101;
+        public short MsgType => MsgConst.User;
         
         public override void Serialize(NetworkWriter writer)
         {
