@@ -58,7 +58,7 @@ namespace Renvetra.UI
         {
             Transform prefab;
             
-            var direction = (Direction)(msg.UserId == Caller.Id ? 1 : 2);
+            var direction = msg.UserId == Caller.Id ? Direction.Incoming : Direction.Outgoing;
             
             if (direction == Direction.Incoming)
             {
