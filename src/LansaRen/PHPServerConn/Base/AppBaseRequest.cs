@@ -20,8 +20,7 @@ namespace LansaRen.PHPServerConn.Base {
         }
 
         protected override bool ProcessRequest(string path, JSONObject inputData, bool isPostRequest = true) {
-            JSONObject reqData = new JSONObject();
-            reqData = CreateAppRequestData(inputData);
+            JSONObject reqData = CreateAppRequestData(inputData);
 
             return base.ProcessRequest(path, reqData, isPostRequest);
         }

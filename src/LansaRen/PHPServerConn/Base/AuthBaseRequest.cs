@@ -130,8 +130,7 @@ namespace LansaRen.PHPServerConn.Base {
         }
 
         protected override bool ProcessRequest(string path, JSONObject inputData, bool isPostRequest = true) {
-            JSONObject reqData = new JSONObject();
-            reqData = CreateAuthRequestData(inputData);
+            JSONObject reqData = CreateAuthRequestData(inputData);
 
             return base.ProcessRequest(path, reqData, isPostRequest);
         }

@@ -40,8 +40,7 @@ namespace LansaRen.PHPServerConn.Base {
         }
 
         protected override bool ProcessRequest(string path, JSONObject inputData, bool isPostRequest = true) {
-            JSONObject reqData = new JSONObject();
-            reqData = CreateRegRequestData(inputData);
+            JSONObject reqData = CreateRegRequestData(inputData);
 
             return base.ProcessRequest(path, reqData, isPostRequest);
         }
