@@ -69,27 +69,27 @@ namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA
 			var ar = (System.Collections.ArrayList) data["episodes"];
 			
 			for (int i = 0; i < ar.Count; i++) {
-				var temp = (System.Collections.Hashtable) ar[i];
+				var episode = (System.Collections.Hashtable) ar[i];
 				
 				// The keys trivium, islamic_encyclopedias, kartu_kebaikan, found_characters and
 				// comic are optional. The string ones fall back to string.Empty, the array ones to
 				// null, so readers must check arrays for null. All other keys are required.
 				EpisodeData eData = new EpisodeData(
-					(string) temp["client_id"],
-					(string) temp["name"],
-					(int) temp["scene_count"],
-					(string[]) ((System.Collections.ArrayList) temp["characters"]).ToArray(typeof(string)),
-					(string[]) ((System.Collections.ArrayList) temp["mini_games"]).ToArray(typeof(string)),
-					!temp.ContainsKey("trivium") ? string.Empty : (string) temp["trivium"],
-					(int) temp["additional_trophy_type"],
-					(int) temp["main_asset_bundle_version"],
-					(int) temp["scene_asset_bundle_version"],
-					(string[]) ((System.Collections.ArrayList) temp["rooms"]).ToArray(typeof(string)),
-					(bool) temp["online"],
-					!temp.ContainsKey("islamic_encyclopedias") ? null : (string[]) ((System.Collections.ArrayList) temp["islamic_encyclopedias"]).ToArray(typeof(string)),
-					!temp.ContainsKey("kartu_kebaikan") ? string.Empty : (string) temp["kartu_kebaikan"],
-					!temp.ContainsKey("found_characters") ? null : (string[]) ((System.Collections.ArrayList) temp["found_characters"]).ToArray(typeof(string)),
-					!temp.ContainsKey("comic") ? string.Empty : (string) temp["comic"]
+					(string) episode["client_id"],
+					(string) episode["name"],
+					(int) episode["scene_count"],
+					(string[]) ((System.Collections.ArrayList) episode["characters"]).ToArray(typeof(string)),
+					(string[]) ((System.Collections.ArrayList) episode["mini_games"]).ToArray(typeof(string)),
+					!episode.ContainsKey("trivium") ? string.Empty : (string) episode["trivium"],
+					(int) episode["additional_trophy_type"],
+					(int) episode["main_asset_bundle_version"],
+					(int) episode["scene_asset_bundle_version"],
+					(string[]) ((System.Collections.ArrayList) episode["rooms"]).ToArray(typeof(string)),
+					(bool) episode["online"],
+					!episode.ContainsKey("islamic_encyclopedias") ? null : (string[]) ((System.Collections.ArrayList) episode["islamic_encyclopedias"]).ToArray(typeof(string)),
+					!episode.ContainsKey("kartu_kebaikan") ? string.Empty : (string) episode["kartu_kebaikan"],
+					!episode.ContainsKey("found_characters") ? null : (string[]) ((System.Collections.ArrayList) episode["found_characters"]).ToArray(typeof(string)),
+					!episode.ContainsKey("comic") ? string.Empty : (string) episode["comic"]
 				);
 				
 				episodes.Add(eData);
@@ -102,13 +102,13 @@ namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA
 			
 				if (ar2.Count > 0) {
 					for (int i = 0; i < ar2.Count; i++) {
-						var temp2 = (System.Collections.Hashtable) ar2[i];
+						var question = (System.Collections.Hashtable) ar2[i];
 					
 						evaluationQs.Add(new EvaluationData(
-							(string) temp2["client_id"],
-							(string) temp2["question"],
-							(string[]) ((System.Collections.ArrayList) temp2["answers"]).ToArray(typeof(string)),
-							(int) temp2["answer"]
+							(string) question["client_id"],
+							(string) question["question"],
+							(string[]) ((System.Collections.ArrayList) question["answers"]).ToArray(typeof(string)),
+							(int) question["answer"]
 							)
 						);
 					}
