@@ -31,9 +31,7 @@ namespace LansaRen.PHPServerConn.HttpRequest.GARRETRA
 			var ar = (System.Collections.ArrayList) Output["mini_games"];
 			
 			for (int i = 0; i < ar.Count; i++) {
-				var temp = (System.Collections.Hashtable) ar[i];
-
-				miniGames.Add(processMiniGame(temp));
+				miniGames.Add(processMiniGame((System.Collections.Hashtable) ar[i]));
 			}
 			
 			if (OnGetMiniGamesRequestCompleted != null) {
