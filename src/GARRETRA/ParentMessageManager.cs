@@ -277,7 +277,6 @@ namespace GARRETRA {
             _totalNewParentMessageHolder.gameObject.SetActive(false);
           }
         }
-        _getParentNews = null;
         _timer.ResetTimer();
         _timer.ResumeTimer();
       }
