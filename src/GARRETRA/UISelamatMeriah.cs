@@ -28,7 +28,7 @@ namespace GARRETRA
         public UnityAction OnHardBackButtonPressed;
 
         private bool _initialized;
-        private int _pushedActions;
+        private int _pushedCount;
         private PopupAnimator _anim;
         private AnimationEventBroadcaster _animatorEventBroadcaster;
 
@@ -83,7 +83,7 @@ namespace GARRETRA
             // No IsOpen guard here, so each Open pushes an entry and needs its own Close to pop
             // it.
             HardButtonManager.Instance.PushAction(OnHardBackButtonPressed);
-            _pushedActions++;
+            _pushedCount++;
             _messageHolder.text = message;
 
             _anim.Open();
@@ -96,9 +96,9 @@ namespace GARRETRA
 
             // Pops only the entries this popup pushed, so extra Close calls leave the back-button
             // stack in step.
-            if (_pushedActions > 0)
+            if (_pushedCount > 0)
             {
-                _pushedActions--;
+                _pushedCount--;
                 HardButtonManager.Instance.PopLastAction();
             }
 
