@@ -59,7 +59,11 @@ namespace GARRETRA.Tests
             Assert.Equal(string.Empty, AuthBaseRequest.SessionId);
 
             // A guest binds an email; a second guest binds Facebook, whose token later logs in to that same account.
+            ProfileActionResult profile = null;
+            auth.OnGetProfileCompleted = r => profile = r;
+            auth.OnLoginSuccess = () => { ok = true; auth.GetProfile(); };   // a success handler may start the next request
             Run(auth.LoginAsGuest);
+            Assert.True(Engine.RunUntil(() => profile != null) && profile.IsSuccess);
             Assert.Equal(AuthManager.LoginType.Guest, auth.LoginState);
             Run(() => auth.BindGuestWithEmail("ayah@contoh.id", "rahasia2"));
             Assert.True(bound.IsSuccess);

@@ -154,6 +154,7 @@ namespace GARRETRA.Tests
             Assert.False(a1.IsOpen || b1.IsOpen);                      // a miss turns both back
             Assert.Equal("back back", face(a1) + " " + face(b1));    // face hidden by the flip's event
             Assert.True(timer.GetCurrentTimer() < before - 2f);        // and costs two seconds
+            Assert.Equal("19", Engine.GetField<Text>(manager, "_flipText").text);   // and one of the twenty flips
 
             EventSystem.Click(a1.Button.gameObject);
             EventSystem.Click(a2.Button.gameObject);

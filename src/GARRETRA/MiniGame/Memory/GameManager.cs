@@ -478,8 +478,8 @@ namespace GARRETRA.MiniGame.Memory
                 // The shortened time is applied by setting a new duration and restarting the
                 // countdown from it.
                 _timer.ResetTimer();
-                // Only clamps _flipLimit; nothing here lowers it.
-                _flipLimit = Mathf.Clamp(_flipLimit, 0, int.MaxValue);
+                // A miss uses up one flip, never going below zero.
+                _flipLimit = Mathf.Clamp(_flipLimit - 1, 0, int.MaxValue);
                 UpdateFlipChanceText();
             }
 

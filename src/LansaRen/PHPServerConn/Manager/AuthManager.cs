@@ -442,11 +442,11 @@ namespace LansaRen.PHPServerConn.Manager
         }
 
         /// <summary>
-        /// Here _isBusy is cleared after the callbacks, so a handler that starts a new request from
-        /// inside them is refused.
+        /// Here _isBusy is cleared before the callbacks, so handlers may start a new request straight away.
         /// </summary>
         private void OnLoginAsGuestComplete(LoginAsGuestActionResult result)
         {
+            _isBusy = false;
             if (result.IsSuccess)
             {
                 _isLoggedIn = true;
@@ -458,7 +458,6 @@ namespace LansaRen.PHPServerConn.Manager
                 SingletonX<NotificationManager>.Instance.Init(true);
 
                 OnLoginSuccess();
-                _isBusy = false;
             }
             else
             {
@@ -467,7 +466,6 @@ namespace LansaRen.PHPServerConn.Manager
                 // state used by LoginWithLastAccount.
                 _loginState = (LoginType)SaveData.GetInt(Constant.DataKeyLoginState, (int)LoginType.None);
                 OnLoginFailed(result.ErrorCode);
-                _isBusy = false;
             }
         }
 
